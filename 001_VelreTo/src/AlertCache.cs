@@ -1,0 +1,10 @@
+using System;
+namespace VelreTo.Source.Models.DALVEREX
+{
+    public class AlertCache
+    {
+        public int id { get; set; }
+        public DateTime StartDate {get;set;}
+        public DateTime EndDate {get;set;}
+    }
+}

@@ -1,0 +1,7 @@
+namespace VelreTo.Models.Weather
+{
+    public class Item
+    {
+        public string Value { get; set; }
+    }
+}

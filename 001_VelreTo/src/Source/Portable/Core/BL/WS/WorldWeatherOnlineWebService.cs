@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using VelreTo.I18n;
+using VelreTo.Models.Weather;
+
+namespace VelreTo.BL.WS
+{
+    public class WorldWeatherOnlineWebService : GenericWebService
+    {
+        private const string ApiUrl = "https://api.worldweatheronline.com/premium/v1/weather.ashx";
+
+        private string ApiKey;
+
+        public WorldWeatherOnlineWebService(string apiKey)
+        {
+            ApiKey = apiKey;
+        }
+
+        public Task<Weather> GetWeather(string latitude, string longitude, int days = 5)
+        {
+            var query = new Dictionary<string, string>()
+            {
+                { "format", "json" },
+                { "key", ApiKey },
+                { "q", latitude + "+" + longitude },
+                { "days", days.ToString() }
+            };
+
+            return GetAsyncRequest<Weather>(ApiUrl, L10n.GetLocale(), query);
+        }
+    }
+}

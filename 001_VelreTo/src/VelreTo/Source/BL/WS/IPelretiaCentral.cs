@@ -1,0 +1,223 @@
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+using VelreTo.Source.Models;
+using VelreTo.Source.Models.Gigya;
+using VelreTo.Source.Models.DALVEREX;
+using VelreTo.Source.Helpers;
+using VelreTo.BL.Helpers;
+using Xamarin.Forms;
+using VelreTo.Source.Models.GoogleAPI;
+using VelreTo.Source.Models.Member;
+using VelreTo.Source.Models.Booking;
+using VelreTo.Source.Models.MyStay;
+using VelreTo.Source.Models.Rewards;
+using VelreTo.Source.Models.Statement;
+using VelreTo.Source.Models.TripAdvisor;
+using VelreTo.Source.Models.Benefits;
+
+namespace VelreTo.BL.WS
+{
+    public interface IPelretiaCentral
+    {
+        Task<List<Inquiry>> Inquiry(String memberNumber);
+
+        Task<FRCustomer> SearchCustomer(string memberNumber);
+
+        Task<Billing> GetBilling(string memberNumber, string startDate, string endDate);
+
+        Task<GigyaRS> Login(string username, string password);
+
+        Task<List<GenericHotel>> GetHotels(String groupCode, string criteria = null);
+
+        Task<List<GenericHotel>> GetNearbyHotels(String groupCode, string latitude, string longitud);
+
+        Task<List<FacilityLiferay>> GetFacilities(string hotel);
+
+        Task<SignupResponse> SignUp(SignupRequest signupRQ);
+
+        Task<ContactInfo> GetContactInfo();
+
+        Task<Token> GetToken();
+
+        Task<HotelInformation> GetHotelInformation(String brand, String hotelCode);
+
+        Task<SocialURL> GetSocialURL();
+
+        Task<GigyaRS> LoginGigya(string code, string status = null, string newUser = null);
+
+        Task<List<FacilityVenue>> GetFacilitiesVenues(String hotelCode, String brandCode, String groupCode);
+
+        Task<List<HotelLiferay>> GetHotelsLiferay(string brand);
+
+        Task<HotelLiferay> GetHotelDetailsLiferay(string brand, string hotel);
+
+        Task<PlacePrediction> GetPlacePrediction(String criteria, string apiKey);
+
+        Task<PlaceDetail> GetPlaceDetails(String placeId, string apiKey);
+
+        Task<Points> GetPoints(string memberNumber);
+
+        Task EditBirthdate(string contactId, string memberNumber, String birthDate);
+
+        Task ResetPassword(string email);
+
+        Task ResetPasswordGigya(string email);
+
+        Task<GigyaRS> EditProfile(string token, string uid, ProfileGigya profileGigya);
+
+        Task<Availability> Availability(BookingRsv filter);
+
+        Task<AvailabilityRoom> OpenAvailability(BookingRsv filter);
+
+        Task EditTelephone(string contactId, string memberNumber, string telephone, string useType);
+
+        Task<MemberVoucher> GetVouchers(String memberNumber);
+
+        Task<List<GenericRoomType>> GetRoomTypes(string brandCode, string hotelCode);
+
+        Task<GenericRoomType> GetRoomTypesDetails(string brandCode, string hotelCode, string roomTypeCode);
+
+        Task EditAddress(string contactId, string memberNumber, Address address);
+
+        Task<Source.Models.Booking.BookingRS> BookingPoints(BookingRequest booking);
+
+        Task<Source.Models.Booking.BookingRS> BookingCombined(BookingRequest booking);
+
+        Task<Source.Models.Booking.BookingRS> BookingPublicRate(BookingRequest booking);
+
+        Task<Source.Models.Booking.BookingRS> BookingOpenRate(BookingRequest booking);
+
+        Task<FacilityVenue> GetVenue(string venueId);
+
+        Task<List<BookingPreferences>> GetPreferences(string memberNumber, string hotelCode, string ratePlanCode);
+
+        Task<GigyaRS> UpdateMemberNumber(string loginId, string uid, string regToken, string provider, string memberNumber);
+
+        Task<GigyaRS> LinkSocialToSite(string loginId, string uid, string regToken, string password);
+
+        Task<MyStayService> GetMyStayFeatures(string hotelCode, string brandCode, string groupCode);
+
+        Task<List<Family>> GetRoomServiceCategories(string hotelCode, string brandCode, string groupCode);
+
+        Task<List<Dish>> GetRoomServiceItems(string hotelCode, string brandCode, string groupCode, string familyId, string page = null, String apiVersion = null);
+
+        Task<RequestConfirmation> SetRoomServiceRequest(string hotelCode, string brandCode, string groupCode, string code, string description, string comments, int quantity, string pmsCode, DateTime date, DateTime time, string price);
+
+        Task<List<GuestRequest>> GetGuestServicesItems(string hotelCode, string brandCode, string groupCode);
+
+        Task<RequestConfirmation> SetGuestServiceItem(string hotelCode, string brandCode, string groupCode, string code, string pmsCode, string description, string comments, int quantity);
+
+        Task<UserGigya> GetUserGigya(string email);
+
+        Task SendLog(string content);
+
+        Task<List<Source.Models.Rewards.GenericCategory>> GetRewardsCategories(string locale);
+
+        Task<List<GenericItemRewards>> GetRewardsProducts(string locale, String categoryId = null, String page = null, String textFilter = null);
+
+        Task<GenericItemRewards> GetRewardsSingleProduct(String productId);
+
+        Task<Statement> GetAccountBalance(string groupCode, string brandCode, string hotelCode, string pmsCode);
+
+        Task SetCheckoutExpress(string groupCode, string brandCode, string hotelCode, string pmsCode);
+
+        Task<RequestConfirmation> SetWakeupCall(string groupCode, string brandCode, string hotelCode, string pmsCode, string date);
+
+        Task<RequestConfirmation> SetRoomCleanRequest(string groupCode, string brandCode, string hotelCode, string pmsCode, DateTime date);
+
+        Task<List<DailyActivity>> GetDailyActivities(string groupCode, string brandCode, string hotelCode, string date);
+
+        Task<Reservation> SearchReservation(string groupCode, string brandCode, string hotelCode, string roomId = null, string surname = null, string pin = null);
+
+        Task<CustomerProfile> GetCustomerProfile(String memberNumber, bool contact, bool arrival, bool programs, bool rates);
+
+        Task<ConfirmationRewards> ShoppingCartPoints(ShoppingCart cart);
+
+        Task<ConfirmationRewards> ShoppingCartCombined(ShoppingCart cart, string contactId, string memberNumber);
+
+        Task<ConfirmationRewards> ShoppingCartAmazon(int points, string memberNumber, string productId);
+
+        Task<ConfirmationRewards> TransferClubPremier(TransferRequest request);
+
+        Task<ConfirmationRewards> TransferRenvaRex(TransferRequest request);
+
+        Task<ConfirmationRewards> AnnuityPoints(Annuity request, string memberNumber);
+
+        Task<ConfirmationRewards> AnnuityCombined(Annuity request, string memberNumber);
+
+        Task<ConfirmationRewards> Aadvantage(TransferPoints transferPoints, string contactId, string memberNumber);
+
+        Task<ConfirmationRewards> AadvantageCombined(TransferPoints transferPoints, string contactId, string memberNumber);
+
+        Task SantanderRegistry(SantanderRequest request);
+
+        Task<List<GenericItemRewards>> GetTop3Redeemed();
+
+        Task<List<GenericItemRewards>> GetTop3RedeemedByMember(string memberNumber);
+
+        Task<List<GenericItemRewards>> GetNewProducts();
+
+        Task<AppConfig> GetAppConfig();
+
+        Task RegisterNotificationDevice(NotificationDevice notification);
+
+        Task UpdateNotificationDevice(NotificationDevice notification);
+
+        Task<List<Family>> GetVirtualShopCategories(string hotelCode, string brandCode, string groupCode);
+
+        Task<List<VirtualShopItem>> GetVirtualShopItems(string hotelCode, string brandCode, string groupCode, string familyId, String apiVersion);
+
+        Task<RequestConfirmation> SetVirtualStoreRequest(string hotelCode, string brandCode, string groupCode, string description, int itemId, double price, int quantity, string reservationCode, string roomId, string surname, string comments, string currency);
+
+        Task<TripAdvisorProperty> GetTripAdvisorInfo(string locationId);
+
+        Task<List<ZipCodePlace>> GetZipCodePlaces(string country, string zipCode);
+
+        Task<List<Brand>> GetBrands(string groupCode);
+
+        Task<List<Country>> GetCountries();
+        Task<List<Countries>> GetCountriesIC();
+
+        Task<ExchangeRate> GetExchangeRate();
+
+        Task<ReservationRequest> SearchPreCheckIn(SearchPreCheckIn searchPreCheckIn);
+
+        Task<List<AvailableRooms>> AvailableRoomsPreCheckIn(string groupCode, string brandCode, string hotelCode, string pmsCode, string arrivalDate, string departureData, string roomType);
+
+        Task UpdateReservation(ReservationRequest reservation, PreCheckInModel preCheckIn);
+
+        Task AuthorizePrecheckIn(ReservationRequest reservation, PreCheckInModel preCheckIn);
+
+        Task<List<State>> GetStates(string country);
+
+        Task<List<HotelFacilities>> GetFacilitiesList(string brand, string hotelCode, string hotelGroup);
+
+        Task<PaymentRS> PostPayment(PaymentPrecheckIn paymentPrecheckIn);
+
+        Task<ExchangeRateHotel> GetExchangeRateHotel(string groupCode, string brandCode, string hotelCode);
+
+        Task<List<LoyaltyProgram>> LoyaltyPrograms(string groupCode);
+
+        Task<List<LoyaltyLevels>> LoyaltyLevels(string groupCode, string programCode);
+
+        Task<LoyaltyLevelDetail> LoyaltyLevelDetails(string groupCode, string programCode, string levelId);
+
+        Task<List<LaundryCategory>> GetLaundryCategories(string hotelCode, string brandCode, string groupCode);
+
+        Task<List<LaundryItem>> GetLaundryItems(string hotelCode, string brandCode, string groupCode, string familyId, String page, String apiVersion);
+
+        Task<RequestConfirmation> SetLaundryRequest(string hotelCode, string brandCode, string groupCode, String description, String price, int quantity, String pmsCode, String roomId, String surname, String comments, String currency, DateTime date, DateTime time);
+
+        Task<List<MinibarCategory>> GetMinibarCategories(string hotelCode, string brandCode, string groupCode);
+
+        Task<List<MinibarItem>> GetMinibarItems(string hotelCode, string brandCode, string groupCode, string familyId, String page, String apiVersion);
+
+        Task<RequestConfirmation> SetMinibarRequest(string hotelCode, string brandCode, string groupCode, String description, double price, int quantity, String pmsCode, String roomId, String surname, String comments, String currency, DateTime date, DateTime time);
+        Task<CalculatePoints> CalculatePoints(string groupCode, int points);
+        Task<PointsResponse> PurchasePoints(PointsRQ points, string groupCode);
+    }
+}

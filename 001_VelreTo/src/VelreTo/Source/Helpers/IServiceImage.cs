@@ -1,0 +1,7 @@
+namespace VelreTo.Helpers
+{
+    public interface IServiceImage
+    {
+        byte[] MergeImages(byte[] imageBack, byte[] imageIcon);
+    }
+}

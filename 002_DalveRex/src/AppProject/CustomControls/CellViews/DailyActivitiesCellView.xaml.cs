@@ -1,0 +1,26 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Xamarin.Forms.Maps;
+using VelreTo.Models;
+using FFImageLoading.Forms;
+using Syncfusion.XForms.Buttons;
+
+namespace DALVEREX.CustomControls
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class DailyActivitiesCellView : ContentView
+    {
+        #region INIT
+        public DailyActivitiesCellView()
+        {
+            InitializeComponent();
+        }
+        #endregion
+
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+
+        }
+    }
+}

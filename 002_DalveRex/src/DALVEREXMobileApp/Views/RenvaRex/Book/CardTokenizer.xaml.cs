@@ -1,0 +1,70 @@
+using VelreTo.I18n;
+using VelreTo.DALVEREXAppCore;
+using System;
+using System.Web;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DALVEREX.Views.RenvaRex.Book
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CardTokenizer : ContentPage
+    {
+        private string url = null;
+        public CardTokenizer()
+        {
+            InitializeComponent();
+            try
+            {
+                //Message to watch indicator loading
+                MessagingCenter.Subscribe<DALVEREXApp, bool>(Xamarin.Forms.Application.Current, "Loading", (sender, data) =>
+                {
+
+                });
+                //Message to pop page
+                MessagingCenter.Subscribe<DALVEREXApp, string>(Xamarin.Forms.Application.Current, "CardToken", async (sender, data) =>
+                {
+                    MessagingCenter.Send<DALVEREXApp, string>((DALVEREXApp)Xamarin.Forms.Application.Current, "CardTokenData", data);
+                    await Navigation.PopAsync();
+                });
+
+                var builder = new UriBuilder(DALVEREXService.AppConfig.TokenizerEndpoint);
+                var query = HttpUtility.ParseQueryString(builder.Query);
+                query["lang"] = L10n.GetLocale() == "en-US" ? "en" : "es";
+                builder.Query = query.ToString();
+                url = builder.ToString();
+            }
+            catch (Exception)
+            {
+            }
+        }
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                MessagingCenter.Send<DALVEREXApp, string>((DALVEREXApp)Xamarin.Forms.Application.Current, "PushedPage", "Tokenizador");
+                Tokenizer_Navigated(null, null);
+            }
+            catch (Exception)
+            {
+            }
+        }
+        private async void Tokenizer_Navigated(object sender, WebNavigatedEventArgs e)
+        {
+            try
+            {
+                //Wait to webview load
+                await Task.Delay(2300);
+                await tokenizer.EvaluateJavaScriptAsync($"LoadUrl('{url}');");
+                await Task.Delay(1400);
+                StackShadow.IsVisible = false;
+                Indicator.IsVisible = false;
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}
