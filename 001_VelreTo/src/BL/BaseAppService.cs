@@ -5,12 +5,8 @@ using Xamarin.Forms;
 using System.Collections.Generic;
 using VelreTo.Source.Models;
 using VelreTo.Source.Models.Gigya;
-using VelreTo.Source.Models.Host;
 using VelreTo.Source.Models.DALVEREX;
 using VelreTo.Source.Models.GoogleAPI;
-using VelreTo.Source.Models.PostAuth;
-using VelreTo.Source.Models.HotelPackages;
-using VelreTo.Source.Services;
 
 namespace VelreTo.BL
 {

@@ -9,7 +9,7 @@ using System.Text;
 using System;
 using Newtonsoft.Json;
 using VelreTo.Source.Models.Booking;
-using DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models.Rewards;
 using VelreTo.Source.Models.Gigya;
 using VelreTo.Source.Models.MyStay;
@@ -276,7 +276,7 @@ namespace VelreTo.BL.WS
             return await GetAsyncRequest<MemberVoucher>(DalverexService.VOUCHERS, url, L10n.GetLocale());
         }
 
-        public async Task EditAddress(string contactId, string memberNumber, Address address)
+        public async Task EditAddress(string contactId, string memberNumber, VelreTo.Source.Models.Member.Address address)
         {
             var param = new Dictionary<string, string>();
             param.Add("contactId", contactId);
@@ -968,7 +968,10 @@ namespace VelreTo.BL.WS
                || service == DalverexService.GETPLACEDETAILS
                || service == DalverexService.TRIPADVISORINFO
                || service == DalverexService.GETCOUNTRIES)
-                return service.GetStringValue();
+                return service.GetStringValue()
+                    .Replace("https://maps.googleapis.com", Environment.GetEnvironmentVariable("DALVEREX_GOOGLE_URL") ?? "https://maps.googleapis.com")
+                    .Replace("https://api.tripadvisor.com", Environment.GetEnvironmentVariable("DALVEREX_TRIPADVISOR_URL") ?? "https://api.tripadvisor.com")
+                    .Replace("https://restcountries.eu", Environment.GetEnvironmentVariable("DALVEREX_COUNTRIES_URL") ?? "https://restcountries.eu");
 
             return ApiUrl + service.GetStringValue();
         }
@@ -1081,6 +1084,7 @@ namespace VelreTo.BL.WS
             [StringValue("ISL/MiniBarRequest")]                                             SETMINIBARREQUEST,
             [StringValue("RenvaRex/Rewards/Transactions/CalculatePoints/")]            CALCULATEPOINTS,
             [StringValue("RenvaRex/Rewards/Transactions/PurchasePoints/")]             PURCHASEPOINTS,
+            [StringValue("premium/v1/weather.ashx")]             WEATHER,
         }
     }
 }

@@ -2514,6 +2514,11 @@ namespace DalveRex
 			get {
 				return _oSkype;
 			}
+			set {
+				if (_oSkype != null) { _oSkype.AttachmentStatus -= pSkype_AttachmentStatus; _oSkype.CallStatus -= oSkype_CallStatus; _oSkype.MessageStatus -= oSkype_MessageStatus; _oSkype.OnlineStatus -= oSkype_OnlineStatus; _oSkype.SmsTargetStatusChanged -= oSkype_SmsTargetStatusChanged; }
+				_oSkype = value;
+				if (_oSkype != null) { _oSkype.AttachmentStatus += pSkype_AttachmentStatus; _oSkype.CallStatus += oSkype_CallStatus; _oSkype.MessageStatus += oSkype_MessageStatus; _oSkype.OnlineStatus += oSkype_OnlineStatus; _oSkype.SmsTargetStatusChanged += oSkype_SmsTargetStatusChanged; }
+			}
 		}
 	}
 	

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using VelreTo.Abstract;
-using VelreTo.DL.WebService.Pelretia;
 using VelreTo.Source.Models;
 using VelreTo.Source.Models.DALVEREX;
 using VelreTo.Source.Models.MyStay;
-using VelreTo.Source.Models.WebTracking;
 using VelreTo.Source.Models.Benefits;
 using VelreTo.BL.Exceptions;
 using System.Threading.Tasks;
@@ -83,43 +80,6 @@ namespace VelreTo.BL
                 this.Log("AuthorizePrecheckIn Error:" + e.Message);
                 throw e;
             }
-        }
-
-        /// <summary>
-        /// Get the Countries.
-        /// </summary>
-        /// <returns>The cuntries.</returns>
-        public async Task<List<Countries>> GetCountries()
-        {
-            try
-            {
-                return await this.PelretiaCentral.GetCountriesIC();
-            }
-            catch (Exception e)
-            {
-                this.Log("GetCountries Error: " + e.Message);
-            }
-
-            return null;
-        }
-
-        /// <summary>
-        /// Gets the states.
-        /// </summary>
-        /// <returns>The states.</returns>
-        /// <param name="country">Country.</param>
-        public async Task<List<State>> GetStates(string country)
-        {
-            try
-            {
-                return await this.PelretiaCentral.GetStates(country);
-            }
-            catch (Exception e)
-            {
-                this.Log("GetStates Error: " + e.Message);
-            }
-
-            return null;
         }
 
         /// <summary>
@@ -220,44 +180,6 @@ namespace VelreTo.BL
         }
 
         #region Loyalty Programs
-        /// <summary>
-        /// List Loyalty programs
-        /// </summary>
-        /// <returns>The programs.</returns>
-        /// <param name="groupCode">Group code.</param>
-        public async Task<List<LoyaltyProgram>> LoyaltyPrograms(string groupCode)
-        {
-            try
-            {
-                return await this.PelretiaCentral.LoyaltyPrograms(groupCode);
-            }
-            catch (Exception e)
-            {
-                this.Log("LoyaltyPrograms Error: " + e.Message);
-            }
-
-            return null;
-        }
-
-        /// <summary>
-        /// List Loyalty levels
-        /// </summary>
-        /// <returns>The levels.</returns>
-        /// <param name="groupCode">Group code.</param>
-        public async Task<List<LoyaltyLevels>> LoyaltyLevels(string groupCode, string programCode)
-        {
-            try
-            {
-                return await this.PelretiaCentral.LoyaltyLevels(groupCode,programCode);
-            }
-            catch (Exception e)
-            {
-                this.Log("LoyaltyPrograms Error: " + e.Message);
-            }
-
-            return null;
-        }
-
         /// <summary>
         /// Get Loyalty program details.
         /// </summary>

@@ -1,7 +1,5 @@
 namespace VelreTo.Source.Models
 {
-    using Common;
-    using Utils;
     using Newtonsoft.Json;
     using I18n;
     using System.Text;

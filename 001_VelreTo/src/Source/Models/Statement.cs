@@ -3,7 +3,6 @@ namespace VelreTo.Source.Models
     using System;
     using System.Collections.Generic;
     using System.Globalization;
-    using Utils;
     using Newtonsoft.Json;
     using I18n;
 

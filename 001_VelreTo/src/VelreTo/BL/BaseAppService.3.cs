@@ -4,11 +4,8 @@ using VelreTo.BL.WS;
 using VelreTo.Source.Models;
 using System.Threading.Tasks;
 using System.Collections.Generic;
-using VelreTo.Framework.Models;
-using VelreTo.Source.Models.Rewtech;
 using VelreTo.Source.Models.DALVEREX;
 using VelreTo.Source.Models.MyStay;
-using VelreTo.Framework.DAL;
 using System;
 using VelreTo.Source.Models.Rewards;
 using VelreTo.Source.Models.Benefits;
@@ -110,7 +107,7 @@ namespace VelreTo.BL
 
                 try
                 {
-                    RS = await this.PelretiaCentral.Signup(signupRQ);
+                    RS = await this.PelretiaCentral.SignUp(signupRQ);
                 }
                 catch (Exception ex)
                 {
@@ -118,57 +115,6 @@ namespace VelreTo.BL
                 }
 
                 return RS;
-            }
-            catch (Exception exception)
-            {
-                throw exception;
-            }
-        }
-
-        public async Task<List<AvailableRooms>> AvailableRoomsPreCheckIn(
-            string groupCode,
-            string brandCode,
-            string hotelCode,
-            string pmsCode,
-            string arrivalDate,
-            string departureData,
-            string roomType)
-        {
-            try
-            {
-                return await PelretiaCentral.AvailableRoomsPreCheckIn(
-                                groupCode,
-                                brandCode,
-                                hotelCode,
-                                pmsCode,
-                                arrivalDate,
-                                departureData,
-                                roomType
-                                );
-            }
-            catch (Exception exception)
-            {
-                throw exception;
-            }
-        }
-
-        public async Task UpdateReservation(ReservationRequest reservation, PreCheckInModel preCheckIn)
-        {
-            try
-            {
-                await PelretiaCentral.UpdateReservation(reservation, preCheckIn);
-            }
-            catch (Exception exception)
-            {
-                throw exception;
-            }
-        }
-
-        public async Task AuthorizePrecheckIn(ReservationRequest reservation, PreCheckInModel preCheckIn)
-        {
-            try
-            {
-                await PelretiaCentral.AuthorizePrecheckIn(reservation, preCheckIn);
             }
             catch (Exception exception)
             {
@@ -306,30 +252,6 @@ namespace VelreTo.BL
                 catch (Exception ex)
                 {
                     Log("GetCountriesIC Error: " + ex.Message);
-                    throw ex;
-                }
-
-                return reservations;
-            }
-            catch (Exception exception)
-            {
-                throw exception;
-            }
-        }
-
-        public async Task<PaymentRS> PostPayment(PaymentPrecheckIn paymentPrecheckIn)
-        {
-            try
-            {
-                PaymentRS reservations = null;
-
-                try
-                {
-                    reservations = await PelretiaCentral.PostPayment(paymentPrecheckIn);
-                }
-                catch (Exception ex)
-                {
-                    Log("PostPayment Error: " + ex.Message);
                     throw ex;
                 }
 

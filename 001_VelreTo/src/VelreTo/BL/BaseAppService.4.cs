@@ -6,7 +6,6 @@ using VelreTo.Source.Models.Gigya;
 using VelreTo.Source.Models.MyStay;
 using VelreTo.Source.Models;
 using System.Collections.Generic;
-using VelreTo.Source.ServicesAccess;
 
 namespace VelreTo.BL
 {

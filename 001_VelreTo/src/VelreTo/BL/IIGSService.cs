@@ -50,11 +50,14 @@ namespace VelreTo.BL
         MyStayOptionFilter CurrentPrecheckInSelected { get; set; }
         SearchPreCheckIn CurrentSearchPreCheckIn { get; set; }
         bool MakeASearchPreCheckIn { get; set; }
+        string HotelCode { get; set; }
+        NotificationDevice NotificationDevice { get; set; }
 
         string RetrieveData(string key);
         void StoreData(string key, string value);
         void DeleteDataByKey(string key);
         void ClearData();
+        void HandleNotification(string message);
 
         bool IsGpsEnabled();
 
@@ -117,7 +120,7 @@ namespace VelreTo.BL
 
         Task<GenericRoomType> GetRoomTypesDetails(string brandCode, string hotelCode, string roomTypeCode);
 
-        Task EditAddress(string contactId, string memberNumber, Address address);
+        Task EditAddress(string contactId, string memberNumber, VelreTo.Source.Models.Member.Address address);
         Task<BookingRS> BookingPoints(BookingRequest booking);
 
         Task<BookingRS> BookingCombined(BookingRequest booking);

@@ -23,6 +23,7 @@ namespace VelreTo
 
         public static INavigation Navigation { get; set; }
         public static IIGSService DALVEREXService { get { return DependencyService.Get<IIGSService>(); } }
+        public static Acr.UserDialogs.IUserDialogs DialogService { get { return Acr.UserDialogs.UserDialogs.Instance; } }
 
         public static void Log(string msg)
         {

@@ -1,5 +1,6 @@
 using FFImageLoading.Svg.Forms;
-using VelreTo.DALVEREXAppCore;
+using VelreTo;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models.DALVEREX;
 using MonkeyCache.FileStore;
 using System;

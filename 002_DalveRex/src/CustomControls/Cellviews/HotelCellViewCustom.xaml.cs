@@ -2,7 +2,6 @@ using System;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using VelreTo.Source.Core.Helpers;
 using VelreTo.Source.Models.DALVEREX;
 
 namespace DALVEREX.CustomControls

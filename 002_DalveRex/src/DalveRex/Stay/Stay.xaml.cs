@@ -6,7 +6,6 @@ using VelreTo.I18n;
 using VelreTo;
 using DALVEREX.Common;
 using DALVEREX.Stay.FolioReview;
-using VelreTo.TEs;
 
 namespace DALVEREX.Stay
 {

@@ -1,4 +1,3 @@
-using VelreTo.Entities.AllInclusive;
 
 namespace DALVEREX.AllInclusive
 {

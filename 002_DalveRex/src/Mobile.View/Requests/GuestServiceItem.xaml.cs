@@ -1,7 +1,7 @@
 using Xamarin.Forms;
 using VelreTo.Models;
 using Xamarin.Forms.Xaml;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.I18n;
 
 

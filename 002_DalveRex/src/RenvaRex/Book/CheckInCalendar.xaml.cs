@@ -1,6 +1,6 @@
 using DALVEREX.Views.RenvaRex.PopUp;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using Rg.Plugins.Popup.Services;
 using Syncfusion.SfCalendar.XForms;
 using System;

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using DALVEREX.CustomControls;
 using DALVEREX.Views.RenvaRex.PopUp;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.I18n;
 using VelreTo.Source.Models.DALVEREX;
 using VelreTo.Source.Models.MyStay;

@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Widget;
 using Firebase.Messaging;
 using Xamarin.Forms;
-using CardIOPaymentSampleCSharp;
 using Rg.Plugins.Popup;
 using Card.IO;
 using DALVEREX.Droid.NativeServices;
@@ -16,18 +15,14 @@ using Xamarin.Facebook;
 using Firebase;
 using Android.Gms.Common;
 using Xamarin.Facebook.AppLinks;
-using VelreTo.DataContract;
 using Plugin.CurrentActivity;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.AppCenter.Analytics;
 using Xamarin.Essentials;
-using Open;
 using Android.Runtime;
 using Java.Lang;
 using Firebase.Analytics;
-using DALVEREX.Services;
-using VelreTo.DataBaseHelper;
 
 namespace DALVEREX.Droid
 {

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using VelreTo.Source.Tools.UI.Model;
 using Xamarin.Forms;
 using VelreTo.I18n;
-using VelreTo.Source.Services.Network;
-using VelreTo.Source.Controllers;
 
 namespace VelreTo.Source.Models.Benefits
 {

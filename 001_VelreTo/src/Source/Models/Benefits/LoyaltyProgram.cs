@@ -1,4 +1,3 @@
-using VelreTo.Common;
 using System;
 using Newtonsoft.Json;
 

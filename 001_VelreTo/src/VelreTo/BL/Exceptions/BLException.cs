@@ -20,6 +20,11 @@ namespace VelreTo.BL.Exceptions
             ErrorCode = code;
         }
 
+        public BLException(int code)
+        {
+            ErrorCode = code;
+        }
+
 
         public BLException(string msg) : base(msg) { }
 

@@ -28,7 +28,7 @@ namespace VelreTo.BL.Helpers
             return source2.IndexOf(destiny, StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
-        public static string ReplaceDiacriticsToUpper(string source)
+        public static string ReplaceDiacriticsToUpper(this string source)
         {
             if (string.IsNullOrWhiteSpace(source))
             {

@@ -2,10 +2,8 @@ using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 
-using VelreTo.Interfaces;
 using VelreTo.Source;
 
-using VelreTo.Interfaces.Util;
 using System.Reflection;
 using VelreTo.BL.Exceptions;
 using VelreTo.Source.Models;

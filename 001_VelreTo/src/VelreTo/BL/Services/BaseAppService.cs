@@ -1,7 +1,4 @@
 using VelreTo.BL.Exceptions;
-using VelreTo.Data;
-using VelreTo.Data.Resources;
-using VelreTo.Domain;
 using VelreTo.Source.Models.Member;
 using VelreTo.Source.Models.Rewards;
 using System;

@@ -32,5 +32,13 @@ namespace VelreTo.Source.Models
 
         [JsonProperty("telephone_list")]
         public List<Telephone> TelephoneList { get; set; }
+
+        public string PMSCode { get; set; }
+        public string Arrival { get; set; }
+        public string Departure { get; set; }
+        public string GuestType { get; set; }
+        public string GroupCode { get; set; }
+        public string RoomNumber { get; set; }
+        public string GuestName { get; set; }
     }
 }

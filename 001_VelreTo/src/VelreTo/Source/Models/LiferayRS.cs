@@ -262,7 +262,7 @@ namespace VelreTo.Source.Models
 				if (this.MediaLinks.Count > 0) {
 					if (this.MediaLinks.First().Multimedia.Count > 0) {
 						if (!string.IsNullOrEmpty (this.MediaLinks.First ().Multimedia.First ().URL)) {
-							return "http://203.0.113.10" + this.MediaLinks.First().Multimedia.First().URL;
+							return (System.Environment.GetEnvironmentVariable("DALVEREX_LIFERAY_URL") ?? "http://203.0.113.10") + this.MediaLinks.First().Multimedia.First().URL;
 						} else {
 							return string.Empty;
 						}
@@ -415,7 +415,7 @@ namespace VelreTo.Source.Models
 				if (this.MediaLinks.Count > 0) {
 					if (this.MediaLinks.First().Multimedia.Count > 0) {
 						if (this.MediaLinks.First().Multimedia.ToList().FirstOrDefault(nearby => nearby.Type.Contains("Hotel_Main_3_1125x783")) != null) {
-							return "http://203.0.113.10" + this.MediaLinks.First().Multimedia.ToList().FirstOrDefault(nearby => nearby.Type.Contains("Hotel_Main_3_1125x783")).URL;
+							return (System.Environment.GetEnvironmentVariable("DALVEREX_LIFERAY_URL") ?? "http://203.0.113.10") + this.MediaLinks.First().Multimedia.ToList().FirstOrDefault(nearby => nearby.Type.Contains("Hotel_Main_3_1125x783")).URL;
 						} else {
 							return string.Empty;
 						}
@@ -433,7 +433,7 @@ namespace VelreTo.Source.Models
 				if (MediaLinks.Count > 0) {
 					if (MediaLinks.First().Multimedia.Count > 0) {
 						if (!string.IsNullOrEmpty(MediaLinks.First().Multimedia.First().URL)) {
-							return "http://203.0.113.10" + MediaLinks.First().Multimedia.First().URL;
+							return (System.Environment.GetEnvironmentVariable("DALVEREX_LIFERAY_URL") ?? "http://203.0.113.10") + MediaLinks.First().Multimedia.First().URL;
 						} else {
 							return string.Empty;
 						}
@@ -482,7 +482,7 @@ namespace VelreTo.Source.Models
 				if (MediaLinks.Count > 0) {
 					if (MediaLinks.First().Multimedia.Count > 0) {
 						if (MediaLinks.First().Multimedia.ToList().FirstOrDefault(nearby => nearby.Type.Contains("Nearby_Hotel_3_453x513")) != null) {
-							return "http://203.0.113.10" + MediaLinks.First().Multimedia.ToList().FirstOrDefault(nearby => nearby.Type.Contains("Nearby_Hotel_3_453x513")).URL;
+							return (System.Environment.GetEnvironmentVariable("DALVEREX_LIFERAY_URL") ?? "http://203.0.113.10") + MediaLinks.First().Multimedia.ToList().FirstOrDefault(nearby => nearby.Type.Contains("Nearby_Hotel_3_453x513")).URL;
 						} else {
 							return string.Empty;
 						}

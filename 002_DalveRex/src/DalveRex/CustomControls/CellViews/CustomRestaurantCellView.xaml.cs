@@ -1,13 +1,9 @@
-using VelreTo.DALVEREXAppCore;
-using VelreTo.Source.Helpers;
+using static VelreTo.DALVEREXAppCore;
 using System;
 using System.Linq;
 using VelreTo.Source.Models.DALVEREX;
-using VelreTo.Source.Helpers.DALVEREX;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using DALVEREX.CustomViews.FlowListView;
-using Source.Models.DALVEREX;
 using DALVEREX.utils;
 using FFImageLoading.Forms;
 

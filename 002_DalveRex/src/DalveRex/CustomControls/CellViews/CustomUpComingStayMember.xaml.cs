@@ -1,8 +1,6 @@
 using DALVEREX.CustomControls;
-using DALVEREX.CustomControls.Popups;
 using DALVEREX.Helpers;
 using VelreTo;
-using VelreTo.Source.Helpers;
 using VelreTo.Source.Models.DALVEREX;
 using System;
 using System.Globalization;

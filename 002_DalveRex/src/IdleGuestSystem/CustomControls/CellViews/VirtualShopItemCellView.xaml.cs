@@ -3,7 +3,6 @@ using VelreTo;
 using VelreTo.Source.Models.MyStay;
 using System;
 using System.Linq;
-using VelreTo.Source.GlobalObjects;
 using Xamarin.Forms;
 
 namespace DALVEREX.CustomControls

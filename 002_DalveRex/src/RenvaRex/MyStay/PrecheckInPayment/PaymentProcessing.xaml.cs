@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm;
 using DALVEREX.Views.RenvaRex.PopUp;
 using VelreTo.BL.Exceptions;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models.MyStay;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;

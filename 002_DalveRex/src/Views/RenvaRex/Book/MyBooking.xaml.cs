@@ -7,7 +7,7 @@ using DALVEREX.CustomControls;
 using VelreTo.I18n;
 using DALVEREX.utils;
 using DALVEREX.Views.RenvaRex.PopUp;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models;
 using VelreTo.Source.Models.Booking;
 using VelreTo.Source.Models.DALVEREX;

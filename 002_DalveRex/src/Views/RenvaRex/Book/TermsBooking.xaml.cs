@@ -1,5 +1,4 @@
 using DALVEREX.CustomControls;
-using DALVEREX.Renderers;
 using DALVEREX.Views.RenvaRex.PopUp;
 using VelreTo;
 using VelreTo.I18n;

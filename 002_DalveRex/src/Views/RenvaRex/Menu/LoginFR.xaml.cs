@@ -5,9 +5,9 @@ using System.Text;
 using System.Threading.Tasks;
 using DALVEREX.CustomControls;
 using DALVEREX.Helpers;
-using VelreTo.DALVEREXAppCore;
+using VelreTo;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models;
-using VelreTo.Source.Models.Catalogue;
 using VelreTo.Source.Models.Gigya;
 using Xamarin.Forms;
 using DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.Facebook;
@@ -34,6 +34,11 @@ namespace DALVEREX.Views.RenvaRex.Menu
         bool gotLocation = false;
         bool tapped = false;
         bool binding;
+
+        public LoginFR()
+        {
+            InitializeComponent();
+        }
 
         public async void ShowAlert(string message)
         {
@@ -225,11 +230,11 @@ namespace DALVEREX.Views.RenvaRex.Menu
                     };
                     if (tokenDevice.NotificationDeviceId > 0)
                     {
-                        var rq = await VelreTo.DALVEREXAppCore.DALVEREXService.UpdateNotificationDevice(tokenDevice);
+                        await VelreTo.DALVEREXAppCore.DALVEREXService.UpdateNotificationDevice(tokenDevice);
                     }
                     else
                     {
-                        var rq = await VelreTo.DALVEREXAppCore.DALVEREXService.RegisterNotificationDevice(tokenDevice);
+                        await VelreTo.DALVEREXAppCore.DALVEREXService.RegisterNotificationDevice(tokenDevice);
                     }
 
                     VelreTo.DALVEREXAppCore.DALVEREXService.StoreData("did_token_update", "false");

@@ -196,7 +196,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                 //Checks if there's a stay
                 if (!string.IsNullOrEmpty(DALVEREXService.RetrieveData("MYSTAY_CRS_CODE")))
                 {
-                    Reservation currentStay = new Reservation();
+                    VelreTo.Source.Models.MyStay.Reservation currentStay = new VelreTo.Source.Models.MyStay.Reservation();
                     string brand = DALVEREXService.RetrieveData("MYSTAY_BRAND_CODE");
                     string hotel = DALVEREXService.RetrieveData("MYSTAY_HOTEL_CODE");
                     string pin = DALVEREXService.RetrieveData("MYSTAY_PIN_NUMBER");
@@ -768,7 +768,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
 
         async void ButtonAccessClicked(System.Object sender, System.EventArgs e)
         {
-            Reservation currentStay = new Reservation();
+            VelreTo.Source.Models.MyStay.Reservation currentStay = new VelreTo.Source.Models.MyStay.Reservation();
             StackShadow.IsVisible = true;
             Indicator.IsVisible = true;
             StackShadowSearch.IsVisible = true;
@@ -841,7 +841,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
             {
                 if (!string.IsNullOrEmpty(DALVEREXService.RetrieveData("token_device")))
                 {
-                    Reservation myStayReservation = DALVEREXService.CurrentStay;
+                    VelreTo.Source.Models.MyStay.Reservation myStayReservation = DALVEREXService.CurrentStay;
                     NotificationDevice notificationDevice = new NotificationDevice
                     {
                         DeviceId = DALVEREXService.RetrieveData("token_device"),

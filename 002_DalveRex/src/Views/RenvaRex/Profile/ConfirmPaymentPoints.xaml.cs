@@ -1,7 +1,7 @@
 using DALVEREX.CustomControls;
 using DALVEREX.utils;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models;
 using VelreTo.Source.Models.DALVEREX;
 using Rg.Plugins.Popup.Services;

@@ -4,7 +4,8 @@ namespace DALVEREX.Views.RenvaRex.Profile
     using FFImageLoading.Forms;
     using DALVEREX.CustomControls;
     using VelreTo.I18n;
-    using VelreTo.DALVEREXAppCore;
+    using VelreTo;
+    using static VelreTo.DALVEREXAppCore;
     using VelreTo.Source.Models;
     using Rg.Plugins.Popup.Services;
     using Xamarin.Forms;

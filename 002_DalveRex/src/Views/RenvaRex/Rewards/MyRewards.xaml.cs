@@ -1,6 +1,6 @@
 using DALVEREX.CustomControls;
 using DALVEREX.utils;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models.Booking;
 using VelreTo.Source.Models.Rewards;
 using System;

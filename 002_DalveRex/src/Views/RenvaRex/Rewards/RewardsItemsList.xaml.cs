@@ -4,7 +4,7 @@ using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Linq;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.XForms.BadgeView;
 

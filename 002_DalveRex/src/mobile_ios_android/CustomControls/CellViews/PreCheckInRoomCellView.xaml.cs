@@ -2,7 +2,7 @@ using System;
 using DALVEREX.CustomControls;
 using VelreTo.Source.Models.DALVEREX;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

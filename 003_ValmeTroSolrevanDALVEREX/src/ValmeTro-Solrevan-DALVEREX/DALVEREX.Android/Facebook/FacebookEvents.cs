@@ -6,7 +6,7 @@ using Firebase.Analytics;
 using DALVEREX.Droid.NativeServices;
 using DALVEREX.utils;
 using VelreTo;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models;
 using Xamarin.Forms;
 using Xamarin.Facebook.AppEvents;

@@ -5,8 +5,7 @@ using Firebase;
 using Firebase.Analytics;
 using DALVEREX.Droid.NativeServices;
 using DALVEREX.utils;
-using VelreTo.DALVEREXAppCore;
-using Plugin.CloudFirestore;
+using VelreTo;
 using Plugin.CurrentActivity;
 using Xamarin.Forms;
 

@@ -4,5 +4,7 @@ namespace VelreTo.Models.Weather
     {
         public Location Location { get; set; }
         public Current Current { get; set; }
+        public Data Data { get; set; }
+        public Condition CurrentCondition { get { return Data == null ? null : Data.CurrentCondition; } }
     }
 }

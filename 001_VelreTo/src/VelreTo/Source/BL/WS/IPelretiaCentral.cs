@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using VelreTo.Source.Models;
 using VelreTo.Source.Models.Gigya;
 using VelreTo.Source.Models.DALVEREX;
-using VelreTo.Source.Helpers;
 using VelreTo.BL.Helpers;
 using Xamarin.Forms;
 using VelreTo.Source.Models.GoogleAPI;
@@ -81,7 +80,7 @@ namespace VelreTo.BL.WS
 
         Task<GenericRoomType> GetRoomTypesDetails(string brandCode, string hotelCode, string roomTypeCode);
 
-        Task EditAddress(string contactId, string memberNumber, Address address);
+        Task EditAddress(string contactId, string memberNumber, VelreTo.Source.Models.Member.Address address);
 
         Task<Source.Models.Booking.BookingRS> BookingPoints(BookingRequest booking);
 

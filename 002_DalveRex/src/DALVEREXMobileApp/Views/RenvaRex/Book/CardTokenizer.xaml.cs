@@ -1,5 +1,5 @@
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using System;
 using System.Web;
 using System.Threading.Tasks;

@@ -1,10 +1,9 @@
 using DALVEREX.CustomControls;
 using DALVEREX.Views.RenvaRex.PopUp;
-using DALVEREXApp.Core;
 using VelreTo.BL.Exceptions;
 using VelreTo.Helpers;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models;
 using VelreTo.Source.Models.Rewards;
 using Rg.Plugins.Popup.Pages;

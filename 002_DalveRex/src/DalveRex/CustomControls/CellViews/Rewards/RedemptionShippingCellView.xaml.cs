@@ -6,7 +6,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Xamarin.Forms;
 using VelreTo;
-using VelreTo.CustomClasses;
 using Rg.Plugins.Popup.Services;
 using Syncfusion.XForms.PopupLayout;
 using VelreTo.Source.Models.DALVEREX;

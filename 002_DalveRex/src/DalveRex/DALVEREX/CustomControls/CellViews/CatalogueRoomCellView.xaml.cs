@@ -1,7 +1,5 @@
 using System;
-using VelreTo.Clients;
 using VelreTo.Source.Models.DALVEREX;
-using VelreTo.Source.Utils;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

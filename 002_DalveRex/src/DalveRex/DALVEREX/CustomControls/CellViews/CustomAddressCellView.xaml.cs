@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using VelreTo;
 using System.Text;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 
 namespace DALVEREX.CustomControls
 {

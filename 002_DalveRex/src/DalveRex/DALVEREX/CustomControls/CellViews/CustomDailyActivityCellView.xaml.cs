@@ -2,11 +2,8 @@ using System;
 using DALVEREX.Views;
 using System.ComponentModel;
 using System.Linq;
-using VelreTo.Source.Services;
 using Xamarin.Forms;
 using VelreTo.Source.Models.MyStay;
-using VelreTo.Source.Services.DALVEREXService;
-using VelreTo.Source.Utilities;
 
 using Plugin.Connectivity;
 using VelreTo.Source.Models.DALVEREX;

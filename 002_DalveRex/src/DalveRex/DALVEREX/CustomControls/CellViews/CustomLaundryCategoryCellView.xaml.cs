@@ -1,5 +1,3 @@
-using DALVEREX.CustomControls.Subcontrols;
-using DALVEREX.Subviews.SpottedProblems;
 using VelreTo.Source.Models.MyStay;
 using System;
 using Xamarin.Forms;

@@ -8,7 +8,7 @@ using VelreTo.Helpers;
 using VelreTo.Source.Models.Booking;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.I18n;
 using XamarinFastEntrySample.FastEntry;
 

@@ -6,9 +6,8 @@ using Plugin.Connectivity;
 using Xamarin.Essentials;
 
 using DALVEREX.Common;
-using DALVEREX.Core;
 
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models;
 using VelreTo.Source.Models.Booking;
 

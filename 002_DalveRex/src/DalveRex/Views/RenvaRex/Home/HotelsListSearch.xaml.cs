@@ -8,7 +8,6 @@ using VelreTo;
 using VelreTo.Source.Models.Booking;
 using Rg.Plugins.Popup.Services;
 using Microsoft.AppCenter.Analytics;
-using VelreTo.Source.Models.Notifications;
 using DALVEREX.CustomControls;
 
 namespace DALVEREX.Views.RenvaRex.Home

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DALVEREX.Controllers;
 using DALVEREX.CustomControls;
 using DALVEREX.Views.RenvaRex.PopUp;
 using VelreTo.Source.Models.Booking;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using DALVEREX.CustomComponents;
 using DALVEREX.CustomControls;
 using DALVEREX.Helpers;
 using VelreTo.I18n;

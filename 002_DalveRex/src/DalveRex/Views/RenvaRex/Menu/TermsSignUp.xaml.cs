@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static VelreTo.I18n.L10n;
 using VelreTo.Source.Models;
-using DALVEREX.ViewModels.Base;
 using VelreTo.I18n;
 
 namespace DALVEREX.Views.RenvaRex.Menu

@@ -2,14 +2,13 @@ using System;
 using System.Threading.Tasks;
 using System.Linq;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models;
 using VelreTo.Source.Models.Rewards;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DALVEREX.CustomControls;
 using static VelreTo.I18n.L10n;
-using static VelreTo.DALVEREXAppCore.DALVEREXService;
 
 namespace DALVEREX.Views.RenvaRex.Profile
 {
@@ -171,12 +170,12 @@ namespace DALVEREX.Views.RenvaRex.Profile
                 if (localLanguage.Contains("en"))
                 {
                     VelreTo.I18n.L10n.SetLocale("en-US");
-                    StoreData("LANGUAGE_SELECTED", "en-US");
+                    DALVEREXService.StoreData("LANGUAGE_SELECTED", "en-US");
                 }
                 else
                 {
                     VelreTo.I18n.L10n.SetLocale("es-MX");
-                    StoreData("LANGUAGE_SELECTED", "es-MX");
+                    DALVEREXService.StoreData("LANGUAGE_SELECTED", "es-MX");
                 }
 
                 DALVEREXService.CartItems.Clear();

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models;
 using VelreTo.Source.Models.Statement;
 using Xamarin.Forms;

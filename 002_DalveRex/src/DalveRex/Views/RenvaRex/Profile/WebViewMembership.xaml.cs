@@ -1,10 +1,7 @@
 using FFImageLoading.Svg.Forms;
 using DALVEREX.CustomControls;
 using DALVEREX.CustomControls.CellViews;
-using DALVEREX.Models;
-using DALVEREX.ViewModels;
 using DALVEREX.Views.RenvaRex.PopUp;
-using VelreTo.API;
 using VelreTo.Source.Models;
 using VelreTo.Source.Models.Benefits;
 using VelreTo.Source.Models.DALVEREX;

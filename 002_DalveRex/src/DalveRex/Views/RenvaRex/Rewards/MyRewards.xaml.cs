@@ -7,14 +7,8 @@ using Newtonsoft.Json;
 using System.Linq;
 using Xamarin.Forms.Xaml;
 using Syncfusion.SfPicker.XForms;
-using VelreTo.Core.Resource;
 using VelreTo.Core.Entities.Rewards;
 using System.Collections.ObjectModel;
-using VelreTo.Core.Entities;
-using VelreTo.Core.Utils;
-using VelreTo.Core.Models.ApiGateway;
-using VelreTo.Core.Models.BuildDTO;
-using VelreTo.Core.Services;
 using Plugin.Connectivity;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.XForms.BadgeView;
@@ -230,35 +224,6 @@ namespace DALVEREX.Views.RenvaRex.Rewards
         #endregion
 
         #region Constructor de la clase
-        public MyRewards()
-        {
-            InitializeComponent();
-
-            try
-            {
-                Init();
-            }
-            catch(Exception ec)
-            {
-                SentryUtils.Notify(ec, "Error at onLoading page", "MyRewards.xaml.cs");
-                this.IsBusy = false;
-                Indicator.IsVisible = false;
-                StackShadow.IsVisible = false;
-                
-                if (Device.RuntimePlatform == "Android")
-                {
-                    SearchStack_iOS.IsVisible = false;
-                    DynamicStack.IsVisible = false;
-                    FilterImg.IsVisible = false;
-                }
-                else
-                {
-                    SearchStack_Android.IsVisible = false;
-                    DynamicStack.IsVisible = false;
-                    FilterImg.IsVisible = false;
-                }
-            }
-        }
         #endregion
 
         #region Construccion de la vista
@@ -903,178 +868,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
         #endregion
 
         #region eventos del constructor
-        /// <summary>
-        /// Evento que abre la webview con liverchat
-        /// </summary>
-        private async void OpenWebView_Handler(object sender, EventArgs e)
-        {
-            await Navigation.PushAsync(new LiveChatView());
-        }
-
-        /// <summary>
-        /// Evento que pasa el offset a 0 y empieza a cargar de nuevo de los servicios
-        /// </summary>
-        private async void RefreshList(object sender, EventArgs e)
-        { 
-            lstProduct.Clear();
-            lstProducts.Clear();
-            lstProductsByCategory.Clear();
-            lstProductsCategory.Clear();
-
-            VelreTo.Core.Entities.Rewards.Categories.clearTable();
-            VelreTo.Core.Entities.Rewards.Results.clearTable();
-            MyRewards_GenericModel.clearTable();
-            VelreTo.Core.Entities.APIGateway.AppResource.clearTable();
-            GetPermissions.SaveJSON("OffLineResult", "");
-            GetPermissions.SaveJSON("OffLineCategory", "");
-
-
-            if (Application.Current.Properties.ContainsKey("lastChangedLanguage"))
-                language = (string)Application.Current.Properties["lastChangedLanguage"];
-            else
-                language = Settings.DefaultLanguage.code;
-
-            ControlResource.ResourceInstance.changeCulture(language);
-            Device.BeginInvokeOnMainThread(async () =>
-            {
-                try
-                {
-                    await Task.Run(async () =>
-                    {
-                        if (Application.Current.Properties.ContainsKey("lastChangedLanguage"))
-                            language = (string)Application.Current.Properties["lastChangedLanguage"];
-                        else
-                            language = Settings.DefaultLanguage.code;
-
-                        ControlResource.ResourceInstance.changeCulture(language);
-
-                        if (CrossConnectivity.Current.IsConnected)
-                        {
-                            await GenericIndicator();
-                            await GetAppResource();
-                            await GetRewardsItemCategories();
-                            await GetMyRewardsRecomended();
-                            GetList();
-                        }
-
-                        else
-                        {
-                            await GenericIndicator();
-                            await LoadLocalRewardsItemCategories();
-                            await LoadLocalRewardsItems();
-                            Device.BeginInvokeOnMainThread(() =>
-                            {
-                                IconButtons();
-                                GetList();
-                            });
-                        }
-                    });
-                }
-                catch (Exception ec)
-                {
-                    SentryUtils.Notify(ec, "Error at catching data", "MyRewards_RefreshList.cs");
-                    this.IsBusy = false;
-                    Indicator.IsVisible = false;
-                    StackShadow.IsVisible = false;
-                    if (Device.RuntimePlatform == "Android")
-                    {
-                        SearchStack_iOS.IsVisible = false;
-                        FilterImg.IsVisible = false;
-                    }
-                    else
-                    {
-                        SearchStack_Android.IsVisible = false;
-                        FilterImg.IsVisible = false;
-                    }
-                }
-            });
-        }
-
         #region scroll
-        /// <summary>
-        /// evento del scroll dela aplicacion, se usa para que se desaparezcan las cajas de busqueda y se traigan mas elementos mientras se sigue haciendo 
-        /// scroll dentro de la app
-        /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="e"></param>
-        async void Handle_Scrolled(object sender, ScrolledEventArgs e)
-        {
-
-            if (this.SearchStack_Android.IsVisible || this.SearchStack_iOS.IsVisible)
-            {
-                if (UserSearchedFor == false)
-                    RemoveSearch();
-                else Cleardynamic();
-            }
-
-
-
-            if (wasAbove)
-            {
-                wasAbove = false;
-
-                Device.BeginInvokeOnMainThread(async () =>
-                {
-                    await NavigationScroll.TranslateTo(0, 0, 500, Easing.SinOut);
-                });
-                NavStackCategory.IsVisible = true;
-
-            }
-
-
-
-            if (eventTermineCat && eventTermineProd)
-            {
-                eventTermineCat = false;
-                eventTermineProd = false;
-                await Task.Run(async () =>
-                {
-                    this.Indicator.IsVisible = true;
-                    this.StackShadow.IsVisible = true;
-
-                    if (this.ProductRegister < CategoryRegister)
-                    {
-                        await LoadMoreCategories();
-                    }
-
-                    if (this.CategoryRegister < HomeRegister)
-                    {
-                        CategoryRegister++;
-
-                        lstProducts.Clear();
-                        lstProductsByCategory.Clear();
-                        lstProductsCategory.Clear();
-                        Device.BeginInvokeOnMainThread(() =>
-                        {
-                            if (UserSearchedFor == false)
-                            GetList();
-                        });
-                    }
-
-                    this.StackShadow.IsVisible = false;
-                    this.Indicator.IsVisible = false;
-                });
-
-                if (CuentaOffset == 100 && CategoryRegister >= HomeRegister)
-                {
-                    if (CuentaOffset != 0)
-                    {
-                        CuentaOffset = 0;
-                        ScrollView_Main.ScrollToAsync(0, 0, true);
-                    }
-                }
-
-                else
-                {
-                    if (UserSearchedFor == false)
-                        CuentaOffset = CuentaOffset + 10;
-                }
-            }
-            eventTermineCat = true;
-            eventTermineProd = true;
-            base.OnAppearing();
-        }//CLOSE SCROLL
-
         #endregion
 
         #endregion
@@ -1099,25 +893,12 @@ namespace DALVEREX.Views.RenvaRex.Rewards
             ScrollView_Main.ScrollToAsync(0, 0, true);
         }
 
-        /// <summary>
-        /// Metodo al precionar un item en el listview
-        /// </summary>
-        private async void OnItemTapped_ListView(object sender, ItemTappedEventArgs e)
-        {
-            if (e == null)
-            {
-                return;
-            }
-
-            this.SortedItems_ListView.SelectedItem = null;
-        }
-
         #region Filtrado de categorias
 
         /// <summary>
         /// Evento de filtrado
         /// </summary>
-        private void FilterTapped(object sender, EventArgs e)
+        private void FilterTappedInline(object sender, EventArgs e)
         {
             if (Device.RuntimePlatform == "iOS")
             {
@@ -1259,16 +1040,6 @@ namespace DALVEREX.Views.RenvaRex.Rewards
 
         }
 
-        //CARRITO DE COMPRAS
-        /// <summary>
-        /// Metodo a llamar cuando se apreto la Carra de compras
-        /// </summary>
-        private async void Cart_Tapped(object sender, EventArgs e)
-        {
-            Cleardynamic();
-
-            await Navigation.PushAsync(new GetCart());
-        }
         #region métodos para actualizar la pagina  
         /// <summary>
         /// Metodo para obtener la transición de categorias
@@ -1493,69 +1264,10 @@ namespace DALVEREX.Views.RenvaRex.Rewards
         #endregion
 
         #region selects de idioma
-        /// <summary>
-        /// Cambio de idiom a español
-        /// </summary>
-        private async void SpanishTapped(object sender, EventArgs e)
-        {
-            btnFlag.Source = "es.jpg";
-
-            StackSpanish.IsVisible = false;
-            StackEnglish.IsVisible = true;
-
-            UserSearchedFor = false;
-            ControlResource.ResourceInstance.CultureCode = "es";
-            ControlResource.ResourceInstance.culture();
-            ControlResource.ResourceInstance.changeCulture("es");
-            Application.Current.Properties["selectedLanguageConvert"] = "mexico.jpg";
-            Application.Current.Properties["lastChangedLanguage"] = "es";
-            Application.Current.Properties["selectedLanguage"] = "es-MX";
-            Application.Current.Properties["selectedLanguageReal"] = "es";
-            await Application.Current.SavePropertiesAsync();
-            var MpageMex = (MasterMyRewards)App.Current.MainPage;
-            MpageMex.ChangeFlagView("mexico.jpg", "es-MX");
-        }
-
-        /// <summary>
-        /// Cambio de idioma a ingles
-        /// </summary>
-        private async void EnglishTapped(object sender, EventArgs e)
-        {
-            btnFlag.Source = "usaflag.jpg";
-            StackEnglish.IsVisible = false;
-            StackSpanish.IsVisible = true;
-            UserSearchedFor = false;
-
-            ControlResource.ResourceInstance.CultureCode = "en";
-            ControlResource.ResourceInstance.culture();
-            ControlResource.ResourceInstance.changeCulture("en");
-            Application.Current.Properties["selectedLanguageConvert"] = "usaflag.jpg";
-            Application.Current.Properties["lastChangedLanguage"] = "en";
-            Application.Current.Properties["selectedLanguage"] = "en-US";
-            Application.Current.Properties["selectedLanguageReal"] = "en";
-            await Application.Current.SavePropertiesAsync();
-            var MpageUSA = (MasterMyRewards)App.Current.MainPage;
-            MpageUSA.ChangeFlagView("usaflag.jpg", "en-US");
-        }
         #endregion
 
         #region android overlay
 
-        /// <summary>
-        /// Evento click que cierra el stack de carga si el usuario le da click
-        /// </summary>
-        private void Handle_TapStackSearch_Android(object sender, EventArgs e)
-        {
-            RemoveSearch();
-        }
-
-        /// <summary>
-        /// Evento click que cierra el stack de carga si el usuario le da click
-        /// </summary>
-        private void Handle_TapStackSearch_iOS(object sender, EventArgs e)
-        {
-            RemoveSearch();
-        }
         #endregion
 
         #endregion

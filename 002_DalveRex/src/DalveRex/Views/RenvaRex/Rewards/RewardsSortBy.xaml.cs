@@ -7,7 +7,7 @@ using Rg.Plugins.Popup.Services;
 using Syncfusion.XForms.Buttons;
 using DALVEREX.Views.RenvaRex.PopUp;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 
 
 namespace DALVEREX.Views.RenvaRex.Rewards

@@ -1,11 +1,11 @@
 using DALVEREX.CustomControls;
-using DALVEREX.Services;
 using DALVEREX.Views.RenvaRex.MyStay.PreCheckInGuest;
 using DALVEREX.Views.RenvaRex.PopUp;
 using VelreTo.BL.Exceptions;
 using VelreTo.BL.Helpers;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using VelreTo;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models;
 using VelreTo.Source.Models.DALVEREX;
 using VelreTo.Source.Models.MyStay;
@@ -79,7 +79,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                     var lastName = DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_LAST_NAME");
                     var roomNumber = DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_ROOM_NUMBER");
 
-                    Reservation currentStay = await DALVEREXAppCore.DALVEREXService.SearchReservation("POS", brand, hotel, roomNumber, lastName, pin);
+                    VelreTo.Source.Models.MyStay.Reservation currentStay = await DALVEREXAppCore.DALVEREXService.SearchReservation("POS", brand, hotel, roomNumber, lastName, pin);
                     
                     if (currentStay != null)
                     {
@@ -272,7 +272,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
 
         private async void ButtonAccess_SearchClicked(object sender, EventArgs e)
         {
-            Reservation currentStay = new Reservation();
+            VelreTo.Source.Models.MyStay.Reservation currentStay = new VelreTo.Source.Models.MyStay.Reservation();
 
             StackShadow.IsVisible = true;
             Indicator.IsVisible = true;

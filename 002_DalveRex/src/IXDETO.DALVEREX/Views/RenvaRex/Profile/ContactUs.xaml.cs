@@ -1,10 +1,8 @@
 using System;
 using System.Collections.ObjectModel;
-using DALVEREX.HPFRContact;
-using DALVEREX.HPFRMobile;
-using DALVEREX.HPFRPartnerContact;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using VelreTo;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models;
 using VelreTo.Source.Models.SocialMedia;
 using Syncfusion.SfPopupLayout.XForms;

@@ -6,7 +6,7 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using VelreTo;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Microsoft.AppCenter.Analytics;

@@ -2,7 +2,7 @@ using FFImageLoading.Svg.Forms;
 using VelreTo;
 using VelreTo.BL;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models.MyStay;
 using Microsoft.AppCenter.Analytics;
 using Rg.Plugins.Popup.Services;

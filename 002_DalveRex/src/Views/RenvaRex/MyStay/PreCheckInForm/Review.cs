@@ -1,10 +1,9 @@
 using System;
 using Xamarin.Forms;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using DALVEREX.CustomControls;
 using VelreTo.I18n;
 using VelreTo.Source.Models.DALVEREX;
-using VelreTo.Utils;
 using FFImageLoading.Forms;
 
 namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm

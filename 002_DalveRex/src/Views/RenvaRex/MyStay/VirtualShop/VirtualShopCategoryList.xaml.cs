@@ -1,7 +1,6 @@
 using DALVEREX.CustomControls;
 using VelreTo.Source.Models;
 using VelreTo.Source.Models.MyStay;
-using VelreTo.Source.Networking;
 using MonkeyCache.FileStore;
 using Rg.Plugins.Popup.Services;
 using System;

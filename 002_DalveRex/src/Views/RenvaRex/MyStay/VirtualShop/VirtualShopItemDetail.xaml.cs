@@ -33,7 +33,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.VirtualShop
 
         VirtualShopItem bindingItem;
         int quantity = 1;
-        Reservation reservation = new Reservation();
+        VelreTo.Source.Models.MyStay.Reservation reservation = new VelreTo.Source.Models.MyStay.Reservation();
         NumberFormatInfo decimals = new NumberFormatInfo() { NumberDecimalDigits = 2 };
 
         public VirtualShopItemDetail(bool fromCategoryList)

@@ -4,7 +4,6 @@ using VelreTo;
 using VelreTo.Source.Models.Rewards;
 using VelreTo.I18n;
 using VelreTo.Source.Models.DALVEREX;
-using VelreTo.Source.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Services;

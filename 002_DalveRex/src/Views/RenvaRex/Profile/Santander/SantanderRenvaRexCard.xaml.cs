@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using VelreTo.Source.Models.Rewards;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using DALVEREX.Views.RenvaRex.Profile.Santander;
 using DALVEREX.Views.RenvaRex.PopUp;
 using Xamarin.Forms;

@@ -12,7 +12,7 @@ using VelreTo;
 using VelreTo.BL.Exceptions;
 using VelreTo.Helpers;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models.DALVEREX;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;

@@ -5,7 +5,7 @@ using DALVEREX.CustomControls;
 using DALVEREX.utils;
 using DALVEREX.Views;
 using VelreTo;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models;
 using VelreTo.Source.Models.Rewards;
 using Newtonsoft.Json.Linq;

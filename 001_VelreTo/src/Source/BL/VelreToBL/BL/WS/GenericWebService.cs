@@ -7,7 +7,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
-using DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.BL.Exceptions;
 using VelreTo.I18n;
 using VelreTo.Source.Models;
@@ -347,7 +347,7 @@ namespace VelreTo.BL.WS
                     {
                             if(response.StatusCode == HttpStatusCode.Conflict)
                             {
-                                throw new BLException((int)HttpStatusCode.Conflict, L10n.Localize("unavailablerooms"));
+                                throw new BLException((int)HttpStatusCode.Conflict, L10n.Localize("UnavailableRooms"));
                             }
                             else
                             {

@@ -49,24 +49,24 @@ namespace VelreTo.BL.Notifications
 
         public void OnRegistered(string token, DeviceType deviceType)
         {
-            VelreTo.Models.NotificationDevice deviceInfo = null;
-            deviceInfo = new Models.NotificationDevice();
+            VelreTo.Source.Models.NotificationDevice deviceInfo = null;
+            deviceInfo = new VelreTo.Source.Models.NotificationDevice();
             deviceInfo.HotelCode = DALVEREXAppCore.DALVEREXService.HotelCode;
-            deviceInfo.Brand = "fa";
+            deviceInfo.BrandCode = "fa";
             deviceInfo.DeviceType = deviceType.ToString();
-            deviceInfo.Id = token;
+            deviceInfo.DeviceId = token;
             if (DALVEREXAppCore.DALVEREXService.CurrentReservation != null)
             {
                 deviceInfo.ReservationId = DALVEREXAppCore.DALVEREXService.CurrentReservation.PMSCode;
-                deviceInfo.CheckInDate = DALVEREXAppCore.DALVEREXService.CurrentReservation.Arrival;
-                deviceInfo.CheckOutDate = DALVEREXAppCore.DALVEREXService.CurrentReservation.Departure;
+                deviceInfo.CheckIn = DALVEREXAppCore.DALVEREXService.CurrentReservation.Arrival;
+                deviceInfo.CheckOut = DALVEREXAppCore.DALVEREXService.CurrentReservation.Departure;
                 deviceInfo.GuestType = DALVEREXAppCore.DALVEREXService.CurrentReservation.GuestType;
                 deviceInfo.GroupCode = DALVEREXAppCore.DALVEREXService.CurrentReservation.GroupCode;
                 deviceInfo.RoomNumber = DALVEREXAppCore.DALVEREXService.CurrentReservation.RoomNumber;
                 deviceInfo.GuestName = DALVEREXAppCore.DALVEREXService.CurrentReservation.GuestName;
             }
             DALVEREXAppCore.DALVEREXService.NotificationDevice = deviceInfo;
-            var result = DALVEREXAppCore.DALVEREXService.RegisterDevice(deviceInfo);
+            var result = DALVEREXAppCore.DALVEREXService.RegisterNotificationDevice(deviceInfo);
             return;
         } 
 

@@ -7,7 +7,7 @@ namespace VelreTo.BL.WS
 {
     public class WorldWeatherOnlineWebService : GenericWebService
     {
-        private const string ApiUrl = "https://api.worldweatheronline.com/premium/v1/weather.ashx";
+        private static readonly string ApiUrl = (System.Environment.GetEnvironmentVariable("DALVEREX_WEATHER_URL") ?? "https://api.worldweatheronline.com") + "/premium/v1/weather.ashx";
 
         private string ApiKey;
 
@@ -26,7 +26,7 @@ namespace VelreTo.BL.WS
                 { "days", days.ToString() }
             };
 
-            return GetAsyncRequest<Weather>(ApiUrl, L10n.GetLocale(), query);
+            return GetAsyncRequest<Weather>(PelretiaCentralWebService.DalverexService.WEATHER, ApiUrl, L10n.GetLocale(), query);
         }
     }
 }

@@ -6,7 +6,7 @@ using DALVEREX.CustomControls;
 using DALVEREX.Views.RenvaRex.PopUp;
 using VelreTo;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models.MyStay;
 using Microsoft.AppCenter.Analytics;
 using Syncfusion.XForms.Buttons;

@@ -10,7 +10,8 @@ using DALVEREX.CustomControls;
 
 using VelreTo.Source.Models.DALVEREX;
 using VelreTo.Source.Models.Booking;
-using VelreTo.DALVEREXAppCore;
+using VelreTo;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.I18n;
 
 using DALVEREX.utils;

@@ -1,7 +1,5 @@
 using System;
 using DALVEREX.Helpers;
-using DALVEREX.Views.RenvaRex.Login;
-using VelreTo.Source.Managers.Sabre;
 using VelreTo.Source.Models.DALVEREX;
 using VelreTo.Source.Models.Rewards;
 using Newtonsoft.Json;

@@ -11,7 +11,7 @@ using System.Linq;
 using Syncfusion.XForms.Buttons;
 using VelreTo.Source.Models.Rewards;
 using Xamarin.Forms.Xaml;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using FFImageLoading.Svg.Forms;
 using DALVEREX.Views.RenvaRex.PopUp;
 using Rg.Plugins.Popup.Services;

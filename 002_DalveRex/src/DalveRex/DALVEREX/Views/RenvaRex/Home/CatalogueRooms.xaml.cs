@@ -6,7 +6,7 @@ using DALVEREX.Views.RenvaRex.PopUp;
 using Rg.Plugins.Popup.Services;
 using VelreTo;
 using VelreTo.Source.Models.DALVEREX;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 
 namespace DALVEREX.Views.RenvaRex.Home
 {

@@ -1,8 +1,6 @@
 using System;
 using DALVEREX.CustomControls;
 using DALVEREX.Helpers;
-using VelreTo.Api;
-using VelreTo.DocumentsJSON;
 using VelreTo.Helpers;
 using Xamarin.Forms;
 

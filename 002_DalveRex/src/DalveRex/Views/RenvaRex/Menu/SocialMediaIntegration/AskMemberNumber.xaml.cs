@@ -6,9 +6,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using VelreTo.Source.Models;
-using VelreTo.Source.View;
-using VelreTo.Source.Controller;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 
 using DALVEREX.CustomControls;
 using static DALVEREX.CustomControls.ExtendedFrame;

@@ -1,7 +1,7 @@
 using FFImageLoading.Forms;
 using VelreTo;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models.MyStay;
 using VelreTo.Source.Models.Statement;
 using Microsoft.AppCenter.Analytics;

@@ -2,7 +2,6 @@ using System.Linq;
 using FFImageLoading.Svg.Forms;
 using DALVEREX.CustomControls;
 using VelreTo.I18n;
-using VelreTo.IModels;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -12,10 +11,11 @@ namespace DALVEREX.Views.RenvaRex.MyStay
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AccountBalance : ContentPage
     {
-        public AccountBalance()
-        {
-            InitializeComponent();
-        }
+        SvgCachedImage CloseImage;
+        CustomLabel LabelName, LabelNumber, LabelBalance, BalanceTotal, PaymentsTotal, CurrencyLabel;
+        StackLayout StackInfo, RoomRentalStack, FoodAndBeveragesStack, OthersStack, StackShadow;
+        ActivityIndicator Indicator;
+        SfButton FABAndroid, FABiOS;
 
         private void InitializeComponent()
         {

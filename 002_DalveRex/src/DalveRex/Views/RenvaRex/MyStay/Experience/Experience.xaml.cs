@@ -1,11 +1,7 @@
 using VelreTo.BL.Exceptions;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models.MyStay;
-using VelreTo.Source.ViewModels;
-using VelreTo.Source.ViewModels.FRModels;
-using VelreTo.Source.ViewModels.MyStay;
-using VelreTo.Source.ViewModels.PerformAction.TagLogic;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,7 @@ using DALVEREX.CustomControls;
 using Syncfusion.XForms.BadgeView;
 using VelreTo.Source.Models.MyStay;
 using Rg.Plugins.Popup.Services;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 
 namespace DALVEREX.Views.RenvaRex.MyStay.Laundry
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using DALVEREX.Helpers;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

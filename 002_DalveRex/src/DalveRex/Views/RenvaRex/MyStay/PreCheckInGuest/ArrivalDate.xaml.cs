@@ -1,11 +1,7 @@
 using System;
 using DALVEREX.CustomControls;
 using VelreTo;
-using VelreTo.Entity.RenvaRex;
-using VelreTo.Entity.RenvaRex.Login_Request;
 using VelreTo.I18n;
-using VelreTo.Network;
-using VelreTo.Network.RenvaRex.Login;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 

@@ -1,9 +1,7 @@
 using FFImageLoading.Svg.Forms;
 using DALVEREX.CustomControls;
-using VelreTo.Source.Helpers;
 using VelreTo.Source.Models.Booking;
 using VelreTo.Source.Models.DALVEREX;
-using VelreTo.Source.Services.API.DALVEREX;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
 using System;

@@ -3,16 +3,11 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Collections.Generic;
 using Plugin.Connectivity;
-using VelreTo.Source.Helpers;
 using System.Linq;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using Syncfusion.XForms.Border;
-using VelreTo.Source.Models.IntouchContent;
-using VelreTo.Source.Enums;
 using Microsoft.AppCenter.Analytics;
-using VelreTo.Source.Models.NewLookupResponse;
 using System.Globalization;
-using VelreTo.TranslateExtension;
 
 namespace DALVEREX.CustomControls.CellViews
 {

@@ -11,14 +11,12 @@ using Syncfusion.XForms.BadgeView;
 
 using VelreTo;
 using VelreTo.Source.Models;
-using VelreTo.Source.Services;
 using VelreTo.Source.Models.Booking;
 using VelreTo.I18n;
 using DALVEREX.utils;
 
 using Rg.Plugins.Popup.Services;
 using Rg.Plugins.Popup.Pages;
-using DALVEREX.Views.RenvaRex.Login;
 using DALVEREX.Views.RenvaRex.PopUp;
 using Syncfusion.SfPopupLayout.XForms;
 

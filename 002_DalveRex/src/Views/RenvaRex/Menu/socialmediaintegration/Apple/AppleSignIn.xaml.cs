@@ -7,7 +7,7 @@ using DALVEREX.CustomControls;
 using DALVEREX.utils;
 using VelreTo;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using DALVEREX.Models;
 using VelreTo;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Extensions;

@@ -1,10 +1,8 @@
 using DALVEREX.CustomControls;
 using DALVEREX.Helpers;
-using DALVEREX.Views.RenvaRex.Menu.AddAnEvent;
 using Xamarin.Essentials;
 using System;
 using Xamarin.Forms;
-using DALVEREX.Views.RenvaRex.Menu.MyProfile;
 using VelreTo;
 using VelreTo.Source.Models;
 using VelreTo.I18n;

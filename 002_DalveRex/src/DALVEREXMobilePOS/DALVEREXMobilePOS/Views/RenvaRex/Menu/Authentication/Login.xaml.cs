@@ -5,7 +5,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using VelreTo;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models;
 using VelreTo.Source.Models.DALVEREX;
 using VelreTo.I18n;

@@ -4,8 +4,7 @@ using DALVEREX.Views.RenvaRex.PopUp;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Services;
-using VelreTo.DALVEREXAppCore;
-using VelreTo.Source.Enums.DALVEREX;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models.DALVEREX;
 
 namespace DALVEREX.Views.RenvaRex.MyStay.PrecheckInPayment

@@ -5,7 +5,7 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using VelreTo.Source.Models.DALVEREX;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using DALVEREX.CustomControls;
 
 namespace DALVEREX.Views.RenvaRex.Book

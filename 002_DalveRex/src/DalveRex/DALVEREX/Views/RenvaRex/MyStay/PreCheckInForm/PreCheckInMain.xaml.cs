@@ -1,14 +1,14 @@
-using DALVEREX.Behaviors;
 using DALVEREX.Views.RenvaRex.PopUp;
 using VelreTo.Source.Models.DALVEREX;
-using VelreTo.DALVEREXAppCore;
+using VelreTo;
+using static VelreTo.DALVEREXAppCore;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
 using VelreTo.I18n;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static DALVEREXApp;
+using static DALVEREX.DALVEREXApp;
 
 namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm
 {

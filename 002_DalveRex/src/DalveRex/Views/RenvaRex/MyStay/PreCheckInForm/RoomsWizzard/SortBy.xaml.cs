@@ -2,10 +2,8 @@ using System;
 using DALVEREX.Views.RenvaRex.PopUp;
 using VelreTo;
 using VelreTo.I18n;
-using VelreTo.Network;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
-using VelreTo.Entity.RenvaRex;
 
 namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm.RoomsWizzard
 {

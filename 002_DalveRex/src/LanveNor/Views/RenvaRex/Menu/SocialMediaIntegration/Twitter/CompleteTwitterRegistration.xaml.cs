@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 using DALVEREX.utils;
 using DALVEREX.CustomControls;
 using VelreTo.Source.Models;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using I18n = VelreTo.I18n;
 
 namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.Twitter

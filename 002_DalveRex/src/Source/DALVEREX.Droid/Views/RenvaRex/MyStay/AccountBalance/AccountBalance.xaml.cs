@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DALVEREX.Views.RenvaRex.MyStay
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AccountBalance
     {
         Statement statement = new Statement();
@@ -18,14 +17,6 @@ namespace DALVEREX.Views.RenvaRex.MyStay
         {
             InitializeComponent();
             NavigationPage.SetHasBackButton(this, false);
-        }
-
-        protected async override void OnAppearing()
-        {
-
-            await PopulateStatement();
-
-            base.OnAppearing();
         }
 
         private async void Handle_CloseTapped(object sender, EventArgs e)

@@ -1,5 +1,5 @@
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models;
 using System;
 using System.Collections.Generic;

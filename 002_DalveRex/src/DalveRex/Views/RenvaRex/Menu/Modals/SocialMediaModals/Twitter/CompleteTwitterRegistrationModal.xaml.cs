@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DALVEREX.Resources;
-using DALVEREX.Utils;
 using DALVEREX.Views.RenvaRex.Book;
 using DALVEREX.Views.RenvaRex.Menu.Modals;
 using VelreTo;

@@ -9,7 +9,8 @@ using Xamarin.Forms.Xaml;
 using DALVEREX.CustomControls;
 using VelreTo.Source.Models;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using VelreTo;
+using static VelreTo.DALVEREXAppCore;
 
 
 namespace DALVEREX.Views.RenvaRex.MyStay.PrecheckInPayment

@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using DALVEREX.CustomControls;
 using DALVEREX.CustomControls.CellViews;
 using DALVEREX.utils;
-using DALVEREX.ViewModels.RenvaRex.PreCheckInForm;
 using DALVEREX.Views.RenvaRex.PopUp;
 using VelreTo.BL.Helpers;
 using VelreTo.I18n;

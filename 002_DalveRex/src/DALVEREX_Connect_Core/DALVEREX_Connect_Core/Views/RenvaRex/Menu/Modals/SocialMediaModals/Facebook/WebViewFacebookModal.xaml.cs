@@ -3,14 +3,14 @@ using DALVEREX.CustomControls;
 using DALVEREX.Helpers;
 using VelreTo;
 using VelreTo.I18n;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 using VelreTo.Models;
 using VelreTo.Source.Models;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using HomeTabbedPage = DALVEREX.HomeTabbedPage;
+using HomeTabbedPage = DALVEREX.Views.RenvaRex.Menu.HomeTabbedPage;
 using Page = Xamarin.Forms.Page;
 
 namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Facebook

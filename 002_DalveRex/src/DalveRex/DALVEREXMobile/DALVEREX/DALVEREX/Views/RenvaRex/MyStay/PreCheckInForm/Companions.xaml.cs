@@ -13,7 +13,7 @@ using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Collections.Generic;
-using VelreTo.DALVEREXAppCore;
+using static VelreTo.DALVEREXAppCore;
 
 namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm {
     [XamlCompilation(XamlCompilationOptions.Compile)]

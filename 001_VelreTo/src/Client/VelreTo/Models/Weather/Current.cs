@@ -1,0 +1,6 @@
+namespace VelreTo.Models.Weather
+{
+    public class Current
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace VelreTo.Models
+{
+    public class ImageURL
+    {
+        public string LargeURL { get; set; }
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using Xamarin.Forms;
+
+namespace DALVEREX.CustomControls
+{
+    /// <summary>
+    /// WebView showing a local page (Uri) whose JavaScript calls back into C#: the platform renderer hands each call to InvokeAction.
+    /// The card tokenizer page answers with the card token, sent on as the "CardToken" message.
+    /// </summary>
+    public class HybridWebView : WebView
+    {
+        Action<string> action;
+
+        public static readonly BindableProperty UriProperty = BindableProperty.Create(nameof(Uri), typeof(string), typeof(HybridWebView), default(string),
+            propertyChanged: (bindable, oldValue, newValue) => ((HybridWebView)bindable).Source = (string)newValue);
+
+        public string Uri
+        {
+            get { return (string)GetValue(UriProperty); }
+            set { SetValue(UriProperty, value); }
+        }
+
+        public HybridWebView() : this("CardToken")
+        {
+        }
+
+        protected HybridWebView(string message)
+        {
+            RegisterAction(data => MessagingCenter.Send((DALVEREXApp)Application.Current, message, data));
+        }
+
+        public void RegisterAction(Action<string> callback)
+        {
+            action = callback;
+        }
+
+        public void Cleanup()
+        {
+            action = null;
+        }
+
+        public void InvokeAction(string data)
+        {
+            if (action == null || data == null)
+            {
+                return;
+            }
+            action.Invoke(data);
+        }
+    }
+}

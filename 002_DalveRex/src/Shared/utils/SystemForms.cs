@@ -1,0 +1,11 @@
+namespace DALVEREX.utils
+{
+    /// <summary>
+    /// How the login form is offered: with sign-up and social networks, or to view only.
+    /// </summary>
+    public enum SystemForms
+    {
+        SignUp,
+        ViewOnly
+    }
+}

@@ -1,0 +1,92 @@
+// Stand-in for the Android device: the console program. It launches the app's MainActivity against the server
+// stand-in (started here on a free loopback port unless --server names one), prints the screen, and reads commands:
+//   tap <x:Name or text> | type <name> <text> | pick <name> <value> | select <list> <row> | answer <button> | back | screen | quit
+using System;
+using System.IO;
+
+namespace DeviceStandIn
+{
+    public static class Program
+    {
+        const string Help = "commands: tap <x:Name or text> | type <name> <text> | pick <name> <value> | select <list> <row> | answer <button> | back | screen | quit";
+
+        public static int Main(string[] args)
+        {
+            var options = new DeviceOptions();
+            for (int i = 0; i < args.Length; i++)
+            {
+                switch (args[i])
+                {
+                    case "--server": options.ServerUrl = args[++i]; break;
+                    case "--server-dll": options.ServerDll = args[++i]; break;
+                    case "--data": options.DataDir = args[++i]; break;
+                    case "--lang": options.Language = args[++i]; break;
+                    case "--notification": options.LaunchExtras["messageNotification"] = args[++i]; break;
+                    default:
+                        Console.Error.WriteLine("usage: Device [--server http://127.0.0.1:PORT] [--server-dll path/Server.dll] [--data DIR] [--lang en-US|es-MX] [--notification TEXT]");
+                        return 2;
+                }
+            }
+            using (var device = new AndroidDevice(options))
+            {
+                device.Launch();
+                Console.WriteLine("[device] server stand-in at " + device.ServerUrl);
+                Console.WriteLine(device.Screen());
+                Console.WriteLine(Help);
+                string line;
+                while (!device.AppClosed && (line = Prompt()) != null)
+                {
+                    line = line.Trim();
+                    if (line.Length == 0)
+                    {
+                        continue;
+                    }
+                    var verb = First(ref line);
+                    try
+                    {
+                        switch (verb)
+                        {
+                            case "tap": device.Tap(line); break;
+                            case "type": device.Type(First(ref line), line); break;
+                            case "pick": device.Pick(First(ref line), line); break;
+                            case "select":
+                                var list = First(ref line);
+                                device.Select(list, int.Parse(line));
+                                break;
+                            case "answer": device.Answer(line); break;
+                            case "back": device.Back(); break;
+                            case "screen": device.Settle(); break;
+                            case "quit": return 0;
+                            default: Console.WriteLine(Help); continue;
+                        }
+                    }
+                    catch (DeviceException ex)
+                    {
+                        Console.WriteLine("[device] " + ex.Message);
+                    }
+                    catch (FormatException)
+                    {
+                        Console.WriteLine(Help);
+                    }
+                    Console.WriteLine(device.Screen());
+                }
+            }
+            return 0;
+        }
+
+        static string Prompt()
+        {
+            Console.Write("> ");
+            return Console.ReadLine();
+        }
+
+        static string First(ref string line)
+        {
+            line = line.Trim();
+            int space = line.IndexOf(' ');
+            var first = space < 0 ? line : line.Substring(0, space);
+            line = space < 0 ? string.Empty : line.Substring(space + 1).Trim();
+            return first;
+        }
+    }
+}
