@@ -127,12 +127,6 @@ namespace Android.Content
             return extras == null ? null : extras.GetString(name);
         }
 
-        public bool GetBooleanExtra(string name, bool defaultValue)
-        {
-            var value = extras == null ? null : extras.Get(name);
-            return value is bool ? (bool)value : defaultValue;
-        }
-
         public IParcelable GetParcelableExtra(string name)
         {
             return extras == null ? null : extras.GetParcelable(name);
@@ -180,11 +174,6 @@ namespace Android.Content
                 tables[uri.ToString()] = rows;
             }
             return rows;
-        }
-
-        public IReadOnlyList<IDictionary<string, object>> Rows(Android.Net.Uri uri)
-        {
-            return Table(uri).ToList<IDictionary<string, object>>();
         }
 
         public Android.Net.Uri Insert(Android.Net.Uri url, ContentValues values)

@@ -12,26 +12,12 @@ namespace Android.OS
     {
     }
 
-    public class Binder : Java.Lang.Object, IBinder
-    {
-    }
-
     public sealed class Bundle : Java.Lang.Object
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
         public Bundle()
         {
-        }
-
-        public ICollection<string> KeySet()
-        {
-            return values.Keys;
-        }
-
-        public bool IsEmpty
-        {
-            get { return values.Count == 0; }
         }
 
         public object Get(string key)

@@ -6,10 +6,6 @@ namespace Card.IO
     public class CardIOActivity : Android.App.Activity
     {
         public const string ExtraScanResult = "io.card.payment.scanResult";
-        public const string ExtraRequireExpiry = "io.card.payment.requireExpiry";
-        public const string ExtraRequireCvv = "io.card.payment.requireCVV";
-        public const string ExtraRequirePostalCode = "io.card.payment.requirePostalCode";
-        public const string ExtraUseCardioLogo = "io.card.payment.useCardIOLogo";
     }
 
     public class CreditCard : Java.Lang.Object, IParcelable

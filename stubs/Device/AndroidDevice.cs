@@ -56,6 +56,10 @@ namespace DeviceStandIn
         readonly Looper ui = new Looper();
         readonly List<string> opened = new List<string>();
         ServerProcess server;
+        int openedMark, linksMark, toastsMark;
+        // An activity the app started for a result (the card scanner) and the request code it waits for.
+        Intent pendingForResult;
+        int pendingRequestCode;
 
         public AndroidDevice(DeviceOptions options = null)
         {
@@ -107,10 +111,12 @@ namespace DeviceStandIn
             Instrumentation.ActivityFinished += OnActivityFinished;
             Instrumentation.StartActivityHandler = OnStartActivity;
 
+            MarkAction();
             ui.Invoke(() =>
             {
+                StartFreshProcess();
                 var metrics = new Android.Util.DisplayMetrics { WidthPixels = options.WidthPixels, HeightPixels = options.HeightPixels, Density = options.Density };
-                var activityType = Type.GetType(LaunchActivity);
+                var activityType = System.Type.GetType(LaunchActivity);
                 if (activityType == null)
                 {
                     throw new DeviceException("The app has no activity " + LaunchActivity + ".");
@@ -130,11 +136,48 @@ namespace DeviceStandIn
             Settle();
         }
 
+        // Android starts the app in a new process. Here the app shares this process with earlier launches, so what an
+        // earlier run left on screen goes and the app's [assembly: Dependency] services start afresh.
+        void StartFreshProcess()
+        {
+            foreach (var dialog in PendingDialog.Pending)
+            {
+                dialog.AnswerCancel();
+            }
+            foreach (var dialog in Dialog.Showing)
+            {
+                dialog.Dismiss();
+            }
+            foreach (var popup in PopupNavigation.PopupStack)
+            {
+                PopupNavigation.Instance.RemovePageAsync(popup, false);
+            }
+            var appAssembly = System.Type.GetType(LaunchActivity)?.Assembly;
+            if (appAssembly == null)
+            {
+                return;
+            }
+            var register = typeof(DependencyService).GetMethod("RegisterSingleton");
+            foreach (DependencyAttribute dependency in appAssembly.GetCustomAttributes(typeof(DependencyAttribute), false))
+            {
+                var service = System.Activator.CreateInstance(dependency.Implementor, true);
+                foreach (var contract in dependency.Implementor.GetInterfaces())
+                {
+                    register.MakeGenericMethod(contract).Invoke(null, new[] { service });
+                }
+            }
+        }
+
         bool OnStartActivity(Context who, Intent intent, int requestCode)
         {
             lock (opened)
             {
                 opened.Add(intent.Component != null ? intent.Component.FullName : (intent.Action + " " + intent.Data).Trim());
+            }
+            if (requestCode >= 0)
+            {
+                pendingForResult = intent;
+                pendingRequestCode = requestCode;
             }
             return true;
         }
@@ -155,8 +198,17 @@ namespace DeviceStandIn
             }, null);
         }
 
+        // A user action starts: what was opened or toasted before it is no longer on screen.
+        void MarkAction()
+        {
+            openedMark = OpenedActivities.Count;
+            linksMark = DeviceHooks.OpenedUris.Count;
+            toastsMark = Android.Widget.Toast.Shown.Count;
+        }
+
         void EnsureRunning()
         {
+            MarkAction();
             if (Activity == null)
             {
                 throw new DeviceException("The app is not running: launch it first.");
@@ -199,6 +251,23 @@ namespace DeviceStandIn
                     text += "!! " + dialog.Kind.ToString().ToLowerInvariant() + ": " + dialog.Title + (string.IsNullOrEmpty(dialog.Message) ? "" : " - " + dialog.Message)
                         + "  " + string.Join(" ", dialog.Choices.Select(c => "(" + c + ")")) + Environment.NewLine;
                 }
+                // What the app handed to other apps or showed as a toast since the user's last action.
+                foreach (var activity in OpenedActivities.Skip(openedMark))
+                {
+                    text += ">> opened: " + activity + Environment.NewLine;
+                }
+                foreach (var link in DeviceHooks.OpenedUris.Skip(linksMark))
+                {
+                    text += ">> opened: " + link + Environment.NewLine;
+                }
+                foreach (var toast in Android.Widget.Toast.Shown.Skip(toastsMark))
+                {
+                    text += "~~ " + toast + Environment.NewLine;
+                }
+                if (pendingForResult != null && pendingForResult.Component == typeof(Card.IO.CardIOActivity))
+                {
+                    text += "!! card scanner open: scan <number> <mm/yyyy> [name], or back" + Environment.NewLine;
+                }
                 foreach (var dialog in Dialog.Showing.OfType<AlertDialog>())
                 {
                     text += "!! alert: " + dialog.Title + (string.IsNullOrEmpty(dialog.Message) ? "" : " - " + dialog.Message)
@@ -221,19 +290,37 @@ namespace DeviceStandIn
             }
         }
 
-        // An element on screen by its x:Name, else by the text it shows (exact, then contained).
+        // An element on screen by its x:Name, else by the text it shows (exact, then contained); "Book#2" is the second
+        // element that matches "Book" (e.g. the button of the second list row).
         Element Find(ScreenReader reader, string target, Func<Element, bool> kind = null)
         {
-            var candidates = reader.Items.Select(i => i.Key).Where(e => kind == null || kind(e)).ToList();
-            var found = candidates.FirstOrDefault(e => reader.NameOf(e) == target)
-                ?? candidates.FirstOrDefault(e => string.Equals(ScreenReader.TextOf(e), target, StringComparison.OrdinalIgnoreCase))
-                ?? candidates.FirstOrDefault(e => string.Equals(Placeholder(e), target, StringComparison.OrdinalIgnoreCase))
-                ?? candidates.FirstOrDefault(e => (ScreenReader.TextOf(e) ?? string.Empty).IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0);
-            if (found == null)
+            int nth = 1;
+            int hash = target.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(target.Substring(hash + 1), out nth) && nth >= 1)
             {
-                throw new DeviceException("Nothing on screen is named or reads \"" + target + "\".");
+                target = target.Substring(0, hash);
             }
-            return found;
+            else
+            {
+                nth = 1;
+            }
+            var candidates = reader.Reachable.Where(e => kind == null || kind(e)).ToList();
+            var rules = new List<Func<Element, bool>>
+            {
+                e => reader.NameOf(e) == target,
+                e => string.Equals(ScreenReader.TextOf(e), target, StringComparison.OrdinalIgnoreCase),
+                e => string.Equals(Placeholder(e), target, StringComparison.OrdinalIgnoreCase),
+                e => (ScreenReader.TextOf(e) ?? string.Empty).IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0
+            };
+            foreach (var rule in rules)
+            {
+                var matches = candidates.Where(rule).ToList();
+                if (matches.Count >= nth)
+                {
+                    return matches[nth - 1];
+                }
+            }
+            throw new DeviceException("Nothing on screen is named or reads \"" + target + "\"" + (nth > 1 ? " " + nth + " times." : "."));
         }
 
         static string Placeholder(Element element)
@@ -258,19 +345,66 @@ namespace DeviceStandIn
                 }
                 var reader = new ScreenReader(page);
                 var element = Find(reader, target);
-                var cell = element as Cell;
-                if (cell != null)
-                {
-                    cell.SendTapped();
-                    return;
-                }
-                var view = element as View;
-                if (view == null || !Gestures.Tap(view))
+                if (!TapElement(element))
                 {
                     throw new DeviceException("\"" + target + "\" does not react to a tap.");
                 }
             });
             Settle();
+        }
+
+        // A tap goes to the element, or up to the nearest ancestor that reacts: a button (anything with SendClicked),
+        // a tap gesture recognizer, or the list row it sits in.
+        static bool TapElement(Element element)
+        {
+            var first = element as VisualElement;
+            if (first != null && first.InputTransparent)
+            {
+                return false;
+            }
+            for (Element e = element; e != null && !(e is Page); e = e.Parent)
+            {
+                var cell = e as Cell;
+                if (cell != null)
+                {
+                    var list = cell.Parent as ListView;
+                    int index = list == null ? -1 : list.TemplatedItems.ToList().IndexOf(cell);
+                    if (index >= 0)
+                    {
+                        list.NotifyRowTapped(index);
+                    }
+                    else
+                    {
+                        cell.SendTapped();
+                    }
+                    return true;
+                }
+                var view = e as View;
+                if (view == null)
+                {
+                    continue;
+                }
+                if (!view.IsEnabled)
+                {
+                    return false;
+                }
+                var click = view.GetType().GetMethod("SendClicked", System.Type.EmptyTypes);
+                if (click != null)
+                {
+                    click.Invoke(view, null);
+                    return true;
+                }
+                var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
+                if (taps.Count > 0)
+                {
+                    foreach (var tap in taps)
+                    {
+                        tap.SendTapped(view);
+                    }
+                    return true;
+                }
+            }
+            return false;
         }
 
         public void Type(string name, string text)
@@ -392,12 +526,37 @@ namespace DeviceStandIn
             Settle();
         }
 
+        // The card scanner the app opened reads a card (Card.IO): the app gets it back as the activity's result.
+        public void Scan(string cardNumber, int expiryMonth, int expiryYear, string cardholderName = null)
+        {
+            EnsureRunning();
+            ui.Invoke(() =>
+            {
+                if (pendingForResult == null || pendingForResult.Component != typeof(Card.IO.CardIOActivity))
+                {
+                    throw new DeviceException("No card scanner is open.");
+                }
+                var data = new Intent();
+                data.PutExtra(Card.IO.CardIOActivity.ExtraScanResult, new Card.IO.CreditCard(cardNumber, expiryMonth, expiryYear, cardholderName));
+                pendingForResult = null;
+                Instrumentation.DispatchActivityResult(Activity, pendingRequestCode, Result.Ok, data);
+            });
+            Settle();
+        }
+
         // The hardware back button: an open dialog is cancelled, else the activity decides (popups, pages, then close).
         public void Back()
         {
             EnsureRunning();
             ui.Invoke(() =>
             {
+                if (pendingForResult != null)
+                {
+                    // Back in the started activity closes it: the app gets "cancelled".
+                    pendingForResult = null;
+                    Instrumentation.DispatchActivityResult(Activity, pendingRequestCode, Result.Canceled, null);
+                    return;
+                }
                 var pending = PendingDialog.Pending.LastOrDefault();
                 if (pending != null)
                 {

@@ -1,6 +1,7 @@
 // Stand-in for the Android device: the console program. It launches the app's MainActivity against the server
 // stand-in (started here on a free loopback port unless --server names one), prints the screen, and reads commands:
-//   tap <x:Name or text> | type <name> <text> | pick <name> <value> | select <list> <row> | answer <button> | back | screen | quit
+//   tap <x:Name or text>[#n] | type <name> <text> | pick <name> <value> | select <list> <row> | answer <button> | back |
+//   scan <card number> <mm/yyyy> [name] (when the app opened the card scanner) | screen | quit
 using System;
 using System.IO;
 
@@ -8,7 +9,7 @@ namespace DeviceStandIn
 {
     public static class Program
     {
-        const string Help = "commands: tap <x:Name or text> | type <name> <text> | pick <name> <value> | select <list> <row> | answer <button> | back | screen | quit";
+        const string Help = "commands: tap <x:Name or text>[#n for the n-th match] | type <name> <text> | pick <name> <value> | select <list> <row> | answer <button> | back | scan <card number> <mm/yyyy> [name] | screen | quit";
 
         public static int Main(string[] args)
         {
@@ -55,6 +56,11 @@ namespace DeviceStandIn
                                 break;
                             case "answer": device.Answer(line); break;
                             case "back": device.Back(); break;
+                            case "scan":
+                                var number = First(ref line);
+                                var expiry = First(ref line).Split('/');
+                                device.Scan(number, int.Parse(expiry[0]), int.Parse(expiry[1]), line.Length == 0 ? null : line);
+                                break;
                             case "screen": device.Settle(); break;
                             case "quit": return 0;
                             default: Console.WriteLine(Help); continue;
@@ -64,7 +70,7 @@ namespace DeviceStandIn
                     {
                         Console.WriteLine("[device] " + ex.Message);
                     }
-                    catch (FormatException)
+                    catch (Exception ex) when (ex is FormatException || ex is IndexOutOfRangeException)
                     {
                         Console.WriteLine(Help);
                     }

@@ -16,6 +16,7 @@ namespace DeviceStandIn
     {
         readonly Dictionary<Element, string> names = new Dictionary<Element, string>();
         readonly List<KeyValuePair<Element, string>> items = new List<KeyValuePair<Element, string>>();
+        readonly List<KeyValuePair<Element, string>> inRows = new List<KeyValuePair<Element, string>>();
         int unnamedLists;
 
         public ScreenReader(Page page)
@@ -34,6 +35,18 @@ namespace DeviceStandIn
         public IReadOnlyList<KeyValuePair<Element, string>> Items
         {
             get { return items; }
+        }
+
+        // Each shown element, including those inside list rows (which the screen shows flattened into the row's line).
+        public IEnumerable<Element> Reachable
+        {
+            get { return items.Concat(inRows).Select(i => i.Key); }
+        }
+
+        // A control of another package that the user clicks (it has SendClicked, like Button).
+        public static bool IsClickable(Element element)
+        {
+            return element.GetType().GetMethod("SendClicked", Type.EmptyTypes) != null;
         }
 
         public string NameOf(Element element)
@@ -150,7 +163,7 @@ namespace DeviceStandIn
                 ReadRows((ListView)element, depth);
                 return;
             }
-            if (line != null && !(element is Layout))
+            if (line != null && (!(element is Layout) || IsClickable(element)))
             {
                 return;
             }
@@ -225,6 +238,25 @@ namespace DeviceStandIn
             {
                 return "list " + ListName((ListView)element) + ":";
             }
+            if (IsClickable(element))
+            {
+                var face = TextOf(element);
+                if (face == null)
+                {
+                    var parts = new List<string>();
+                    foreach (var child in element.LogicalChildren)
+                    {
+                        RowText(child, parts);
+                    }
+                    face = parts.Count > 0 ? string.Join(" ", parts) : Name(element, element.GetType().Name);
+                }
+                var check = Property(element, "IsChecked");
+                if (element.GetType().GetProperty("IsChecked") != null)
+                {
+                    return "[" + (check as bool? == true ? "x" : " ") + "] " + face;
+                }
+                return "(" + face + ")";
+            }
             if (element is Layout || element is Page || element is Cell)
             {
                 return null;
@@ -277,12 +309,20 @@ namespace DeviceStandIn
 
         void ReadRows(ListView list, int depth)
         {
+            if (list.HeaderElement != null)
+            {
+                Read(list.HeaderElement, depth + 1);
+            }
             var cells = list.TemplatedItems;
             for (int i = 0; i < cells.Count; i++)
             {
                 var parts = new List<string>();
                 RowText(cells[i], parts);
                 items.Add(new KeyValuePair<Element, string>(cells[i], "  " + (i + 1) + ". " + string.Join(" | ", parts)));
+            }
+            if (list.FooterElement != null)
+            {
+                Read(list.FooterElement, depth + 1);
             }
         }
 
@@ -311,7 +351,8 @@ namespace DeviceStandIn
             if (line != null)
             {
                 parts.Add(line);
-                if (!(element is Layout))
+                inRows.Add(new KeyValuePair<Element, string>(element, line));
+                if (!(element is Layout) || IsClickable(element))
                 {
                     return;
                 }

@@ -132,15 +132,8 @@ namespace Firebase.Iid
 
 namespace Firebase.Messaging
 {
-    public class RemoteMessage : Java.Lang.Object
-    {
-        public IDictionary<string, string> Data { get; set; }
-    }
-
+    // MainActivity imports the namespace; it uses none of its members.
     public class FirebaseMessagingService : Java.Lang.Object
     {
-        public virtual void OnMessageReceived(RemoteMessage message)
-        {
-        }
     }
 }

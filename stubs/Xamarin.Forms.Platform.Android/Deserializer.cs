@@ -4,12 +4,17 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
+using System.Threading.Tasks;
+using Xamarin.Forms.Internals;
+
+[assembly: Xamarin.Forms.Dependency(typeof(Xamarin.Forms.Platform.Android.Deserializer))]
 
 namespace Xamarin.Forms.Platform.Android
 {
-    public static class Deserializer
+    public class Deserializer : IDeserializer
     {
         const string FileName = "PropertyStore.json";
+        static readonly object fileLock = new object();
 
         public static string DataDir
         {
@@ -29,16 +34,25 @@ namespace Xamarin.Forms.Platform.Android
             get { return Path.Combine(DataDir, FileName); }
         }
 
-        public static IDictionary<string, object> DeserializeProperties()
+        public Task<IDictionary<string, object>> DeserializePropertiesAsync()
         {
-            var result = new Dictionary<string, object>();
-            if (!File.Exists(StorePath))
+            IDictionary<string, object> result = new Dictionary<string, object>();
+            lock (fileLock)
             {
-                return result;
+                if (!File.Exists(StorePath))
+                {
+                    return Task.FromResult(result);
+                }
+                Read(File.ReadAllText(StorePath), result);
             }
+            return Task.FromResult(result);
+        }
+
+        static void Read(string json, IDictionary<string, object> result)
+        {
             try
             {
-                using (var document = JsonDocument.Parse(File.ReadAllText(StorePath)))
+                using (var document = JsonDocument.Parse(json))
                 {
                     foreach (var property in document.RootElement.EnumerateObject())
                     {
@@ -50,14 +64,12 @@ namespace Xamarin.Forms.Platform.Android
             {
                 // A damaged store is dropped, as Xamarin.Forms drops one it cannot read.
             }
-            return result;
         }
 
-        public static void SerializeProperties(IDictionary<string, object> properties)
+        public Task SerializePropertiesAsync(IDictionary<string, object> properties)
         {
-            Directory.CreateDirectory(DataDir);
             var values = new Dictionary<string, object>();
-            foreach (var pair in properties)
+            foreach (var pair in Snapshot(properties))
             {
                 if (pair.Value == null || pair.Value is string || pair.Value is bool || pair.Value is int || pair.Value is long || pair.Value is double
                     || pair.Value is float || pair.Value is decimal)
@@ -65,9 +77,29 @@ namespace Xamarin.Forms.Platform.Android
                     values[pair.Key] = pair.Value;
                 }
             }
-            var temp = StorePath + ".tmp";
-            File.WriteAllText(temp, JsonSerializer.Serialize(values));
-            File.Move(temp, StorePath, true);
+            lock (fileLock)
+            {
+                Directory.CreateDirectory(DataDir);
+                var temp = StorePath + ".tmp";
+                File.WriteAllText(temp, JsonSerializer.Serialize(values));
+                File.Move(temp, StorePath, true);
+            }
+            return Task.CompletedTask;
+        }
+
+        // A copy of the properties, taken again if another thread changed them meanwhile.
+        static List<KeyValuePair<string, object>> Snapshot(IDictionary<string, object> properties)
+        {
+            for (int attempt = 0; ; attempt++)
+            {
+                try
+                {
+                    return new List<KeyValuePair<string, object>>(properties);
+                }
+                catch (InvalidOperationException) when (attempt < 10)
+                {
+                }
+            }
         }
 
         static object FromJson(JsonElement value)

@@ -32,18 +32,6 @@ namespace Xamarin.Forms.Platform.Android
         bool paused;
 
         public static int ToolbarResource { get; set; }
-        public static int TabLayoutResource { get; set; }
-
-        // The Xamarin.Forms app this activity shows.
-        public Application Application
-        {
-            get { return application; }
-        }
-
-        protected override void OnCreate(Bundle savedInstanceState)
-        {
-            base.OnCreate(savedInstanceState);
-        }
 
         // Shows the app: it becomes Application.Current and its MainPage is what the activity displays.
         protected void LoadApplication(Application application)
@@ -58,22 +46,6 @@ namespace Xamarin.Forms.Platform.Android
             }
             this.application = application;
             Application.Current = application;
-            foreach (var pair in Deserializer.DeserializeProperties())
-            {
-                if (!application.Properties.ContainsKey(pair.Key))
-                {
-                    application.Properties[pair.Key] = pair.Value;
-                }
-            }
-        }
-
-        // The app's properties go to the app's data folder whenever the app leaves the screen.
-        void SaveProperties()
-        {
-            if (application != null)
-            {
-                Deserializer.SerializeProperties(application.Properties);
-            }
         }
 
         protected override void OnStart()
@@ -92,7 +64,8 @@ namespace Xamarin.Forms.Platform.Android
             {
                 paused = true;
                 application.SendSleep();
-                SaveProperties();
+                // The app's properties go to the app's data folder whenever the app leaves the screen.
+                application.SavePropertiesAsync();
             }
         }
 
@@ -105,27 +78,6 @@ namespace Xamarin.Forms.Platform.Android
                 paused = false;
                 application.SendResume();
             }
-        }
-
-        protected override void OnNewIntent(Intent intent)
-        {
-            base.OnNewIntent(intent);
-        }
-
-        protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
-        {
-            base.OnActivityResult(requestCode, resultCode, data);
-        }
-
-        protected override void OnStop()
-        {
-            base.OnStop();
-            SaveProperties();
-        }
-
-        protected override void OnDestroy()
-        {
-            base.OnDestroy();
         }
 
         // Back goes to the pages first (pop, close a modal); when they have nothing to go back to, the activity finishes.

@@ -68,14 +68,25 @@ namespace DalveRex.WinForms.Tests
 
         private static Thread StartUiThread()
         {
+            ManualResetEvent ready = new ManualResetEvent(false);
             Thread thread = new Thread(() =>
             {
+                // WinForms starts up on this thread before any test thread looks at its forms.
+                Application.DoEvents();
+                ready.Set();
                 while (true)
                 {
                     Action job;
                     if (UiJobs.TryTake(out job, 50))
                     {
-                        job();
+                        try
+                        {
+                            job();
+                        }
+                        catch (Exception ex)
+                        {
+                            Console.Error.WriteLine("DalveRex ended with " + ex);
+                        }
                     }
                     else
                     {
@@ -85,6 +96,7 @@ namespace DalveRex.WinForms.Tests
             }) { Name = "DalveRex UI", IsBackground = true };
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
+            ready.WaitOne();
             return thread;
         }
 
@@ -262,7 +274,7 @@ namespace DalveRex.WinForms.Tests
                 {
                 }
                 Form.BeginInvoke(new Action(Form.Close));
-                Assert.True(ended.WaitOne(15000), "DalveRex did not end");
+                WaitFor(() => CloseDialogs() >= 0 && ended.WaitOne(0), "DalveRex ended", 15000);
             }
         }
 

@@ -9,7 +9,7 @@ namespace DALVEREX
 {
     /// <summary>
     /// The application the platform project loads: styles, the first page (LoginFR), the app configuration,
-    /// and the messages no page answers (opening links, screen tracking).
+    /// and the messages no page answers (opening links, screen and tab tracking).
     /// </summary>
     public class DALVEREXApp : DALVEREXAppCore
     {
@@ -67,6 +67,10 @@ namespace DALVEREX
             MessagingCenter.Subscribe<DALVEREXApp, string>(this, "PushedPage", (sender, page) =>
             {
                 Analytics.TrackEvent("DALVEREX-FR", new Dictionary<string, string> { { "event", "PushedPage" }, { "page", page } });
+            });
+            MessagingCenter.Subscribe<DALVEREXApp, string>(this, "SelectTab", (sender, tab) =>
+            {
+                Analytics.TrackEvent("DALVEREX-FR", new Dictionary<string, string> { { "event", "SelectTab" }, { "tab", tab } });
             });
 
             LoadAppConfig();

@@ -6,6 +6,7 @@ using VelreTo.I18n;
 using VelreTo;
 using DALVEREX.Common;
 using DALVEREX.Stay.FolioReview;
+using VelreTo.TEs;
 
 namespace DALVEREX.Stay
 {

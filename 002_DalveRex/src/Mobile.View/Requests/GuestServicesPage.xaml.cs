@@ -2,10 +2,12 @@ using System;
 
 using Xamarin.Forms;
 using VelreTo.Models;
+using VelreTo.Entities.Request;
 using System.Collections.ObjectModel;
 using DALVEREX.Common;
 using Xamarin.Forms.Xaml;
 using VelreTo;
+using VelreTo.Entities.Hotel;
 using VelreTo.I18n;
 
 namespace DALVEREX.Stay

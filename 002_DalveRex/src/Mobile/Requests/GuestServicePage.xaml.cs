@@ -1,6 +1,7 @@
 using System;
 using Xamarin.Forms;
 using VelreTo;
+using VelreTo.Entities.Request;
 using Xamarin.Forms.Xaml;
 using VelreTo.I18n;
 

@@ -167,7 +167,9 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                     switch (item.Index)
                     {
                         case 0:
+#if ROOMSERVICECATEGORYLIST // left out of the build (see DALVEREX.csproj)
                             await Navigation.PushAsync(new RoomService.CategoryList());
+#endif
                             break;
                         case 1:
                             await Navigation.PushAsync(new GuestRequests());
@@ -200,7 +202,9 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                             await Navigation.PushAsync(new Laundry.LaundryCategoryList());
                             break;
                         case 11:
+#if MINIBARCATEGORYLIST // left out of the build (see DALVEREX.csproj)
                             await Navigation.PushAsync(new Minibar.MinibarCategoryList());
+#endif
                             break;
                     }
 

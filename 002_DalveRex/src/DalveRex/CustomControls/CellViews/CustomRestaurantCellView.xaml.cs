@@ -1,3 +1,4 @@
+using VelreTo.Source.Helpers;
 using static VelreTo.DALVEREXAppCore;
 using System;
 using System.Linq;

@@ -1,6 +1,8 @@
 using DALVEREX.CustomControls;
 using DALVEREX.Helpers;
 using VelreTo;
+using VelreTo.Source.Helpers;
+using I18n = VelreTo.I18n;
 using VelreTo.Source.Models.DALVEREX;
 using System;
 using System.Globalization;

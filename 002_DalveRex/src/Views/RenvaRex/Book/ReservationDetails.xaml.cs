@@ -13,6 +13,7 @@ using VelreTo;
 using VelreTo.I18n;
 using VelreTo.Source.Models.Booking;
 using VelreTo.Source.Models.DALVEREX;
+using Payment = VelreTo.Source.Models.Booking.Payment;
 using Rg.Plugins.Popup.Services;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
@@ -26,6 +27,11 @@ namespace DALVEREX.Views.RenvaRex.Book
     [XamlCompilation(XamlCompilationOptions.Skip)]
     public partial class ReservationDetails : ContentPage
     {
+        public ReservationDetails()
+        {
+            InitializeComponent();
+        }
+
         bool ValidTerms_Terms, ValidTerms_Privacy, Valid_Payment, CombinedVoucher, PointsVoucher, GiveAway, ValidFirstName, ValidLastName, ValidEmail, ValidMobileNumber, PaymentMemberRate, PaymentFR,
             PaymentSantander, UseCertificate;
 

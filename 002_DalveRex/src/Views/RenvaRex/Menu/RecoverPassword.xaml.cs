@@ -11,6 +11,11 @@ namespace DALVEREX.Views.RenvaRex.Menu
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RecoverPasword : ContentPage
     {
+        public RecoverPasword()
+        {
+            InitializeComponent();
+        }
+
         // Validations
         bool validEmail;
 

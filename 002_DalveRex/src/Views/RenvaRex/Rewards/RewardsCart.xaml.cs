@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using FFImageLoading.Forms;
 using FFImageLoading.Svg.Forms;
+using DALVEREX.CustomControls.CellViews.Rewards;
 using VelreTo;
 using VelreTo.I18n;
 using VelreTo.Source.Models.DALVEREX;

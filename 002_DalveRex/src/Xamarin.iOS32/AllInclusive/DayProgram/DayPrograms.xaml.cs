@@ -5,9 +5,11 @@ using VelreTo;
 using VelreTo.I18n;
 using VelreTo.Models;
 using System.Collections.ObjectModel;
+using VelreTo.ViewModels;
 using Xamarin.Forms;
 using System.Linq.Expressions;
 using DALVEREX.Common;
+using VelreTo.Services;
 using Acr.UserDialogs;
 
 namespace DALVEREX.AllInclusive.DayProgram

@@ -25,6 +25,11 @@ namespace DALVEREX.CustomControls
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RedemptionPaymentCellView : ContentView
     {
+        public RedemptionPaymentCellView()
+        {
+            InitializeComponent();
+        }
+
 
         private static Regex visaRegex = new Regex("^4[0-9]{6,}$");
         private static Regex masterRegex = new Regex("^5[1-5][0-9]{5,}|222[1-9][0-9]{3,}|22[3-9][0-9]{4,}|2[3-6][0-9]{5,}|27[01][0-9]{4,}|2720[0-9]{3,}$");
@@ -642,15 +647,15 @@ namespace DALVEREX.CustomControls
 
 
 
-					CartItemsRewards.BankData.CardHolderName = EntryCardHolderName.Text.Trim();
+					DALVEREXAppCore.DALVEREXService.CartItemsRewards.BankData.CardHolderName = EntryCardHolderName.Text.Trim();
 
-					CartItemsRewards.BankData.ExpirationMonth = Convert.ToInt32(month);
-					CartItemsRewards.BankData.ExpirationYear = Convert.ToInt32(year);
+					DALVEREXAppCore.DALVEREXService.CartItemsRewards.BankData.ExpirationMonth = Convert.ToInt32(month);
+					DALVEREXAppCore.DALVEREXService.CartItemsRewards.BankData.ExpirationYear = Convert.ToInt32(year);
 
-					CartItemsRewards.BankData.CvvNumber = EntryCVVRegular.Text.Trim();
-					CartItemsRewards.BankData.UseType = tmpCardType;
+					DALVEREXAppCore.DALVEREXService.CartItemsRewards.BankData.CvvNumber = EntryCVVRegular.Text.Trim();
+					DALVEREXAppCore.DALVEREXService.CartItemsRewards.BankData.UseType = tmpCardType;
 
-					CartItemsRewards.BankData.CardNumber = !String.IsNullOrEmpty(tmpCard) ? tmpCard.Replace(" ", string.Empty) : string.Empty;
+					DALVEREXAppCore.DALVEREXService.CartItemsRewards.BankData.CardNumber = !String.IsNullOrEmpty(tmpCard) ? tmpCard.Replace(" ", string.Empty) : string.Empty;
 
 
 					IsValidPayment = true;

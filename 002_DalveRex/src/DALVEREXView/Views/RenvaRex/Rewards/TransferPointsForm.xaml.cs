@@ -22,6 +22,11 @@ namespace DALVEREX.Views.RenvaRex.Rewards
 {
     public partial class TransferPointsForm : ContentPage
     {
+        public TransferPointsForm()
+        {
+            InitializeComponent();
+        }
+
         GenericItemRewards bindingItem;
         ConfirmationRewards confirmation;
         bool ValidQuantity;

@@ -17,6 +17,11 @@ namespace DALVEREX.CustomControls
 {
     public partial class RedemptionShippingCellView : ContentView
     {
+        public RedemptionShippingCellView()
+        {
+            InitializeComponent();
+        }
+
         bool validCountry = false;
         bool validPostalCode = false;
         bool validState = false;

@@ -13,6 +13,11 @@ namespace DALVEREX.CustomControls
 {
     public partial class CustomAddressCellView : ContentView
     {
+        public CustomAddressCellView()
+        {
+            InitializeComponent();
+        }
+
         #region -Fields-
         Address bindingAddress;
 

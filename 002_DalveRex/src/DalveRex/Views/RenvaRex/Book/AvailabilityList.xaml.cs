@@ -11,6 +11,7 @@ using System.Globalization;
 using VelreTo.I18n;
 using static VelreTo.Source.Models.Booking.Contract;
 using VelreTo.Source.Models.DALVEREX;
+using Payment = VelreTo.Source.Models.Booking.Payment;
 using DALVEREX.Views.RenvaRex.PopUp;
 using Xamarin.Forms.Xaml;
 using DALVEREX.utils;

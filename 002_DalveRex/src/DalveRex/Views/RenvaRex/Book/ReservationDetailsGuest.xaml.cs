@@ -7,6 +7,7 @@ using VelreTo;
 using VelreTo.I18n;
 using VelreTo.Source.Models.Booking;
 using VelreTo.Source.Models.DALVEREX;
+using Payment = VelreTo.Source.Models.Booking.Payment;
 using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
@@ -25,6 +26,11 @@ namespace DALVEREX.Views.RenvaRex.Book
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ReservationDetailsGuest : ContentPage
     {
+        public ReservationDetailsGuest()
+        {
+            InitializeComponent();
+        }
+
         //Terms Validator
         private bool ValidTerms_Terms { get; set; }
 

@@ -8,7 +8,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Essentials;
 using VelreTo.Source.Models.Booking;
+using DALVEREX.Services;
 using VelreTo.I18n;
+using VelreTo.Source.Models.SendBird;
 using FFImageLoading.Forms;
 using DALVEREX.CustomControls;
 

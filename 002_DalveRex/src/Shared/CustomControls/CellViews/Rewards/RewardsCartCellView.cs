@@ -2,7 +2,7 @@ using System;
 using VelreTo.Source.Models.Rewards;
 using Xamarin.Forms;
 
-namespace DALVEREX.CustomControls
+namespace DALVEREX.CustomControls.CellViews.Rewards
 {
     /// <summary>
     /// One reward in the rewards cart: quantity, name, price in points and money; tapping delete sends "Handle_CartRewardsItemDeleted".

@@ -13,6 +13,11 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RecoverPasswordModal : ContentPage
     {
+        public RecoverPasswordModal()
+        {
+            InitializeComponent();
+        }
+
         private bool validEmail;
 
         protected override void OnAppearing()

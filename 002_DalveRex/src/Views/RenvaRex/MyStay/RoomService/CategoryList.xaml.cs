@@ -1,5 +1,7 @@
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
+using DALVEREX.Logs;
+using DALVEREX.Views.RenvaRex.MyStay.FrontDesk;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,9 +9,12 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using VelreTo.Source.Models.MyStay;
+using DALVEREX.Models.RenvaRex;
+using VelreTo.Source.Services;
 using VelreTo.Source.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using VelreTo.Source.Enums;
 using Microsoft.AppCenter.Analytics;
 using DALVEREX.Helpers;
 

@@ -125,7 +125,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.VirtualShop
                         string currencyCode = !string.IsNullOrEmpty(bindingItem.CurrencyCode) ? bindingItem.CurrencyCode : "MXN";
                         reservation = VelreTo.DALVEREXAppCore.DALVEREXService.CurrentStay;
                         Guest guest = reservation.GuestList.Find(g => g.PrimaryIndicator == true);
-                        virtualRequestConfirmation = await VelreTo.DALVEREXAppCore.DALVEREXService.SetVirtualStoreRequest(hotelCode, brandCode, "POS", bindingItem.Description, bindingItem.Id, (bindingItem.Price * quantity), System.Convert.ToDecimal(quantity), reservation.PmsCode, reservation.RoomInfo.RoomId, guest.PersonName.Surname, comments, currencyCode);
+                        virtualRequestConfirmation = await VelreTo.DALVEREXAppCore.DALVEREXService.SetVirtualStoreRequest(hotelCode, brandCode, "POS", bindingItem.Description, bindingItem.Id, (bindingItem.Price * quantity), quantity, reservation.PmsCode, reservation.RoomInfo.RoomId, guest.PersonName.Surname, comments, currencyCode);
 
 
 

@@ -37,6 +37,13 @@ namespace DALVEREX.Views.RenvaRex.Profile
         bool fromDetailScreen = false;
         bool fromRewards = false;
 
+        public PaymentFormPoints(bool fromDetailScreen, bool fromRewards)
+        {
+            InitializeComponent();
+            this.fromDetailScreen = fromDetailScreen;
+            this.fromRewards = fromRewards;
+        }
+
         protected override bool OnBackButtonPressed()
         {
             if (StackShadow.IsVisible)

@@ -5,6 +5,7 @@ using DALVEREX.CustomControls;
 using DALVEREX.utils;
 using DALVEREX.Views;
 using VelreTo;
+using I18n = VelreTo.I18n;
 using static VelreTo.DALVEREXAppCore;
 using VelreTo.Source.Models;
 using VelreTo.Source.Models.Rewards;

@@ -28,6 +28,11 @@ namespace DALVEREX.Views.RenvaRex.Menu
     [XamlFilePath ("Views/RenvaRex/Menu/Modals/LoginModal.xaml")]
     public partial class LoginModal : ContentPage
     {
+        public LoginModal()
+        {
+            InitializeComponent();
+        }
+
         #region Attributes
         double lat;
         double lng;
@@ -56,7 +61,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
             AppleSignInLogin.Text = "\uF8FF" + L10n.Localize("SignInWithApple", "Sign in with Apple");
             #endregion
             MessagingCenter.Send((DALVEREXApp)Application.Current, "SelectTab", "Login");
-            var clean = DALVEREXAppCore.NativeService.ClearCookies();
+            DALVEREXAppCore.NativeService.ClearCookies();
 
             ButtonLogin.BackgroundColor = Color.White;
             ButtonLogin.TextColor = Color.FromHex("A68C5C");

@@ -25,6 +25,11 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm
   [XamlCompilation(XamlCompilationOptions.Compile)]
   public partial class Data : ContentView
   {
+    public Data()
+    {
+      InitializeComponent();
+    }
+
     private bool ValidFirstName;
     private bool ValidSurname;
     private bool ValidEmail;
@@ -51,7 +56,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm
       try
       {
         string filename = "PhonePrefix.json";
-        System.Reflection.Assembly assembly = typeof (MainPage).GetTypeInfo().Assembly;
+        System.Reflection.Assembly assembly = typeof (Data).GetTypeInfo().Assembly;
         this.phonePrefixes = new List<PhonePrefix>();
         using (StreamReader streamReader = new StreamReader(assembly.GetManifestResourceStream(assembly.GetName().Name + ".utils." + filename)))
           this.phonePrefixes = JsonConvert.DeserializeObject<List<PhonePrefix>>(streamReader.ReadToEnd());

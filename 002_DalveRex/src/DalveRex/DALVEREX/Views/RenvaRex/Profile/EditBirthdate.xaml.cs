@@ -20,6 +20,11 @@ namespace DALVEREX.Views.RenvaRex.Profile
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EditBirthdate : ContentPage
     {
+        public EditBirthdate()
+        {
+            InitializeComponent();
+        }
+
         bool validMonth, validDay, validYear;
         Inquiry bindingReservation;
         String dateYear, dateMonth, dateDay;

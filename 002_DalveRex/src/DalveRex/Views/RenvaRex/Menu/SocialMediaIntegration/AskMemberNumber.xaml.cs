@@ -16,6 +16,11 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AskMemberNumber : ContentPage
     {
+        public AskMemberNumber()
+        {
+            InitializeComponent();
+        }
+
         bool Valid_MemberNumber = false;
         GigyaRS bindingGigya;
 

@@ -3,13 +3,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using DALVEREX.Helpers.Constants;
 using DALVEREX.CustomControls.CellViews;
 using DALVEREX.CustomControls;
 using Xamarin.Forms.Xaml;
+using DALVEREX.CustomControls.DataTemplates;
 using VelreTo.I18n;
 using VelreTo.Source.Models.MyStay;
 using Xamarin.Forms;
 using Rg.Plugins.Popup.Services;
+using VelreTo.Source.Services.API.APIClientRepos.MyStay;
+using VelreTo.Source.Services.API.Arguments;
 using DALVEREX.Views.RenvaRex.MyStay.RoomService;
 
 namespace DALVEREX.Views.RenvaRex.MyStay.Minibar

@@ -1,5 +1,6 @@
 using FFImageLoading.Svg.Forms;
 using DALVEREX.CustomControls;
+using VelreTo.Source.Helpers;
 using VelreTo.Source.Models.Booking;
 using VelreTo.Source.Models.DALVEREX;
 using Rg.Plugins.Popup.Pages;

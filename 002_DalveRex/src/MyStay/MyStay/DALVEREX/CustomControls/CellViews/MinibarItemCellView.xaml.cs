@@ -3,6 +3,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Collections.Generic;
 using Plugin.Connectivity;
+using VelreTo.Source.Helpers;
 using System.Linq;
 using static VelreTo.DALVEREXAppCore;
 using Syncfusion.XForms.Border;

@@ -227,7 +227,7 @@ namespace DALVEREX.Views.RenvaRex.Book
                         Hotel = VelreTo.DALVEREXAppCore.DALVEREXService.CurrentBookingRsv.Destination
                     };
 
-                    string result = await VelreTo.DALVEREXAppCore.NativeService.AddCalendar(calendar);
+                    var result = await VelreTo.DALVEREXAppCore.NativeService.AddCalendar(calendar);
 
                     if (result != null)
                     {

@@ -16,6 +16,11 @@ namespace DALVEREX.Views.RenvaRex.Profile.Santander
 {
     public partial class RequestCard : ContentPage
     {
+        public RequestCard()
+        {
+            InitializeComponent();
+        }
+
         //All the needed initializations
         bool ValidFullName = false;
         bool ValidEmail = false;

@@ -11,6 +11,11 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals
 {
     public partial class LinkSocialToMediaModal : ContentPage
     {
+        public LinkSocialToMediaModal()
+        {
+            InitializeComponent();
+        }
+
         //Flags
         bool Valid_MemberNumber;
 
@@ -195,8 +200,10 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals
                             p = new Book.MyBooking(false);
                         if (DALVEREXAppCore.DALVEREXService.CurrentModule.Equals("PROFILE"))
                             p = new Profile.MyProfile();
+#if MYREWARDS // MyRewards is left out of the build (see DALVEREX.csproj)
                         if (DALVEREXAppCore.DALVEREXService.CurrentModule.Equals("REWARDS"))
                             p = new Rewards.MyRewards();
+#endif
 
                         DALVEREXAppCore.DALVEREXService.StoreData("FRCODE", gigyaRS.MemberNumber);
                         Application.Current.MainPage = new HomeTabbedPage()

@@ -19,6 +19,11 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.Facebook {
     
     [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("Views/RenvaRex/Menu/SocialMediaIntegration/Facebook/CompleteFacebookRegistration.xaml")]
     public partial class CompleteFacebookRegistration : global::Xamarin.Forms.ContentPage {
+        public CompleteFacebookRegistration()
+        {
+            InitializeComponent();
+        }
+
         private bool ValidFirstName;
         private bool ValidSurname;
         private bool ValidEmail;

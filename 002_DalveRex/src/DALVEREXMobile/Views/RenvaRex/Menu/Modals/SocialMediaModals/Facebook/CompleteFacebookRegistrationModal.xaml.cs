@@ -13,6 +13,11 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Facebook
 {
 	public partial class CompleteFacebookRegistrationModal : ContentPage
 	{
+		public CompleteFacebookRegistrationModal()
+		{
+		    InitializeComponent();
+		}
+
 		bool ValidFirstName, ValidSurname, ValidEmail, ValidMonth, ValidDay, ValidYear, ValidGender, ValidMarital, ValidLanguage, ValidPassword, ValidTerms_Terms, ValidTerms_Privacy, ValidTerms_Publicity;
 		string gender;
 		GigyaRS bindingGigya;
@@ -283,7 +288,9 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Facebook
 
 						if (DALVEREXService.CurrentModule.Equals("REWARDS"))
 						{
+#if MYREWARDS // MyRewards is left out of the build (see DALVEREX.csproj)
 							page = new Rewards.MyRewards();
+#endif
 						}
 
 						DALVEREXService.StoreData("FRCODE", editGigya.MemberNumber);

@@ -92,7 +92,9 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.LinkedIn
                                     }
 
                                     if (VelreTo.DALVEREXAppCore.DALVEREXService.CurrentModule.Equals ("REWARDS")) {
+#if MYREWARDS // MyRewards is left out of the build (see DALVEREX.csproj)
                                         paginaInicio = new RenvaRex.Rewards.MyRewards ();
+#endif
                                     }
                                     Application.Current.MainPage = new HomeTabbedPage() {BarTextColor = Color.White, BarBackgroundColor = Color.Transparent, SelectedItem = paginaInicio};
                                 } else{

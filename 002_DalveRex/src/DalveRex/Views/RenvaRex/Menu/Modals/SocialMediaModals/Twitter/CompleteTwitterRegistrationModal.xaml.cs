@@ -20,6 +20,11 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Twitter
 {
     public partial class CompleteTwitterRegistrationModal : ContentPage
     {
+        public CompleteTwitterRegistrationModal()
+        {
+            InitializeComponent();
+        }
+
         bool ValidFirstName, ValidSurname, ValidEmail, ValidMonth, ValidDay, ValidYear, ValidGender, ValidMarital, ValidLanguage, ValidPassword, ValidTerms_Terms, ValidTerms_Privacy, ValidTerms_Publicity;
         string gender;
 
@@ -289,7 +294,9 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Twitter
                         }
                         if (VelreTo.DALVEREXAppCore.DALVEREXService.CurrentModule.Equals("REWARDS"))
                         {
+#if MYREWARDS // MyRewards is left out of the build (see DALVEREX.csproj)
                             page = new MyRewards();
+#endif
                         }
 
                         VelreTo.DALVEREXAppCore.DALVEREXService.StoreData("FRCODE", editProfileRS.MemberNumber);

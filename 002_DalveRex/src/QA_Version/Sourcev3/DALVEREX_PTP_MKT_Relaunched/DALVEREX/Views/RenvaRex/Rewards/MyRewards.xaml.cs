@@ -7,6 +7,7 @@ using DALVEREX.Views.RenvaRex.PopUp;
 using VelreTo;
 using VelreTo.I18n;
 using static VelreTo.DALVEREXAppCore;
+using VelreTo.Source.ExchangeRate;
 using VelreTo.Source.Models.Booking;
 using VelreTo.Source.Models.Rewards;
 using Newtonsoft.Json;

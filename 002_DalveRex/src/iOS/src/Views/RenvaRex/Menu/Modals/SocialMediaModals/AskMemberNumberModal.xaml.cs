@@ -203,7 +203,9 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals
                     }
                     if (DALVEREXAppCore.DALVEREXService.CurrentModule.Equals("REWARDS"))
                     {
+#if MYREWARDS // MyRewards is left out of the build (see DALVEREX.csproj)
                         page = new DALVEREX.Views.RenvaRex.Rewards.MyRewards();
+#endif
                     }
 
                     DALVEREXAppCore.DALVEREXService.StoreData("FRCODE", NewData.MemberNumber);

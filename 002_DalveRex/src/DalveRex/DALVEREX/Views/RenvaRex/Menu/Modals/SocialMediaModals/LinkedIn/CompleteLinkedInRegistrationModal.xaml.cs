@@ -13,6 +13,11 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.LinkedIn
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CompleteLinkedInRegistrationModal : ContentPage
     {
+        public CompleteLinkedInRegistrationModal()
+        {
+            InitializeComponent();
+        }
+
         #region COMPONENTS INITIALIZATION STATUS
         bool ValidFirstName;
         bool ValidSurname;
@@ -269,7 +274,9 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.LinkedIn
                         if (currentModule.Equals("HOME")) { nextPage = new HomePage(); }
                         if (currentModule.Equals("BOOKING")) { nextPage = new DALVEREX.Views.RenvaRex.Book.MyBooking(false); }
                         if (currentModule.Equals("PROFILE")) { nextPage = new DALVEREX.Views.RenvaRex.Profile.MyProfile(); }
+#if MYREWARDS // MyRewards is left out of the build (see DALVEREX.csproj)
                         if (currentModule.Equals("REWARDS")) { nextPage = new DALVEREX.Views.RenvaRex.Rewards.MyRewards(); }
+#endif
                         VelreTo.DALVEREXAppCore.DALVEREXService.StoreData("FRCODE", result.MemberNumber);
                         Application.Current.MainPage = new HomeTabbedPage
                         {
