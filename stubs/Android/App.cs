@@ -21,6 +21,79 @@ namespace Android.App
         public string Icon { get; set; }
     }
 
+    // Declares a service in the app's manifest (the device finds the app's push service by its intent filter).
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ServiceAttribute : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class IntentFilterAttribute : Attribute
+    {
+        public IntentFilterAttribute(string[] actions)
+        {
+            Actions = actions;
+        }
+
+        public string[] Actions { get; private set; }
+    }
+
+    public class Service : Context
+    {
+    }
+
+    [Flags]
+    public enum PendingIntentFlags
+    {
+        OneShot = 0x40000000,
+        UpdateCurrent = 0x8000000
+    }
+
+    // An intent the app hands to the system to start later (e.g. when the user taps its notification).
+    public sealed class PendingIntent : Java.Lang.Object
+    {
+        PendingIntent(Intent intent)
+        {
+            Intent = intent;
+        }
+
+        public Intent Intent { get; private set; }
+
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+        {
+            return new PendingIntent(intent);
+        }
+    }
+
+    public sealed class Notification : Java.Lang.Object
+    {
+        public string ChannelId { get; private set; }
+        public string Title { get; private set; }
+        public string Text { get; private set; }
+        public bool AutoCancel { get; private set; }
+        public PendingIntent ContentIntent { get; private set; }
+
+        public sealed class Builder : Java.Lang.Object
+        {
+            readonly Notification notification = new Notification();
+
+            public Builder(Context context, string channelId)
+            {
+                notification.ChannelId = channelId;
+            }
+
+            public Builder SetContentTitle(string title) { notification.Title = title; return this; }
+            public Builder SetContentText(string text) { notification.Text = text; return this; }
+            public Builder SetAutoCancel(bool autoCancel) { notification.AutoCancel = autoCancel; return this; }
+            public Builder SetContentIntent(PendingIntent intent) { notification.ContentIntent = intent; return this; }
+
+            public Notification Build()
+            {
+                return notification;
+            }
+        }
+    }
+
     public enum Result
     {
         Canceled = 0,
@@ -183,6 +256,14 @@ namespace Android.App
             activity.AttachBaseContext(application);
             activity.Intent = intent ?? new Intent(application, activityType);
             return activity;
+        }
+
+        // Android makes the app's service (e.g. the push service when a message arrives) attached to the application.
+        public static Service NewService(Type serviceType, Application application)
+        {
+            var service = (Service)System.Activator.CreateInstance(serviceType);
+            service.AttachBaseContext(application);
+            return service;
         }
 
         public static void CallActivityOnCreate(Activity activity, Bundle icicle) { activity.OnCreate(icicle); }
@@ -375,6 +456,40 @@ namespace Android.App
         {
             channels.RemoveAll(c => c.Id == channel.Id);
             channels.Add(channel);
+        }
+
+        readonly Dictionary<int, Notification> posted = new Dictionary<int, Notification>();
+
+        // The notifications in the status bar by id (the device shows them and the user taps them).
+        public IDictionary<int, Notification> ActiveNotifications
+        {
+            get
+            {
+                lock (posted)
+                {
+                    return new Dictionary<int, Notification>(posted);
+                }
+            }
+        }
+
+        public void Notify(int id, Notification notification)
+        {
+            if (channels.Find(c => c.Id == notification.ChannelId) == null)
+            {
+                return;
+            }
+            lock (posted)
+            {
+                posted[id] = notification;
+            }
+        }
+
+        public void Cancel(int id)
+        {
+            lock (posted)
+            {
+                posted.Remove(id);
+            }
         }
     }
 }

@@ -165,6 +165,15 @@ namespace Android.Content
     {
         readonly Dictionary<string, List<Dictionary<string, object>>> tables = new Dictionary<string, List<Dictionary<string, object>>>();
 
+        public ContentResolver()
+        {
+            // The calendar provider starts with the device's own local calendar, as a phone has.
+            var calendar = new ContentValues();
+            calendar.Put("calendar_displayName", "Calendar");
+            calendar.Put("account_name", "Phone");
+            Insert(Android.Provider.CalendarContract.Calendars.ContentUri, calendar);
+        }
+
         List<Dictionary<string, object>> Table(Android.Net.Uri uri)
         {
             List<Dictionary<string, object>> rows;

@@ -49,7 +49,7 @@ namespace DeviceStandIn
 
         static readonly string[] ServiceUrlSettings =
         {
-            "DALVEREX_GOOGLE_URL", "DALVEREX_TRIPADVISOR_URL", "DALVEREX_COUNTRIES_URL", "DALVEREX_WEATHER_URL", "DALVEREX_LIFERAY_URL"
+            "DALVEREX_GOOGLE_URL", "DALVEREX_TRIPADVISOR_URL", "DALVEREX_COUNTRIES_URL", "DALVEREX_WEATHER_URL", "DALVEREX_LIFERAY_URL", "DALVEREX_LOYALTY_CARDS_URL", "DALVEREX_APPLE_URL", "DALVEREX_CHAT_URL"
         };
 
         readonly DeviceOptions options;
@@ -60,6 +60,8 @@ namespace DeviceStandIn
         // An activity the app started for a result (the card scanner) and the request code it waits for.
         Intent pendingForResult;
         int pendingRequestCode;
+        // The user left the app (home button): the activity is stopped until the user comes back.
+        bool inBackground;
 
         public AndroidDevice(DeviceOptions options = null)
         {
@@ -70,6 +72,8 @@ namespace DeviceStandIn
         public string ServerUrl { get; private set; }
         public bool AppClosed { get; private set; }
         public Looper UiThread { get { return ui; } }
+        // What the server stand-in this device started has printed (empty when it uses another server).
+        public string[] ServerOutput { get { return server == null ? new string[0] : server.Output; } }
 
         // Activities the app asked Android to open (dialer, store, browser, card scanner ...), oldest first.
         public IReadOnlyList<string> OpenedActivities
@@ -157,6 +161,8 @@ namespace DeviceStandIn
             {
                 return;
             }
+            // The app's in-memory cache of service answers went with the old process.
+            System.Type.GetType("DALVEREX.utils.CacheManager, DALVEREX")?.GetMethod("clearCache")?.Invoke(null, null);
             var register = typeof(DependencyService).GetMethod("RegisterSingleton");
             foreach (DependencyAttribute dependency in appAssembly.GetCustomAttributes(typeof(DependencyAttribute), false))
             {
@@ -264,6 +270,10 @@ namespace DeviceStandIn
                 {
                     text += "~~ " + toast + Environment.NewLine;
                 }
+                foreach (var posted in Notifications)
+                {
+                    text += "^^ notification: " + posted.Title + " - " + posted.Text + Environment.NewLine;
+                }
                 if (pendingForResult != null && pendingForResult.Component == typeof(Card.IO.CardIOActivity))
                 {
                     text += "!! card scanner open: scan <number> <mm/yyyy> [name], or back" + Environment.NewLine;
@@ -310,6 +320,7 @@ namespace DeviceStandIn
                 e => reader.NameOf(e) == target,
                 e => string.Equals(ScreenReader.TextOf(e), target, StringComparison.OrdinalIgnoreCase),
                 e => string.Equals(Placeholder(e), target, StringComparison.OrdinalIgnoreCase),
+                e => string.Equals(ScreenReader.SourceText(e.GetType().GetProperty("Source")?.GetValue(e) as ImageSource), target, StringComparison.OrdinalIgnoreCase),
                 e => (ScreenReader.TextOf(e) ?? string.Empty).IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0
             };
             foreach (var rule in rules)
@@ -337,7 +348,7 @@ namespace DeviceStandIn
                 EnsureNoDialog();
                 var page = CurrentPage;
                 var tabbed = ScreenReader.TabbedParent(page);
-                var tab = tabbed == null ? null : tabbed.Children.FirstOrDefault(c => string.Equals(c.Title, target, StringComparison.OrdinalIgnoreCase));
+                var tab = tabbed == null ? null : tabbed.Children.FirstOrDefault(c => string.Equals(ScreenReader.TabName(c), target, StringComparison.OrdinalIgnoreCase));
                 if (tab != null && page.Title != target)
                 {
                     tabbed.CurrentPage = tab;
@@ -434,7 +445,35 @@ namespace DeviceStandIn
             {
                 EnsureNoDialog();
                 var reader = new ScreenReader(CurrentPage);
-                var element = Find(reader, name, e => e is Picker || e is DatePicker || e is TimePicker);
+                var element = Find(reader, name, e => e is Picker || e is DatePicker || e is TimePicker || e is Syncfusion.SfPicker.XForms.SfPicker || e.GetType().GetMethod("SelectDate") != null);
+                // A Syncfusion picker of several columns ("10:30 PM" = one value per column): the user turns each wheel.
+                var wheels = element as Syncfusion.SfPicker.XForms.SfPicker;
+                if (wheels != null)
+                {
+                    var parts = value.Split(new[] { ':', ' ', '/' }, StringSplitOptions.RemoveEmptyEntries);
+                    var columns = (wheels.ItemsSource ?? new object[0]).Cast<object>().Select(c => c as System.Collections.IEnumerable).ToList();
+                    if (columns.Count != parts.Length || columns.Where((c, i) => c == null || !c.Cast<object>().Any(o => string.Equals(o + "", parts[i], StringComparison.OrdinalIgnoreCase))).Any())
+                    {
+                        throw new DeviceException("\"" + name + "\" does not offer \"" + value + "\".");
+                    }
+                    wheels.SelectedItem = new System.Collections.ObjectModel.ObservableCollection<object>(parts);
+                    return;
+                }
+                // A month calendar (Syncfusion SfCalendar): the user taps the day.
+                var selectDate = element.GetType().GetMethod("SelectDate");
+                if (selectDate != null)
+                {
+                    DateTime tapped;
+                    if (!DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out tapped))
+                    {
+                        throw new DeviceException("\"" + value + "\" is not a date.");
+                    }
+                    if (!(bool)selectDate.Invoke(element, new object[] { tapped }))
+                    {
+                        throw new DeviceException("\"" + name + "\" does not take a date now.");
+                    }
+                    return;
+                }
                 var picker = element as Picker;
                 if (picker != null)
                 {
@@ -444,7 +483,10 @@ namespace DeviceStandIn
                     {
                         throw new DeviceException("\"" + name + "\" has no item \"" + value + "\" (items: " + string.Join(", ", items) + ").");
                     }
+                    // Android opens the picker's dialog (the picker has the focus) and closes it on the choice.
+                    picker.Focus();
                     picker.SelectedIndex = index;
+                    picker.Unfocus();
                     return;
                 }
                 var date = element as DatePicker;
@@ -467,7 +509,10 @@ namespace DeviceStandIn
                 {
                     throw new DeviceException("\"" + value + "\" is not a time.");
                 }
+                // Android opens the time dialog (the picker has the focus) and closes it on the choice.
+                ((TimePicker)element).Focus();
                 ((TimePicker)element).Time = time;
+                ((TimePicker)element).Unfocus();
             });
             Settle();
         }
@@ -526,6 +571,83 @@ namespace DeviceStandIn
             Settle();
         }
 
+        // The user fills the form of the page the web view `name` shows ("email=a@b.c&first_name=Ana") and sends it: the web
+        // view goes to the form's address, then follows the site's redirects, raising Navigating/Navigated at each step.
+        // No name: the web view on screen.
+        public void WebSubmit(string name, string fields)
+        {
+            EnsureRunning();
+            var web = ui.Invoke(() =>
+            {
+                EnsureNoDialog();
+                var reader = new ScreenReader(CurrentPage);
+                var shown = reader.Items.Select(i => i.Key).OfType<WebView>().FirstOrDefault();
+                if (name == null && shown == null)
+                {
+                    throw new DeviceException("No web view on screen.");
+                }
+                return name == null ? shown : (WebView)Find(reader, name, e => e is WebView);
+            });
+            var current = ui.Invoke(() => web.CurrentUrl);
+            if (current == null || !current.StartsWith("http", StringComparison.OrdinalIgnoreCase))
+            {
+                throw new DeviceException("\"" + name + "\" shows no web page.");
+            }
+            using (var http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { AllowAutoRedirect = false }))
+            {
+                // Loads the address the web view now shows, following redirects as a web view does; null when the app stopped it.
+                Func<string, string> load = url =>
+                {
+                    for (int hops = 0; hops < 10; hops++)
+                    {
+                        using (var reply = http.GetAsync(url).GetAwaiter().GetResult())
+                        {
+                            if ((int)reply.StatusCode < 300 || (int)reply.StatusCode >= 400 || reply.Headers.Location == null)
+                            {
+                                return reply.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                            }
+                            url = new Uri(new Uri(url), reply.Headers.Location).AbsoluteUri;
+                        }
+                        var next = url;
+                        if (!ui.Invoke(() => web.NavigateTo(next)))
+                        {
+                            return null;
+                        }
+                    }
+                    return null;
+                };
+                var html = load(current);
+                current = ui.Invoke(() => web.CurrentUrl);
+                var form = System.Text.RegularExpressions.Regex.Match(html ?? "", "<form[^>]*action=\"([^\"]*)\"", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                if (!form.Success)
+                {
+                    throw new DeviceException("The page in the web view has no form.");
+                }
+                var action = new Uri(new Uri(current), System.Net.WebUtility.HtmlDecode(form.Groups[1].Value)).AbsoluteUri + "?" + fields;
+                if (ui.Invoke(() => web.NavigateTo(action)))
+                {
+                    RunBridgeCalls(web, load(action));
+                }
+            }
+            Settle();
+        }
+
+        // The loaded page's scripts run: a call of invokeCSharpAction, the function a hybrid web view's platform renderer puts
+        // in the page, reaches the control's InvokeAction as the renderer's JavaScript bridge does.
+        void RunBridgeCalls(WebView web, string html)
+        {
+            var invoke = web.GetType().GetMethod("InvokeAction", new[] { typeof(string) });
+            if (invoke == null || html == null)
+            {
+                return;
+            }
+            foreach (System.Text.RegularExpressions.Match call in System.Text.RegularExpressions.Regex.Matches(html, @"invokeCSharpAction\('([^']*)'\)"))
+            {
+                var data = System.Net.WebUtility.HtmlDecode(call.Groups[1].Value);
+                ui.Invoke(() => invoke.Invoke(web, new object[] { data }));
+            }
+        }
+
         // The card scanner the app opened reads a card (Card.IO): the app gets it back as the activity's result.
         public void Scan(string cardNumber, int expiryMonth, int expiryYear, string cardholderName = null)
         {
@@ -540,6 +662,92 @@ namespace DeviceStandIn
                 data.PutExtra(Card.IO.CardIOActivity.ExtraScanResult, new Card.IO.CreditCard(cardNumber, expiryMonth, expiryYear, cardholderName));
                 pendingForResult = null;
                 Instrumentation.DispatchActivityResult(Activity, pendingRequestCode, Result.Ok, data);
+            });
+            Settle();
+        }
+
+        // The notifications in the status bar, oldest first.
+        public IReadOnlyList<Notification> Notifications
+        {
+            get
+            {
+                var manager = Activity == null ? null : Activity.GetSystemService(Android.Content.Context.NotificationService) as NotificationManager;
+                return manager == null ? new List<Notification>() : manager.ActiveNotifications.OrderBy(n => n.Key).Select(n => n.Value).ToList();
+            }
+        }
+
+        // A push message reaches the device: Firebase hands it to the app's messaging service (the service the manifest
+        // declares for com.google.firebase.MESSAGING_EVENT) on a worker thread.
+        public void Push(string title, string body, IDictionary<string, string> data = null)
+        {
+            if (Activity == null || AppClosed)
+            {
+                throw new DeviceException("The app is not running: launch it first.");
+            }
+            MarkAction();
+            var serviceType = System.Type.GetType(LaunchActivity).Assembly.GetTypes().FirstOrDefault(t => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t)
+                && t.GetCustomAttributes(typeof(IntentFilterAttribute), false).Cast<IntentFilterAttribute>().Any(f => f.Actions.Contains("com.google.firebase.MESSAGING_EVENT")));
+            if (serviceType == null)
+            {
+                throw new DeviceException("The app has no service for push messages.");
+            }
+            var service = (Firebase.Messaging.FirebaseMessagingService)Instrumentation.NewService(serviceType, (Android.App.Application)Activity.ApplicationContext);
+            System.Threading.Tasks.Task.Run(() => service.OnMessageReceived(new Firebase.Messaging.RemoteMessage(title, body, data))).Wait();
+            Settle();
+        }
+
+        // The user taps the notification that shows `text` in the status bar: Android sends its intent to the activity.
+        public void OpenNotification(string text)
+        {
+            EnsureRunning();
+            ui.Invoke(() =>
+            {
+                var manager = (NotificationManager)Activity.GetSystemService(Android.Content.Context.NotificationService);
+                var posted = manager.ActiveNotifications.Where(n => (n.Value.Title + " " + n.Value.Text).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).ToList();
+                if (posted.Count == 0)
+                {
+                    throw new DeviceException("No notification reads \"" + text + "\".");
+                }
+                if (posted[0].Value.AutoCancel)
+                {
+                    manager.Cancel(posted[0].Key);
+                }
+                var intent = posted[0].Value.ContentIntent == null ? null : posted[0].Value.ContentIntent.Intent;
+                if (intent == null || intent.Component != Activity.GetType())
+                {
+                    return;
+                }
+                // The activity is single-top and running: it gets the intent and comes to the front.
+                if (inBackground)
+                {
+                    Instrumentation.CallActivityOnRestart(Activity);
+                    Instrumentation.CallActivityOnStart(Activity);
+                }
+                else
+                {
+                    Instrumentation.CallActivityOnPause(Activity);
+                }
+                Instrumentation.CallActivityOnNewIntent(Activity, intent);
+                Instrumentation.CallActivityOnResume(Activity);
+                inBackground = false;
+            });
+            Settle();
+        }
+
+        // The user comes back to the app left with Leave (recent apps): Android restarts and resumes the activity.
+        public void Return()
+        {
+            EnsureRunning();
+            if (!inBackground)
+            {
+                throw new DeviceException("The app is already in front.");
+            }
+            ui.Invoke(() =>
+            {
+                Instrumentation.CallActivityOnRestart(Activity);
+                Instrumentation.CallActivityOnStart(Activity);
+                Instrumentation.CallActivityOnResume(Activity);
+                inBackground = false;
             });
             Settle();
         }
@@ -621,9 +829,14 @@ namespace DeviceStandIn
             }
             ui.Invoke(() =>
             {
+                if (inBackground)
+                {
+                    return;
+                }
                 Instrumentation.CallActivityOnUserLeaving(Activity);
                 Instrumentation.CallActivityOnPause(Activity);
                 Instrumentation.CallActivityOnStop(Activity);
+                inBackground = true;
             });
         }
 

@@ -1,7 +1,8 @@
 // Stand-in for the Android device: the console program. It launches the app's MainActivity against the server
 // stand-in (started here on a free loopback port unless --server names one), prints the screen, and reads commands:
 //   tap <x:Name or text>[#n] | type <name> <text> | pick <name> <value> | select <list> <row> | answer <button> | back |
-//   scan <card number> <mm/yyyy> [name] (when the app opened the card scanner) | screen | quit
+//   scan <card number> <mm/yyyy> [name] (when the app opened the card scanner) | web [web view] <field=value&...> |
+//   push <message> [url] (a push message arrives) | notification <text> (tap it in the status bar) | leave | return | screen | quit
 using System;
 using System.IO;
 
@@ -9,7 +10,7 @@ namespace DeviceStandIn
 {
     public static class Program
     {
-        const string Help = "commands: tap <x:Name or text>[#n for the n-th match] | type <name> <text> | pick <name> <value> | select <list> <row> | answer <button> | back | scan <card number> <mm/yyyy> [name] | screen | quit";
+        const string Help = "commands: tap <x:Name or text>[#n for the n-th match] | type <name> <text> | pick <name> <value> | select <list> <row> | answer <button> | back | scan <card number> <mm/yyyy> [name] | web [web view] <field=value&...> | push <message> [url] | notification <text> | leave | return | screen | quit";
 
         public static int Main(string[] args)
         {
@@ -61,6 +62,18 @@ namespace DeviceStandIn
                                 var expiry = First(ref line).Split('/');
                                 device.Scan(number, int.Parse(expiry[0]), int.Parse(expiry[1]), line.Length == 0 ? null : line);
                                 break;
+                            case "web":
+                                var web = line.Contains(" ") ? First(ref line) : null;
+                                device.WebSubmit(web, line);
+                                break;
+                            case "push":
+                                var link = System.Text.RegularExpressions.Regex.Match(line, @"\s(https?://\S+)$");
+                                device.Push("RenvaRex", link.Success ? line.Substring(0, link.Index) : line,
+                                    link.Success ? new System.Collections.Generic.Dictionary<string, string> { { "url", link.Groups[1].Value } } : null);
+                                break;
+                            case "notification": device.OpenNotification(line); break;
+                            case "leave": device.Leave(); break;
+                            case "return": device.Return(); break;
                             case "screen": device.Settle(); break;
                             case "quit": return 0;
                             default: Console.WriteLine(Help); continue;

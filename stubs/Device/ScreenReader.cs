@@ -25,6 +25,12 @@ namespace DeviceStandIn
             if (page != null)
             {
                 CollectNames(page);
+                // The navigation bar's own view (NavigationPage.TitleView) shows above the page.
+                var titleView = NavigationPage.GetTitleView(page);
+                if (titleView != null)
+                {
+                    Read(titleView, 0);
+                }
                 Read(page, 0);
             }
         }
@@ -224,10 +230,25 @@ namespace DeviceStandIn
                 var selected = picker.SelectedIndex >= 0 && picker.SelectedIndex < items.Count ? items[picker.SelectedIndex] : picker.Title;
                 return "[" + Name(picker, picker.Title ?? "Picker") + " v " + selected + "]";
             }
+            if (element is Syncfusion.SfPicker.XForms.SfPicker)
+            {
+                var wheels = ((Syncfusion.SfPicker.XForms.SfPicker)element).SelectedItem as IEnumerable;
+                return "[" + Name(element, "Picker") + " v " + (wheels == null ? "" : string.Join(" ", wheels.Cast<object>())) + "]";
+            }
             if (element is DatePicker)
             {
                 var date = (DatePicker)element;
                 return "[" + Name(date, "DatePicker") + " v " + date.Date.ToString(string.IsNullOrEmpty(date.Format) ? "d" : date.Format) + "]";
+            }
+            if (element.GetType().GetMethod("SelectDate") != null)
+            {
+                // A month calendar: the selected day or range.
+                var range = element.GetType().GetProperty("SelectedRange")?.GetValue(element);
+                var day = element.GetType().GetProperty("SelectedDate")?.GetValue(element) as DateTime?;
+                var start = range?.GetType().GetProperty("StartDate")?.GetValue(range) as DateTime?;
+                var end = range?.GetType().GetProperty("EndDate")?.GetValue(range) as DateTime?;
+                return "[" + Name(element, "Calendar") + " v " + (start != null ? start.Value.ToString("yyyy-MM-dd") + " - " + end.Value.ToString("yyyy-MM-dd")
+                    : day != null ? day.Value.ToString("yyyy-MM-dd") : "no day") + "]";
             }
             if (element is TimePicker)
             {
@@ -276,6 +297,12 @@ namespace DeviceStandIn
             if (imageSource != null)
             {
                 return "<" + SourceText(imageSource) + ">";
+            }
+            // An empty view that has a size and takes taps (a blank field to tap): by its name.
+            var view = element as View;
+            if (view != null && view.HeightRequest > 0 && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+            {
+                return "(" + Name(element, element.GetType().Name) + ")";
             }
             return null;
         }
@@ -370,13 +397,19 @@ namespace DeviceStandIn
             var tabbed = TabbedParent(Page);
             if (tabbed != null)
             {
-                text.AppendLine("tabs: " + string.Join(" | ", tabbed.Children.Select(c => c == tabbed.CurrentPage ? "*" + (c.Title ?? c.GetType().Name) + "*" : (c.Title ?? c.GetType().Name))));
+                text.AppendLine("tabs: " + string.Join(" | ", tabbed.Children.Select(c => c == tabbed.CurrentPage ? "*" + TabName(c) + "*" : TabName(c))));
             }
             foreach (var item in items)
             {
                 text.AppendLine(item.Value);
             }
             return text.ToString();
+        }
+
+        // A tab reads as its title, else as its icon (what Android shows on an untitled tab).
+        public static string TabName(Page tab)
+        {
+            return tab.Title ?? SourceText(tab.IconImageSource) ?? tab.GetType().Name;
         }
 
         public static TabbedPage TabbedParent(Page page)

@@ -17,6 +17,14 @@ namespace DeviceStandIn
 
         public string Url { get; private set; }
 
+        readonly System.Collections.Generic.List<string> output = new System.Collections.Generic.List<string>();
+
+        // What the server printed so far (e.g. the requests it recorded), oldest first.
+        public string[] Output
+        {
+            get { lock (output) return output.ToArray(); }
+        }
+
         // Where the build put Server.dll (stubs/Server/bin/...), unless named.
         public static string DefaultServerDll
         {
@@ -47,7 +55,7 @@ namespace DeviceStandIn
             info.ArgumentList.Add("--urls");
             info.ArgumentList.Add(url);
             var server = new ServerProcess { Url = url, process = Process.Start(info) };
-            server.process.OutputDataReceived += (s, e) => { };
+            server.process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (server.output) server.output.Add(e.Data); };
             server.process.ErrorDataReceived += (s, e) => { if (e.Data != null) Console.Error.WriteLine("[server] " + e.Data); };
             server.process.BeginOutputReadLine();
             server.process.BeginErrorReadLine();

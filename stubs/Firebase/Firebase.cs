@@ -132,8 +132,42 @@ namespace Firebase.Iid
 
 namespace Firebase.Messaging
 {
-    // MainActivity imports the namespace; it uses none of its members.
-    public class FirebaseMessagingService : Java.Lang.Object
+    // The app's push service: Firebase hands each message that reaches the device to OnMessageReceived (on a worker thread).
+    public class FirebaseMessagingService : Android.App.Service
     {
+        public virtual void OnMessageReceived(RemoteMessage message)
+        {
+        }
+    }
+
+    public sealed class RemoteMessage : Java.Lang.Object
+    {
+        readonly Notification notification;
+
+        // A message as it reaches the device: its notification part (title, body; null for a data-only message) and its data.
+        public RemoteMessage(string title, string body, IDictionary<string, string> data)
+        {
+            notification = title == null && body == null ? null : new Notification(title, body);
+            Data = new Dictionary<string, string>(data ?? new Dictionary<string, string>());
+        }
+
+        public IDictionary<string, string> Data { get; private set; }
+
+        public Notification GetNotification()
+        {
+            return notification;
+        }
+
+        public sealed class Notification : Java.Lang.Object
+        {
+            internal Notification(string title, string body)
+            {
+                Title = title;
+                Body = body;
+            }
+
+            public string Title { get; private set; }
+            public string Body { get; private set; }
+        }
     }
 }

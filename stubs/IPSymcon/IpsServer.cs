@@ -26,6 +26,7 @@ namespace IPSymcon
         private readonly HttpListener listener = new HttpListener();
         private Timer heartbeat;
         private bool stopped;
+        private int serving;
 
         public IpsServer(int port = 3773)
         {
@@ -53,6 +54,7 @@ namespace IPSymcon
             heartbeat = new Timer(_ => SetVariable(1, DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture)), null, 0, seconds * 1000);
         }
 
+        // Stops: calls in progress are answered with a fault before the listener closes.
         public void Dispose()
         {
             lock (gate)
@@ -63,6 +65,11 @@ namespace IPSymcon
             if (heartbeat != null)
             {
                 heartbeat.Dispose();
+            }
+            DateTime until = DateTime.UtcNow.AddSeconds(3);
+            while (Volatile.Read(ref serving) > 0 && DateTime.UtcNow < until)
+            {
+                Thread.Sleep(20);
             }
             listener.Close();
         }
@@ -117,8 +124,13 @@ namespace IPSymcon
         {
             string body;
             int status = 200;
+            Interlocked.Increment(ref serving);
             try
             {
+                if (stopped)
+                {
+                    throw new IpsFault("Server shutting down");
+                }
                 string path = context.Request.Url.AbsolutePath;
                 XmlDocument request = new XmlDocument();
                 request.Load(context.Request.InputStream);
@@ -164,6 +176,10 @@ namespace IPSymcon
             catch (Exception)
             {
                 // the client has gone
+            }
+            finally
+            {
+                Interlocked.Decrement(ref serving);
             }
         }
 

@@ -378,7 +378,7 @@ namespace DALVEREX.Server
                 ["customer_data"] = new JsonObject
                 {
                     ["member_id"] = m.S("contact_id"), ["contact_id"] = m.S("contact_id"), ["member_number"] = m.S("member_number"),
-                    ["available_points"] = State.Points(m).ToString(), ["birth_date"] = m.S("birth_date"), ["email"] = m.S("email"),
+                    ["available_points"] = State.Points(m).ToString(), ["birth_date"] = Web.Date(m.S("birth_date"))?.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture), ["email"] = m.S("email"),
                     ["first_name"] = m.S("first_name"), ["middle_name"] = m.S("middle_name"), ["last_name"] = m.S("last_name"),
                     ["second_last_name"] = m.S("second_last_name"), ["name"] = m.S("first_name") + " " + m.S("last_name"), ["member_type"] = "Individual",
                     ["member_sub_type"] = m.S("member_sub_type") ?? "Regular", ["start_date"] = m.S("start_date"), ["status"] = "Active", ["tier"] = tier.S("name"),
@@ -436,6 +436,9 @@ namespace DALVEREX.Server
             return State.SocialUsers.TryGetValue(uid ?? "", out identity) && (regToken == null || identity.S("reg_token") == regToken) ? identity : null;
         }
 
+        // The social identity that claimed to be a member (LoginGigya answered 300) and has not given its member number yet.
+        static JsonObject pendingLink;
+
         /// <summary>Gigya social sign-in: provider pages hand back a code at .../Gigya/Social/Info, LoginGigya turns it into a session.</summary>
         static void MapGigya(WebApplication app)
         {
@@ -485,6 +488,26 @@ namespace DALVEREX.Server
 
             app.MapGet(Api + "RenvaRex/Gigya/Social/Info", () => Web.Html("<p>Signing in...</p>", "RenvaRex"));
 
+            // Sign in with Apple (appleid.apple.com): the same sign-in form, then the code is exchanged for the account.
+            app.MapGet("/auth/authorize", () => Results.Redirect("/social/apple"));
+            app.MapPost("/auth/token", async (HttpRequest req) =>
+            {
+                var form = await req.ReadFormAsync();
+                lock (State.Gate)
+                {
+                    JsonObject identity;
+                    if (!State.SocialCodes.TryGetValue(form["code"].ToString(), out identity) || !identity.S("provider").Same("apple"))
+                    {
+                        return Web.Json(new JsonObject { ["error"] = "invalid_grant" }, 400);
+                    }
+                    State.SocialCodes.Remove(form["code"].ToString());
+                    return Web.Json(new JsonObject
+                    {
+                        ["sub"] = identity.S("uid"), ["email"] = identity.S("email"), ["given_name"] = identity.S("first_name"), ["family_name"] = identity.S("last_name")
+                    });
+                }
+            });
+
             app.MapGet(Api + "RenvaRex/Gigya/Social/Login", (HttpRequest req) =>
             {
                 lock (State.Gate)
@@ -506,6 +529,8 @@ namespace DALVEREX.Server
                     }
                     if (identity.S("claims_member") == "true")
                     {
+                        // The 300 answer carries no body: the identity waits here for the member number (VerifyMemberNumber).
+                        pendingLink = identity;
                         return Results.StatusCode(300);
                     }
                     return Web.Json(Gigya(null, identity.S("provider"), identity.S("uid"), identity), 206);
@@ -549,9 +574,10 @@ namespace DALVEREX.Server
                     {
                         results.Add(Result(identity.S("uid"), identity.S("provider"), identity, LinkedMember(identity)));
                     }
-                    if (member != null && results.Count == 0)
+                    if (member != null)
                     {
-                        results.Add(Result("U-" + member.S("member_number"), "site", member, member));
+                        // One Gigya account per email: the member's site account comes first.
+                        results.Insert(0, Result("U-" + member.S("member_number"), "site", member, member));
                     }
                     return Web.Json(new JsonObject
                     {
@@ -566,11 +592,16 @@ namespace DALVEREX.Server
                 var body = await Web.Body(req);
                 lock (State.Gate)
                 {
-                    var identity = Identity(body?.S("uid"), body?.S("regToken"));
+                    var identity = body?.S("uid") == null ? pendingLink : Identity(body.S("uid"), body.S("regToken"));
                     var member = State.Member(body?.S("memberNumber"));
-                    if (identity == null || member == null)
+                    if (identity == null)
                     {
-                        return Web.Status(identity == null ? 403 : 404);
+                        return Web.Status(403);
+                    }
+                    if (member == null)
+                    {
+                        // Gigya answers its errors in the body (HTTP 200, statusCode/statusReason), as the app reads them.
+                        return Web.Json(new JsonObject { ["statusCode"] = 404, ["statusReason"] = "Not Found", ["errorMessage"] = "Unknown member number" });
                     }
                     var reply = Gigya(null, identity.S("provider"), identity.S("uid"), identity);
                     reply["login_id"] = member.S("email");
@@ -585,9 +616,13 @@ namespace DALVEREX.Server
                 {
                     var identity = Identity(body?.S("uid"), body?.S("gySessionToken"));
                     var member = State.MemberByEmail(body?.S("loginId"));
-                    if (identity == null || member == null || member.S("password") == null || member.S("password") != body.S("password"))
+                    if (identity == null)
                     {
                         return Web.Status(403, "Wrong credentials");
+                    }
+                    if (member == null || member.S("password") == null || member.S("password") != body.S("password"))
+                    {
+                        return Web.Json(new JsonObject { ["statusCode"] = 403, ["statusReason"] = "Forbidden", ["errorMessage"] = "Invalid login ID or password" });
                     }
                     Link(member, identity);
                     return Web.Json(Gigya(member, identity.S("provider"), identity.S("uid")));

@@ -149,7 +149,11 @@ namespace DALVEREX.Server
             });
 
             app.MapGet("/livechat/hotel/", (HttpRequest req) => Web.Html("<h1>" + (req.Q("lang") == "en" ? "Chat with us" : "Chatea con nosotros") + "</h1><p>"
-                + WebUtility.HtmlEncode(State.Data["contact"].S("phone")) + "</p>", "Chat"));
+                + WebUtility.HtmlEncode(State.Data["contact"].S("phone")) + "</p><form action=\"/livechat/hotel/end\"><input type=\"hidden\" name=\"lang\" value=\""
+                + WebUtility.HtmlEncode(req.Q("lang")) + "\"><button>" + (req.Q("lang") == "en" ? "End chat" : "Terminar chat") + "</button></form>", "Chat"));
+            // The chat ended: the page tells the app's chat view to close its popup.
+            app.MapGet("/livechat/hotel/end", (HttpRequest req) => Web.Html("<p>" + (req.Q("lang") == "en" ? "Chat ended" : "Chat terminado")
+                + "</p><script>invokeCSharpAction('closePopUp');</script>", "Chat"));
 
             app.MapGet("/img/{**path}", () => Results.Bytes(Pixel, "image/png"));
             app.MapGet("/documents/{**path}", () => Results.Bytes(Pixel, "image/png"));

@@ -262,7 +262,7 @@ namespace DALVEREX.Server
                     {
                         return Refuse("PRICE_MISMATCH");
                     }
-                    if (product.S("product_type") == "PHYSICAL" && string.IsNullOrWhiteSpace(cart["shipment_address"]?.S("zip_code")))
+                    if (product.S("sub_type") == "Product" && string.IsNullOrWhiteSpace(cart["shipment_address"]?.S("zip_code")))
                     {
                         return Refuse("SHIPPING_ADDRESS");
                     }
@@ -306,7 +306,7 @@ namespace DALVEREX.Server
                 {
                     return Web.Status(404);
                 }
-                var account = Partner(member, "AADVANTAGE", body.S("partner_member_number"));
+                var account = Partner(member, "AMERICAN AIRLINES", body.S("partner_member_number"));
                 var points = body.L("points");
                 if (account == null)
                 {

@@ -235,6 +235,10 @@ namespace DALVEREX.Server
                 foreach (var line in (body.S("comments") ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries))
                 {
                     var parts = line.Split('/');
+                    if (parts.Length < 2)
+                    {
+                        continue; // the order's total and point of sale head the list
+                    }
                     var item = catalogue.FirstOrDefault(i => i.S("code").Same(parts[0]) || i.S("name").Same(parts.Length > 2 ? parts[2] : null));
                     int quantity;
                     if (item == null)
@@ -343,7 +347,8 @@ namespace DALVEREX.Server
         {
             var type = State.RoomType(stay.S("hotel_code"), stay.S("room_type"));
             var features = State.Data["my_stay_features"]["pre_check_in_config"];
-            var left = Web.Date(stay.S("arrival")).Value.AddHours(15) - DateTime.Now;
+            // pre-check-in opens advance_days before the arrival (15:00); hours_left is the wait until then
+            var left = Web.Date(stay.S("arrival")).Value.AddHours(15).AddDays(-features.N("advance_days")) - DateTime.Now;
             var address = stay["precheckin"]?["guest_list"]?[0]?["address"];
             var total = Sum(stay, "room");
             return new JsonObject
@@ -352,9 +357,12 @@ namespace DALVEREX.Server
                 ["room_number"] = stay.S("room_id"), ["group_code"] = "POS", ["guest_name"] = (stay.S("given_name") + " " + stay.S("surname")).Trim(),
                 ["surname"] = stay.S("surname"), ["middle_name"] = stay.S("middle_name"), ["given_name"] = stay.S("given_name"),
                 ["arrival"] = stay.S("arrival"), ["departure"] = stay.S("departure"), ["comments"] = "", ["has_credit"] = false, ["room_type"] = stay.S("room_type"),
-                ["guest_list"] = new JsonArray((stay.S("given_name") + " " + stay.S("surname")).Trim()), ["room_type_name"] = type?.S("name"),
+                // the companions the guest gave in the pre-check-in (the holder is not one of them)
+                ["guest_list"] = Web.Array((stay["precheckin"]?["guest_list"]?.AsArray() ?? new JsonArray()).Where(g => g?["primary_indicator"]?.GetValue<bool>() != true)
+                    .Select(g => (JsonNode)g?["person_name"]?.S("given_name"))), ["room_type_name"] = type?.S("name"),
                 ["status"] = stay.S("status"), ["payload"] = "", ["adults_quantity"] = stay.L("adults"), ["children_quantity"] = stay.L("children"),
-                ["valid_pre_check_in"] = stay.S("valid_pre_check_in") == "true", ["required_payment"] = features.S("required_payment") == "true",
+                // valid: the stay can still be pre-checked-in; apply_for: what the guest does next (done pre-check-in: the check-in)
+                ["valid_pre_check_in"] = stay.S("status") == "Reserved", ["required_payment"] = features.S("required_payment") == "true",
                 ["payment_status"] = stay.S("payment_status"), ["source_of_business"] = "APP", ["market_segment"] = "LEISURE",
                 ["check_out_express"] = stay["precheckin"]?.S("check_out_express") == "true", ["rate_level"] = 1,
                 ["country"] = address?.S("country") ?? "", ["state"] = address?.S("state") ?? "", ["city"] = address?.S("city") ?? "",
@@ -362,7 +370,8 @@ namespace DALVEREX.Server
                 ["telephone"] = stay.S("telephone") ?? "", ["telephone_country_access_code"] = "", ["telephone_area_city_code"] = "", ["email"] = stay.S("email") ?? "",
                 ["total_rate"] = new JsonObject { ["amount"] = Math.Round(total, 2), ["currency_code"] = "MXN", ["decimal_places"] = "2" },
                 ["local_total_rate"] = new JsonObject { ["amount"] = Math.Round(total, 2), ["currency_code"] = "MXN", ["decimal_places"] = "2" },
-                ["apply_for"] = "", ["reference_id"] = stay.S("pms_code"), ["transaction_id"] = "",
+                ["apply_for"] = stay.S("valid_pre_check_in") == "true" ? "CheckIn" : "PreCheckIn", ["reference_id"] = stay.S("pms_code"), ["transaction_id"] = stay.S("payment_transaction_id") ?? "",
+                ["invoice_info"] = new JsonObject { ["email"] = stay.S("email") ?? "" },
                 ["hours_left"] = (left < TimeSpan.Zero ? TimeSpan.Zero : left).ToString(@"d\.hh\:mm\:ss", CultureInfo.InvariantCulture)
             };
         }
@@ -484,6 +493,7 @@ namespace DALVEREX.Server
                     }
                     var entry = State.AddFolio(stay, "payment", "Card payment " + authorization, body.S("paymentCode") ?? "CARD", -amount);
                     State.UpdatePaymentStatus(stay);
+                    stay["payment_transaction_id"] = entry.S("transaction_id");
                     return Web.Json(new JsonObject
                     {
                         ["transaction_id"] = entry.S("transaction_id"), ["transaction_status_code"] = "APPROVED", ["reference_id"] = body.S("referenceId") ?? authorization

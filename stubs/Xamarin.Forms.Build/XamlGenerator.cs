@@ -71,10 +71,18 @@ namespace Xamarin.Forms.Build
                 return null;
 
             var fields = new List<KeyValuePair<string, string>>();
+            // Fields XamlG itself declared in a code file that kept them (a merged .g.cs): looked up, not declared again.
+            var declared = new List<KeyValuePair<string, string>>();
             var names = new HashSet<string>();
             foreach (NamedElement named in file.Names)
             {
-                if (!names.Add(named.Name) || type.GetMembers(named.Name).Length > 0 || !SyntaxFacts.IsValidIdentifier(named.Name))
+                if (!names.Add(named.Name) || !SyntaxFacts.IsValidIdentifier(named.Name))
+                    continue;
+                var generated = type.GetMembers(named.Name).OfType<IFieldSymbol>().FirstOrDefault(f => f.GetAttributes()
+                    .Any(a => a.AttributeClass?.Name == "GeneratedCodeAttribute" && a.ConstructorArguments.Length > 0 && a.ConstructorArguments[0].Value as string == "Xamarin.Forms.Build.Tasks.XamlG"));
+                if (generated != null)
+                    declared.Add(new KeyValuePair<string, string>(named.Name, generated.Type.ToDisplayString(SymbolDisplayFormat.FullyQualifiedFormat)));
+                if (type.GetMembers(named.Name).Length > 0)
                     continue;
                 fields.Add(new KeyValuePair<string, string>(named.Name, ResolveType(named, compilation)));
             }
@@ -101,7 +109,7 @@ namespace Xamarin.Forms.Build
             sb.AppendLine(indent + "    private void InitializeComponent()");
             sb.AppendLine(indent + "    {");
             sb.AppendLine(indent + "        global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(" + type.Name + "));");
-            foreach (KeyValuePair<string, string> field in fields)
+            foreach (KeyValuePair<string, string> field in fields.Concat(declared))
                 sb.AppendLine(indent + "        " + field.Key + " = global::Xamarin.Forms.NameScopeExtensions.FindByName<" + field.Value + ">(this, \"" + field.Key + "\");");
             sb.AppendLine(indent + "    }");
             sb.AppendLine(indent + "}");

@@ -749,6 +749,20 @@ namespace Xamarin.Forms
         public double OldValue { get; private set; }
     }
 
+    public class Stepper : View
+    {
+        public static readonly BindableProperty ValueProperty = BindableProperty.Create("Value", typeof(double), typeof(Stepper), 0.0, BindingMode.TwoWay,
+            propertyChanged: (b, o, n) => ((Stepper)b).ValueChanged?.Invoke(b, new ValueChangedEventArgs((double)o, (double)n)));
+
+        public event EventHandler<ValueChangedEventArgs> ValueChanged;
+
+        public double Value
+        {
+            get { return (double)GetValue(ValueProperty); }
+            set { SetValue(ValueProperty, value); }
+        }
+    }
+
     public class DateChangedEventArgs : EventArgs
     {
         public DateChangedEventArgs(DateTime oldDate, DateTime newDate)

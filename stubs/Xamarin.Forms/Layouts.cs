@@ -668,6 +668,7 @@ namespace Xamarin.Forms
     public class Frame : ContentView
     {
         public static readonly BindableProperty BorderColorProperty = BindableProperty.Create("BorderColor", typeof(Color), typeof(Frame), Color.Default);
+        public static readonly BindableProperty OutlineColorProperty = BorderColorProperty;
         public static readonly BindableProperty HasShadowProperty = BindableProperty.Create("HasShadow", typeof(bool), typeof(Frame), true);
         public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create("CornerRadius", typeof(float), typeof(Frame), -1.0f);
 

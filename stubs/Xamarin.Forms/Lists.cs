@@ -204,6 +204,8 @@ namespace Xamarin.Forms
         public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create("SelectedItem", typeof(object), typeof(ListView), null, BindingMode.OneWayToSource,
             propertyChanged: (b, o, n) => ((ListView)b).OnSelectedItemChanged(n));
         public static readonly BindableProperty HasUnevenRowsProperty = BindableProperty.Create("HasUnevenRows", typeof(bool), typeof(ListView), false);
+        public static readonly BindableProperty IsGroupingEnabledProperty = BindableProperty.Create("IsGroupingEnabled", typeof(bool), typeof(ListView), false,
+            propertyChanged: (b, o, n) => ((ListView)b).ItemsChanged());
         public static readonly BindableProperty RowHeightProperty = BindableProperty.Create("RowHeight", typeof(int), typeof(ListView), -1);
         public static readonly BindableProperty IsPullToRefreshEnabledProperty = BindableProperty.Create("IsPullToRefreshEnabled", typeof(bool), typeof(ListView), false);
         public static readonly BindableProperty IsRefreshingProperty = BindableProperty.Create("IsRefreshing", typeof(bool), typeof(ListView), false, BindingMode.TwoWay);
@@ -304,6 +306,13 @@ namespace Xamarin.Forms
             set { SetValue(VerticalScrollBarVisibilityProperty, value); }
         }
 
+        // Each item of ItemsSource is a group (a list of items); the rows are the items of the groups, in order.
+        public bool IsGroupingEnabled
+        {
+            get { return (bool)GetValue(IsGroupingEnabledProperty); }
+            set { SetValue(IsGroupingEnabledProperty, value); }
+        }
+
         // The rows as shown, in order; each cell's BindingContext is its item.
         public IReadOnlyList<Cell> TemplatedItems
         {
@@ -327,8 +336,11 @@ namespace Xamarin.Forms
 
         internal override void ItemsChanged(NotifyCollectionChangedEventArgs e = null)
         {
-            if (e != null && TryUpdateRows(e))
+            if (e != null && !IsGroupingEnabled && TryUpdateRows(e))
                 return;
+            foreach (var group in _groups)
+                group.CollectionChanged -= OnGroupChanged;
+            _groups.Clear();
             foreach (var old in LogicalChildren.ToList())
                 RemoveLogicalChild(old);
             _cells.Clear();
@@ -339,11 +351,32 @@ namespace Xamarin.Forms
             if (source != null)
             {
                 foreach (var item in source)
-                    AddCell(CreateVisual(item, ItemTemplate));
+                {
+                    if (!IsGroupingEnabled)
+                    {
+                        AddCell(CreateVisual(item, ItemTemplate));
+                        continue;
+                    }
+                    var group = item as INotifyCollectionChanged;
+                    if (group != null)
+                    {
+                        group.CollectionChanged += OnGroupChanged;
+                        _groups.Add(group);
+                    }
+                    foreach (var groupItem in (System.Collections.IEnumerable)item)
+                        AddCell(CreateVisual(groupItem, ItemTemplate));
+                }
             }
             _footerView = MakeHeaderFooter(Footer);
             if (_footerView != null)
                 AddLogicalChild(_footerView);
+        }
+
+        readonly List<INotifyCollectionChanged> _groups = new List<INotifyCollectionChanged>();
+
+        void OnGroupChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            ItemsChanged();
         }
 
         // Added or removed items only touch their own rows (a list filled one item at a time stays cheap).

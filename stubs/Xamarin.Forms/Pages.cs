@@ -464,11 +464,11 @@ namespace Xamarin.Forms
             set { SetValue(SelectedItemProperty, value); }
         }
 
-        // As in Xamarin.Forms without an ItemsSource: the selected item is the page to show.
+        // As in Xamarin.Forms without an ItemsSource: the selected item is the page to show (one of the children).
         void OnSelectedItemChanged(object item)
         {
             var page = item as T;
-            if (page != null)
+            if (page != null && _children.Contains(page))
                 CurrentPage = page;
         }
 

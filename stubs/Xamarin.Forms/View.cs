@@ -170,6 +170,8 @@ namespace Xamarin.Forms
             set { SetValue(HeightRequestProperty, value); }
         }
 
+        public double MinimumHeightRequest { get; set; } = -1d;
+
         public bool InputTransparent
         {
             get { return (bool)GetValue(InputTransparentProperty); }

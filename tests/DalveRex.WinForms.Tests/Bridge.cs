@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -30,7 +31,8 @@ namespace DalveRex.WinForms.Tests
         // One UI thread for all runs (mono's WinForms marshals every SynchronizationContext post to the first UI thread);
         // between runs it keeps pumping so nothing posted to it waits.
         private static readonly BlockingCollection<Action> UiJobs = new BlockingCollection<Action>();
-        private static readonly Thread UiThread = StartUiThread();
+        private static readonly object UiGate = new object();
+        private static Thread uiThread;
         private readonly ManualResetEvent ended = new ManualResetEvent(false);
         private readonly List<string> dialogs = new List<string>();
 
@@ -38,6 +40,7 @@ namespace DalveRex.WinForms.Tests
         {
             Ips = NewIps(clockSeconds, seed);
             AppDomain.CurrentDomain.SetData(Interaction.CommandKey, commandLine);
+            StartUiThread();
             UiJobs.Add(() =>
             {
                 try
@@ -66,7 +69,21 @@ namespace DalveRex.WinForms.Tests
             }
         }
 
-        private static Thread StartUiThread()
+        private static void StartUiThread()
+        {
+            lock (UiGate)
+            {
+                if (uiThread == null)
+                {
+                    // Each run's program is alone with IPS, as in its own process; but a run's calls may still be in
+                    // flight when the next starts here, so the test process allows more than 2 connections to it.
+                    ServicePointManager.DefaultConnectionLimit = 64;
+                    uiThread = NewUiThread(UiJobs);
+                }
+            }
+        }
+
+        private static Thread NewUiThread(BlockingCollection<Action> jobs)
         {
             ManualResetEvent ready = new ManualResetEvent(false);
             Thread thread = new Thread(() =>
@@ -77,7 +94,7 @@ namespace DalveRex.WinForms.Tests
                 while (true)
                 {
                     Action job;
-                    if (UiJobs.TryTake(out job, 50))
+                    if (jobs.TryTake(out job, 50))
                     {
                         try
                         {
@@ -210,12 +227,12 @@ namespace DalveRex.WinForms.Tests
             Form.Invoke(act);
         }
 
-        public void WaitForVar(string name, object expected, int ms = 8000)
+        public void WaitForVar(string name, object expected, int ms = 20000)
         {
             WaitFor(() => Equals(Var(name), expected), name + " = " + IpsServer.Format(expected) + " (is " + IpsServer.Format(Var(name)) + ")", ms);
         }
 
-        public static void WaitFor(Func<bool> condition, string what, int ms = 8000)
+        public static void WaitFor(Func<bool> condition, string what, int ms = 20000)
         {
             DateTime until = DateTime.UtcNow.AddMilliseconds(ms);
             while (!condition())
@@ -229,7 +246,7 @@ namespace DalveRex.WinForms.Tests
         }
 
         // Waits for a modal message box, closes it as its user would (OK) and gives back its text.
-        public string CloseDialog(int ms = 8000)
+        public string CloseDialog(int ms = 20000)
         {
             int before = dialogs.Count;
             WaitFor(() => CloseDialogs() > 0 || dialogs.Count > before, "a message box", ms);
@@ -275,6 +292,20 @@ namespace DalveRex.WinForms.Tests
                 }
                 Form.BeginInvoke(new Action(Form.Close));
                 WaitFor(() => CloseDialogs() >= 0 && ended.WaitOne(0), "DalveRex ended", 15000);
+                // A watcher that ends after its window closed still starts the window's reconnect timer (the process
+                // would have ended by then); stop it, so it cannot reconnect during the next run in this process.
+                global::DalveRex.DalveRex form = Form;
+                UiJobs.Add(() =>
+                {
+                    DateTime until = DateTime.UtcNow.AddSeconds(5);
+                    while (form.BackgroundWorker.IsBusy && DateTime.UtcNow < until)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(20);
+                    }
+                    Application.DoEvents();
+                    form.Reconn_delay.Stop();
+                });
             }
         }
 

@@ -17,7 +17,7 @@ namespace DALVEREX.Search
 		private string HotelCode;
 	    private HotelInformation HotelInfo { get; set; }
 
-        public Hotel (string hotelCode)
+        public Hotel (string hotelCode, string brandCode)
 		{
 			InitializeComponent ();
 			Title = "Hotel";
@@ -37,10 +37,10 @@ namespace DALVEREX.Search
             ListOptions.RowHeight = RowHeight;
             ListOptions.HeightRequest = ListOptions.RowHeight * hotelOptions.Count;
 
-            LoadHotelInformation(HotelCode);
+            LoadHotelInformation(HotelCode, brandCode);
 		}
         
-        protected async void LoadHotelInformation(string hotelCode)
+        protected async void LoadHotelInformation(string hotelCode, string brandCode)
 	    {
             var showError = false;
             var images = new List<Image>();
@@ -50,7 +50,7 @@ namespace DALVEREX.Search
             try
             {
                 if (HotelInfo == null)
-                    HotelInfo = await DALVEREXAppCore.DALVEREXService.GetHotelInformation(hotelCode);
+                    HotelInfo = new HotelInformation(await DALVEREXAppCore.DALVEREXService.GetHotelInformation(brandCode, hotelCode));
                 
                 HotelCodeLabel.Text = HotelInfo.Name;
                 HotelAddress.Text = HotelInfo.Address.AddressLine1 + " " + HotelInfo.Address.AddressLine2;
@@ -170,7 +170,7 @@ namespace DALVEREX.Search
 			if (string.IsNullOrEmpty(telephone.Text))
                 return;
 
-			DALVEREXAppCore.DALVEREXService.DialNumber(telephone.Text.Trim());
+			Device.OpenUri(new Uri("tel:" + telephone.Text.Trim()));
 	    }
 	}
 }

@@ -19,6 +19,9 @@ namespace DALVEREX
             Resources = new ResourceDictionary();
             Resources.Add("LasElAnd", Color.FromHex("004B87"));
             Resources.Add("TranspEl", Color.Transparent);
+            Resources.Add("Primary", Color.FromHex("004B87"));
+            Resources.Add("Color5", Color.FromHex("F2F2F2"));
+            Resources.Add("BackgroundDark", Color.FromHex("1C1C1E"));
             Resources.Add("BoldLabel", new Style(typeof(Label))
             {
                 Setters = {
@@ -73,9 +76,10 @@ namespace DALVEREX
                 Analytics.TrackEvent("DALVEREX-FR", new Dictionary<string, string> { { "event", "SelectTab" }, { "tab", tab } });
             });
 
-            LoadAppConfig();
+            // the tabbed home page is built from the configuration: have it (or give up on it) before the first page shows
+            System.Threading.Tasks.Task.Run(LoadAppConfig).Wait(TimeSpan.FromSeconds(20));
 
-            MainPage = new NavigationPage(new LoginFR())
+            MainPage = new NavigationPage(new LoginFR { BindingContext = true })
             {
                 BarTextColor = Color.White,
                 BarBackgroundColor = Color.FromHex("0B437A")
@@ -86,15 +90,30 @@ namespace DALVEREX
         /// <summary>
         /// Reads the app configuration (modules, update prompt, tokenizer...) the tabbed home page is built from.
         /// </summary>
-        async void LoadAppConfig()
+        async System.Threading.Tasks.Task LoadAppConfig()
         {
             try
             {
                 var config = await DALVEREXService.GetAppConfig();
+                if (config == null)
+                {
+                    // the service answers null when the request is refused, e.g. before the app holds a token
+                    var token = await DALVEREXService.GetToken();
+                    DALVEREXService.StoreData("token", token.AccessToken);
+                    config = await DALVEREXService.GetAppConfig();
+                }
                 if (config != null)
                 {
                     DALVEREXService.AppConfig = config;
-                    DALVEREXService.UpdateAlert = config.Update != null && config.Update.ShowAlert;
+                    // the update prompt is for an installed version older than the one the configuration names for this platform
+                    Version installed, latest;
+                    DALVEREXService.UpdateAlert = config.Update != null && config.Update.ShowAlert
+                        && Version.TryParse(NativeService.GetVersion(), out installed)
+                        && Version.TryParse(Device.RuntimePlatform == Device.iOS ? config.Update.IosVersion : config.Update.AndroidVersion, out latest)
+                        && installed < latest;
+                    // the login page shows the social sign-in buttons when the configuration offers a network
+                    var networks = config.SocialNetworks;
+                    Properties["NetworkVisible"] = networks != null && (networks.Facebook || networks.Twitter || networks.LinkedIn);
                 }
             }
             catch (Exception ex)

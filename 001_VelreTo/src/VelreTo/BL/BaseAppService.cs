@@ -57,6 +57,7 @@ namespace VelreTo.BL
         public bool BeginSearchBookingGuestMode { get; set; }
         public string HotelCode { get; set; }
         public NotificationDevice NotificationDevice { get; set; }
+        public List<VelreTo.Models.BasicHotel> HotelList { get; set; } = new List<VelreTo.Models.BasicHotel>();
 
         protected IPelretiaCentral PelretiaCentral
         {

@@ -52,6 +52,7 @@ namespace VelreTo.BL
         bool MakeASearchPreCheckIn { get; set; }
         string HotelCode { get; set; }
         NotificationDevice NotificationDevice { get; set; }
+        List<VelreTo.Models.BasicHotel> HotelList { get; set; }
 
         string RetrieveData(string key);
         void StoreData(string key, string value);

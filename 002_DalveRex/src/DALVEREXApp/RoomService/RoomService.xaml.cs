@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using VelreTo;
+using I18n = VelreTo.I18n;
 using VelreTo.Models;
 using System.Collections.ObjectModel;
 
@@ -53,7 +54,7 @@ namespace DALVEREX.RoomService
 
             try
             {
-                data = await DALVEREXAppCore.DALVEREXService.GetRoomServiceItems();
+                data = (await DALVEREXAppCore.DALVEREXService.GetRoomServiceItems(DALVEREXAppCore.DALVEREXService.HotelCode, DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_BRAND_CODE"), "POS", null, null, "2.3")).Select(d => new BasicRoomServiceItem { ItemCode = d.Code, PMSCode = d.Code, POSId = d.PosID, Name = d.Name, Description = d.Description, Price = d.Price, CurrencyCode = d.LcyCurrencyCode, Images = { new ImageURL { LargeURL = d.ImageUrl, ThumbnailURL = d.ImageUrl } } }).ToList();
 
                 this.roomServiceList.BeginRefresh();
                 this.RoomServiceMenu.Clear();

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using VelreTo;
 using VelreTo.Models;
-using VelreTo.Reservation;
 using VelreTo.I18n;
 using Acr.UserDialogs;
 

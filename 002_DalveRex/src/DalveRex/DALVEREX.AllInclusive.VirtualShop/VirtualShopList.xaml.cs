@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 
@@ -53,7 +54,7 @@ namespace DALVEREX.AllInclusive.VirtualShop
 				 	
 				VirtualShopItems.Clear ();
 
-				var virtualShop = await DALVEREXAppCore.DALVEREXService.GetVirtualShop ();
+				var virtualShop = (await DALVEREXAppCore.DALVEREXService.GetVirtualShopItems(DALVEREXAppCore.DALVEREXService.HotelCode, DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_BRAND_CODE"), "POS", null, "2.3")).Select(v => new BasicShopItem { VirtualShopItemId = v.Id, ItemCode = v.PMSCode, Name = v.Name, Description = v.Description, Price = v.Price, CurrencyCode = v.CurrencyCode, Images = { new ImageURL { LargeURL = v.ImageUrl, ThumbnailURL = v.ImageUrl } } }).ToList();
 
 				if (virtualShop == null || virtualShop.Count < 1) {
 					NoInformation.IsVisible = true;

@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using VelreTo.Models;
-using VelreTo.TEs;
 using VelreTo;
 using VelreTo.I18n;
 using DALVEREX.Common;

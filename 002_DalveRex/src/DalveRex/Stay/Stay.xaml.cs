@@ -6,7 +6,6 @@ using VelreTo.I18n;
 using VelreTo;
 using DALVEREX.Common;
 using DALVEREX.Stay.FolioReview;
-using VelreTo.TEs;
 
 namespace DALVEREX.Stay
 {
@@ -28,7 +27,7 @@ namespace DALVEREX.Stay
         {
             ObservableCollection<StayMenuItem> stayMenu = new ObservableCollection<StayMenuItem>();
 
-            var currentHotel = DALVEREXAppCore.DALVEREXService.CurrentHotel;
+            var currentHotel = DALVEREXAppCore.DALVEREXService.CurrentFeaturesMyStay;
 
             DALVEREXAppCore.DialogService.ShowLoading(L10n.Localize("Loading"));
             list.ListView.BeginRefresh();
@@ -51,32 +50,32 @@ namespace DALVEREX.Stay
                 stayMenu.Add(new StayMenuItem { Caption = L10n.Localize(StayScreenMenu.FolioReview.ToString()), Value = StayScreenMenu.FolioReview });
                 stayMenu.Add(new StayMenuItem { Caption = L10n.Localize(StayScreenMenu.WakeUpCall.ToString()), Value = StayScreenMenu.WakeUpCall });
 
-                if (currentHotel.HasGuestServices)
+                if (currentHotel.AmenitiesRequest)
                 {
                     stayMenu.Add(new StayMenuItem { Caption = L10n.Localize(StayScreenMenu.GuestServices.ToString()), Value = StayScreenMenu.GuestServices });
                 }
 
-                if (currentHotel.HasMaintance)
+                if (currentHotel.Maintenance)
                 {
                     stayMenu.Add(new StayMenuItem { Caption = L10n.Localize(StayScreenMenu.MaintenanceRequest.ToString()), Value = StayScreenMenu.MaintenanceRequest });
                 }
 
-                if (currentHotel.HasRoomClean)
+                if (currentHotel.Housekeping)
                 {
                     stayMenu.Add(new StayMenuItem { Caption = L10n.Localize(StayScreenMenu.RoomClean.ToString()), Value = StayScreenMenu.RoomClean });
                 }
 
                 stayMenu.Add(new StayMenuItem { Caption = L10n.Localize(StayScreenMenu.ExpressCheckout.ToString()), Value = StayScreenMenu.ExpressCheckout });
 
-                if (currentHotel.HasDailyProgram)
+                if (currentHotel.DayProgram)
                 {
                     stayMenu.Add(new StayMenuItem { Caption = L10n.Localize(StayScreenMenu.DayProgram.ToString()), Value = StayScreenMenu.DayProgram });
                 }
-                if (currentHotel.HasVirtualShop)
+                if (currentHotel.VirtualShop)
                 {
                     stayMenu.Add(new StayMenuItem { Caption = L10n.Localize(StayScreenMenu.VirtualShop.ToString()), Value = StayScreenMenu.VirtualShop });
                 }
-                if (currentHotel.HasRoomService)
+                if (currentHotel.RoomService)
                 {
                     stayMenu.Add(new StayMenuItem { Caption = L10n.Localize(StayScreenMenu.RoomService.ToString()), Value = StayScreenMenu.RoomService });
                 }
@@ -104,7 +103,9 @@ namespace DALVEREX.Stay
                     await Navigation.PushAsync(new FolioReview.FolioReview());
                     break;
                 case StayScreenMenu.WakeUpCall:
+#if WAKEUPCALL
                     await Navigation.PushAsync(new WakeUpCall.WakeUpCall());
+#endif
                     break;
                 case StayScreenMenu.GuestServices:
                     await Navigation.PushAsync(new GuestServices());
@@ -119,7 +120,9 @@ namespace DALVEREX.Stay
                     await Navigation.PushAsync(new RoomClean());
                     break;
                 case StayScreenMenu.DayProgram:
+#if DAYPROGRAMS
                     await Navigation.PushAsync(new AllInclusive.DayProgram.DayPrograms());
+#endif
                     break;
                 case StayScreenMenu.VirtualShop:
                      await Navigation.PushAsync(new AllInclusive.VirtualShop.VirtualShopList());

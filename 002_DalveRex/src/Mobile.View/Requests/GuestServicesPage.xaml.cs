@@ -1,13 +1,12 @@
 using System;
+using System.Linq;
 
 using Xamarin.Forms;
 using VelreTo.Models;
-using VelreTo.Entities.Request;
 using System.Collections.ObjectModel;
 using DALVEREX.Common;
 using Xamarin.Forms.Xaml;
 using VelreTo;
-using VelreTo.Entities.Hotel;
 using VelreTo.I18n;
 
 namespace DALVEREX.Stay
@@ -66,7 +65,7 @@ namespace DALVEREX.Stay
 
                 if (this.Services.Count < 1)
                 {
-                    this.Services = await VelreTo.DALVEREXAppCore.DALVEREXService.GetGuestServices();
+                    this.Services = (await VelreTo.DALVEREXAppCore.DALVEREXService.GetGuestServicesItems(VelreTo.DALVEREXAppCore.DALVEREXService.HotelCode, VelreTo.DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_BRAND_CODE"), "POS")).Select(r => new BasicService { ServiceID = r.Id, PMSCode = r.PMSCode, Departament = r.Department, ServiceTypeID = r.ServiceTypeId, Active = true, ServiceDetails = { new BasicServiceDetail { Name = r.Name, Description = r.Description } } }).ToList();
                 }
 
 				foreach (var service in this.Services)

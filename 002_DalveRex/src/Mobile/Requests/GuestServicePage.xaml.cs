@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using VelreTo;
-using VelreTo.Entities.Request;
 using Xamarin.Forms.Xaml;
 using VelreTo.I18n;
 

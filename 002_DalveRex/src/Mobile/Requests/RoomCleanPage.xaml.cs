@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using VelreTo.Models;
-using VelreTo.Services.Entities;
 using Acr.UserDialogs;
 using VelreTo;
 using VelreTo.I18n;

@@ -28,7 +28,7 @@ namespace DALVEREX.Rewards
 
         private async void OnSendMembershipIdClicked(object sender, EventArgs args)
         {
-            Membership membershipResponse = null;
+            VelreTo.Source.Models.Inquiry membershipResponse = null;
             string errorMessage = string.Empty;
             string enteredMembership = null;
             bool showErrorMessage = false;
@@ -44,7 +44,7 @@ namespace DALVEREX.Rewards
             DALVEREXAppCore.DialogService.ShowLoading(L10n.Localize("Loading", string.Empty));
             try
             {
-                membershipResponse = await DALVEREXAppCore.DALVEREXService.GetMembershipInfo(enteredMembership);
+                membershipResponse = await DALVEREXAppCore.DALVEREXService.Inquiry(enteredMembership);
                 DALVEREXAppCore.DALVEREXService.StoreData("MEMBERSHIP_ID", enteredMembership);
                 DALVEREX.Stay.Rewards.Rewards innerPage = new DALVEREX.Stay.Rewards.Rewards
                 {

@@ -15,6 +15,12 @@ namespace DALVEREX.CustomControls
         public static readonly BindableProperty TextDecorationColorProperty = BindableProperty.Create(nameof(TextDecorationColor), typeof(Color), typeof(CustomLabel), Color.Default);
         public static readonly BindableProperty HorizontalTextProperty = BindableProperty.Create(nameof(HorizontalText), typeof(TextAlignment), typeof(CustomLabel), TextAlignment.Start);
 
+        public TextAlignment TextAlignment
+        {
+            get { return HorizontalTextAlignment; }
+            set { HorizontalTextAlignment = value; }
+        }
+
         public string FontExtension
         {
             get { return (string)GetValue(FontExtensionProperty); }

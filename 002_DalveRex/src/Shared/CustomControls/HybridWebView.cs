@@ -1,4 +1,6 @@
 using System;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace DALVEREX.CustomControls
@@ -37,6 +39,20 @@ namespace DALVEREX.CustomControls
         public void Cleanup()
         {
             action = null;
+        }
+
+        /// <summary>
+        /// Runs a script in the shown page. The control's local page (Uri "index.html") offers LoadUrl(url), which opens that address.
+        /// </summary>
+        public new Task<string> EvaluateJavaScriptAsync(string script)
+        {
+            var loadUrl = Regex.Match(script ?? string.Empty, @"^\s*LoadUrl\('([^']*)'\);?\s*$");
+            if (loadUrl.Success && Uri == "index.html")
+            {
+                Source = loadUrl.Groups[1].Value;
+                return Task.FromResult<string>(null);
+            }
+            return base.EvaluateJavaScriptAsync(script);
         }
 
         public void InvokeAction(string data)

@@ -26,7 +26,9 @@ namespace DALVEREX.utils
 
             public async Task<List<Alert>> GetAlertsLogin()
             {
-                var config = service.AppConfig ?? (service.AppConfig = await service.GetAppConfig());
+                var config = await LoadAppConfig(service);
+                // the login page shows the alerts only when the API's alert service answered
+                service.StoreData("HasAPIAlertServicesKey", config?.Alerts != null ? "true" : string.Empty);
                 var now = DateTime.Now;
                 return config?.Alerts?.Where(alert => alert.ShowAlert
                     && (alert.StartDate == default(DateTime) || alert.StartDate <= now)
@@ -38,9 +40,21 @@ namespace DALVEREX.utils
             /// </summary>
             public async Task<SystemForms> GetFormStatus(string groupCode)
             {
-                var config = service.AppConfig ?? (service.AppConfig = await service.GetAppConfig());
+                var config = await LoadAppConfig(service);
                 return config?.Modules != null && !config.Modules.Profile ? SystemForms.ViewOnly : SystemForms.SignUp;
             }
+        }
+
+        /// <summary>
+        /// The app configuration, read again after a log-out cleared it (and the token with it).
+        /// </summary>
+        static async Task<AppConfig> LoadAppConfig(IIGSService service)
+        {
+            if (service.AppConfig == null && string.IsNullOrEmpty(service.RetrieveData("token")))
+            {
+                await service.GetToken();
+            }
+            return service.AppConfig ?? (service.AppConfig = await service.GetAppConfig());
         }
 
         extension(Alert alert)

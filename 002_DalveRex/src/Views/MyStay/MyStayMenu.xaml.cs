@@ -167,9 +167,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                     switch (item.Index)
                     {
                         case 0:
-#if ROOMSERVICECATEGORYLIST // left out of the build (see DALVEREX.csproj)
                             await Navigation.PushAsync(new RoomService.CategoryList());
-#endif
                             break;
                         case 1:
                             await Navigation.PushAsync(new GuestRequests());

@@ -29,12 +29,12 @@ namespace DALVEREX.AllInclusive
 		{
 			var menuList = new ObservableCollection<AllInclusiveMenuItem>();
 
-			if (DALVEREXAppCore.DALVEREXService.CurrentHotel == null)
+			if (DALVEREXAppCore.DALVEREXService.CurrentFeaturesMyStay == null)
 			{
 				return;
 			}
 
-			if (VelreTo.DALVEREXAppCore.DALVEREXService.CurrentHotel.HasDailyProgram)
+			if (VelreTo.DALVEREXAppCore.DALVEREXService.CurrentFeaturesMyStay.DayProgram)
 			{
 				menuList.Add(new AllInclusiveMenuItem
 				{
@@ -43,7 +43,7 @@ namespace DALVEREX.AllInclusive
 				});
 			}
 
-			if (VelreTo.DALVEREXAppCore.DALVEREXService.CurrentHotel.HasVirtualShop)
+			if (VelreTo.DALVEREXAppCore.DALVEREXService.CurrentFeaturesMyStay.VirtualShop)
 			{
 				menuList.Add(new AllInclusiveMenuItem
 				{
@@ -79,7 +79,9 @@ namespace DALVEREX.AllInclusive
 			switch (value)
 			{
 				case AllInclusiveScreenMenu.DayProgram:
+#if DAYPROGRAMS
 					await Navigation.PushAsync(new DayPrograms());
+#endif
 					break;
 				case AllInclusiveScreenMenu.VirtualShop:
 

@@ -59,7 +59,7 @@ namespace DALVEREX
 						await this.Navigation.PushAsync(new Rewards.RewardsLogin());
 						break;
 					case HomeScreen.AllInclusive:
-						if (!VelreTo.DALVEREXAppCore.DALVEREXService.IsAllInclusiveEnabled)
+						if (VelreTo.DALVEREXAppCore.DALVEREXService.CurrentFeaturesMyStay?.AllInclusive != true)
 						{
 							return;
 						}
@@ -96,7 +96,9 @@ namespace DALVEREX
 				if (!string.IsNullOrEmpty(userId) && !string.IsNullOrEmpty(roomNumber) &&
 					!string.IsNullOrEmpty(hotelCode))
 				{
-					await DALVEREXAppCore.DALVEREXService.Login(userId, roomNumber, hotelCode);
+					var stay = await DALVEREXAppCore.DALVEREXService.SearchReservation("POS", DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_BRAND_CODE"), hotelCode, roomNumber, userId);
+					DALVEREXAppCore.DALVEREXService.HotelCode = hotelCode;
+					DALVEREXAppCore.DALVEREXService.CurrentReservation = new VelreTo.Source.Models.Inquiry { PMSCode = stay.PmsCode, RoomNumber = roomNumber, GuestName = userId };
 				}
 
 				//Verifica si ya hay sesión
@@ -108,7 +110,7 @@ namespace DALVEREX
 
 				//Verifica si está habilitado el servicio todo incluido
 				if (TargetPageType == typeof(DALVEREX.AllInclusive.AllInclusive) &&
-					!DALVEREXAppCore.DALVEREXService.IsAllInclusiveEnabled)
+					DALVEREXAppCore.DALVEREXService.CurrentFeaturesMyStay?.AllInclusive != true)
 				{
 					await DisplayAlert("Grand Resort", L10n.Localize("DisabledFeatureMsg", string.Empty),
 						L10n.Localize("OK", string.Empty));
@@ -186,7 +188,7 @@ namespace DALVEREX
 			}
 
 			//Actualiza la bandera del servicio de todo incluido
-			if (VelreTo.DALVEREXAppCore.DALVEREXService.IsAllInclusiveEnabled)
+			if (VelreTo.DALVEREXAppCore.DALVEREXService.CurrentFeaturesMyStay?.AllInclusive == true)
 			{
 				this.AllInclusiveIcon.Source = "allinclusive_solid_white.png";
 				this.AllInclusiveLabel.TextColor = DALVEREXConstants.ALL_INCLUSIVE_TEXT_COLOR;

@@ -92,7 +92,7 @@ namespace DALVEREX.Stay
 			{
 				try
 				{
-					VelreTo.DALVEREXAppCore.DALVEREXService.HotelList = await VelreTo.DALVEREXAppCore.DALVEREXService.GetHotels();
+					VelreTo.DALVEREXAppCore.DALVEREXService.HotelList = (await VelreTo.DALVEREXAppCore.DALVEREXService.GetHotels("POS")).Select(h => new BasicHotel { HotelCode = h.HotelCode, BrandCode = h.BrandCode, Name = h.HotelName }).ToList();
 				}
 				catch (Exception ex)
 				{
@@ -169,7 +169,11 @@ namespace DALVEREX.Stay
 				var selectedIndex = hotelPicker.SelectedIndex;
                 var selectedHotel = VelreTo.DALVEREXAppCore.DALVEREXService.HotelList[selectedIndex];
 
-                var resData = await VelreTo.DALVEREXAppCore.DALVEREXService.Login(lName, room, selectedHotel.HotelCode);
+                var resData = await VelreTo.DALVEREXAppCore.DALVEREXService.SearchReservation("POS", selectedHotel.BrandCode, selectedHotel.HotelCode, room, lName);
+                VelreTo.DALVEREXAppCore.DALVEREXService.HotelCode = selectedHotel.HotelCode;
+                VelreTo.DALVEREXAppCore.DALVEREXService.StoreData("MYSTAY_BRAND_CODE", selectedHotel.BrandCode);
+                VelreTo.DALVEREXAppCore.DALVEREXService.CurrentFeaturesMyStay = await VelreTo.DALVEREXAppCore.DALVEREXService.GetMyStayFeatures(selectedHotel.HotelCode, selectedHotel.BrandCode, "POS");
+                VelreTo.DALVEREXAppCore.DALVEREXService.CurrentReservation = new VelreTo.Source.Models.Inquiry { PMSCode = resData.PmsCode, RoomNumber = room, GuestName = lName };
 				
 				var page = (Page)Activator.CreateInstance(this.TargetPage);
 				await Navigation.PushAsync(page, true);

@@ -30,6 +30,14 @@ namespace DALVEREX.Views.RenvaRex.Book
         public ReservationDetails()
         {
             InitializeComponent();
+            MemberRateRooms = new List<GenericBookingRoom>();
+            FRResortsRooms = new List<GenericBookingRoom>();
+            CombinedRooms = new List<GenericBookingRoom>();
+            PointsRooms = new List<GenericBookingRoom>();
+            SantanderRooms = new List<GenericBookingRoom>();
+            vouchersPoints = new ObservableCollection<Voucher>();
+            retrieveAppConfig();
+            MessagingCenter.Subscribe<DALVEREXApp, GenericBookingRoom>((DALVEREXApp)Application.Current, "UpdateTotalPoints", RoomVoucherToggled);
         }
 
         bool ValidTerms_Terms, ValidTerms_Privacy, Valid_Payment, CombinedVoucher, PointsVoucher, GiveAway, ValidFirstName, ValidLastName, ValidEmail, ValidMobileNumber, PaymentMemberRate, PaymentFR,

@@ -43,7 +43,6 @@ namespace DALVEREX.Views.RenvaRex.Menu
                 })
             };
 
-#if MYREWARDS // MyRewards is left out of the build (see DALVEREX.csproj); define MYREWARDS when it comes back
             var rewardsPage = new MyRewards()
             {
                 PushPage = new Action<ContentPage>((page) =>
@@ -51,7 +50,6 @@ namespace DALVEREX.Views.RenvaRex.Menu
                     Navigation.PushAsync(page);
                 })
             };
-#endif
             var myStayPage = new MyStayPin()
             {
                 PushPage = new Action<ContentPage>((page) =>
@@ -82,10 +80,8 @@ namespace DALVEREX.Views.RenvaRex.Menu
                 if (VelreTo.DALVEREXAppCore.DALVEREXService.AppConfig.Modules.BookingEngine)
                     AddTab(bookPage, "TabbedBook2x" + imageExtension);
 
-#if MYREWARDS
                 if (VelreTo.DALVEREXAppCore.DALVEREXService.AppConfig.Modules.Rewards)
                     AddTab(rewardsPage, "TabbedRewards2x" + imageExtension);
-#endif
 
                 if (VelreTo.DALVEREXAppCore.DALVEREXService.AppConfig.Modules.MyStay)
                 {

@@ -482,6 +482,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
                 var guestName = DALVEREXAppCore.DALVEREXService.RetrieveData("GUEST_NAME");
                 var email = DALVEREXAppCore.DALVEREXService.RetrieveData(null);
                 var hotelCode = DALVEREXAppCore.DALVEREXService.RetrieveData("HOTEL_CODE");
+                loginSuccess = await DALVEREXAppCore.DALVEREXService.Inquiry(DALVEREXAppCore.DALVEREXService.RetrieveData("FRCODE")) != null;
 
                 return loginSuccess;
             }

@@ -30,6 +30,13 @@ namespace DALVEREX.Views.RenvaRex.MyStay
         private ContactInfo contact;
         public CustomerProfile customerProfile;
 
+        public Stays()
+        {
+            InitializeComponent();
+            UpcomingStays = new List<MyStayOptionFilter>();
+            PreviousStays = new List<MyStayOptionFilter>();
+        }
+
         protected override void OnDisappearing()
         {
             base.OnDisappearing();

@@ -72,7 +72,7 @@ namespace DALVEREX.Views.RenvaRex.PopUp
 
                     string lang = L10n.GetLocale() == "en-US" ? "en" : "es";
                     await Task.Delay(2300);
-                    WebView.Source = "https://chat.example/livechat/hotel/?id=fr&lang=" + lang;
+                    WebView.Source = (Environment.GetEnvironmentVariable("DALVEREX_CHAT_URL") ?? "https://chat.example") + "/livechat/hotel/?id=fr&lang=" + lang;
                     await Task.Delay("Android" == Device.RuntimePlatform ? 6500 : 3000);
                     StackShadow.IsVisible = false;
                     Indicator.IsVisible = false;

@@ -32,6 +32,8 @@ namespace DALVEREX.Droid.NativeServices
             scanIntent.PutExtra("io.card.payment.requirePostalCode", false);
             scanIntent.PutExtra("io.card.payment.useCardIOLogo", true);
 
+            MessagingCenter.Unsubscribe<string>(this, "CreditCardScanSuccess");
+            MessagingCenter.Subscribe<string>(this, "CreditCardScanSuccess", cardNumber => CardFound?.Invoke(cardNumber));
             activity.StartActivityForResult(scanIntent, 101);
         }
 

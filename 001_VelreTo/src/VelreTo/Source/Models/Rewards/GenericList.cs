@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Newtonsoft.Json;
 
 
@@ -14,5 +15,29 @@ namespace VelreTo.Source.Models.Rewards
         public string Locale { get; set; }
 
         public bool IsFirst { get; set; }
+
+        [JsonIgnore]
+        public string Id { get { return Code; } set { Code = value; } }
+
+        public string Name { get; set; }
+
+        public List<CategoryAttributes> Attributes { get; set; }
+
+        [JsonIgnore]
+        public CategoryTranslations Translations
+        {
+            get { return new CategoryTranslations { English = new CategoryAttributes { Name = Description }, Spanish = new CategoryAttributes { Name = Description } }; }
+        }
+    }
+
+    public class CategoryAttributes
+    {
+        public string Name { get; set; }
+    }
+
+    public class CategoryTranslations
+    {
+        public CategoryAttributes English { get; set; }
+        public CategoryAttributes Spanish { get; set; }
     }
 }

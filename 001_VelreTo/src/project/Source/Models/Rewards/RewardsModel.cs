@@ -62,6 +62,10 @@ namespace VelreTo.Source.Models.Rewards
 
 		public bool IsLast { get; set; }
 		public string TappedFrom { get; set; }
+		public string CategoryCode { get; set; }
+		public int Quantity { get; set; }
+		public RewardsVariantDetails VariantDetails { get; set; }
+		public RewardsAttributes Attributes { get; set; }
 
 		public string Payment {
 			get {
@@ -150,6 +154,22 @@ namespace VelreTo.Source.Models.Rewards
 		{
 			Rewards = new List<GenericItemRewards> ();
 		}
+
+		public CustomRewardCategory (List<GenericItemRewards> items, int count, GenericCategory category) : this ()
+		{
+			Items = items;
+			Rewards = items;
+			Category = category;
+			CategoryCode = category.Code;
+			Name = category.Name ?? category.Description;
+			TranslatedCodeCategory = category.Code;
+			ImageCategory = items.Select (item => item.Thumbnail).FirstOrDefault (image => !string.IsNullOrEmpty (image)) ?? "about:blank";
+		}
+
+		public List<GenericItemRewards> Items { get; set; }
+		public GenericCategory Category { get; set; }
+		public string ImageCategory { get; set; }
+		public string TranslatedCodeCategory { get; set; }
 
 		public string CategoryCode { get; set; }
 		public string TappedFrom { get; set; }
@@ -449,5 +469,41 @@ namespace VelreTo.Source.Models.Rewards
 		public BankData BankData { get; set; }
 
 		public string Email{ get; set; }
+	}
+
+	public class RewardsVariantDetails
+	{
+		public string ImgMedium { get; set; }
+	}
+
+	public class RewardsAttributes
+	{
+		public RewardsAvailability Availability { get; set; }
+		public int PointsToConsume { get; set; }
+		public bool IncludesTax { get; set; }
+		public List<RewardsSku> Skus { get; set; }
+	}
+
+	public class RewardsAvailability
+	{
+		public string OptionQuantity { get; set; }
+		public string ProductType { get; set; }
+	}
+
+	public class RewardsSku
+	{
+		public RewardsAmount Price { get; set; }
+		public RewardsAmount FaceValue { get; set; }
+		public List<RewardsImage> ImageSet { get; set; }
+	}
+
+	public class RewardsAmount
+	{
+		public string Value { get; set; }
+	}
+
+	public class RewardsImage
+	{
+		public string Image { get; set; }
 	}
 }

@@ -14,15 +14,10 @@ using DALVEREX.utils;
 using DALVEREX.Views.RenvaRex.PopUp;
 
 using VelreTo;
-using VelreTo.Services;
 using VelreTo.Source.Models.Rewards;
-using DALVEREX.Source.Models;
-using DALVEREX.Views.RenvaRex.Quicklinks;
 
 namespace DALVEREX.Views.RenvaRex.Rewards {
     using static VelreTo.DALVEREXAppCore;
-    using VelreTo.Source.Models.Login;
-    using VelreTo.Source.Models.Rewards.RewardsHome;
 
     public partial class RewardsCategoryList : ContentPage {
         private List<GenericCategory> categoriesList;

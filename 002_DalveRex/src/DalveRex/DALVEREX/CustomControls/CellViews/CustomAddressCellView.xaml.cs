@@ -334,6 +334,7 @@ namespace DALVEREX.CustomControls
 
                 //Update response
                await DALVEREXService.EditAddress(contactID, memberNumber, newAddress);
+                MessagingCenter.Send<DALVEREXApp>((DALVEREXApp)Application.Current, "UpdateProfile");
 
                 //Returns to the previous page
                 await Navigation.PopAsync();

@@ -44,13 +44,12 @@ namespace DALVEREX.Stay.FolioReview
 
             try
             {
-                var statements = await DALVEREXAppCore.DALVEREXService.GuestStatement(DALVEREXAppCore.DALVEREXService.Username, DALVEREXAppCore.DALVEREXService.RoomNumber, reservation.PMSCode, DALVEREXAppCore.DALVEREXService.HotelCode);
-                var guestStatement = statements != null && statements.Length > 0 ? statements[0] : null;
+                var guestStatement = await DALVEREXAppCore.DALVEREXService.GetAccountBalance("POS", DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_BRAND_CODE"), DALVEREXAppCore.DALVEREXService.HotelCode, reservation.PMSCode);
 
                 if (guestStatement != null)
                 {
                     Amount.Text = "Total " + guestStatement.BalanceAmount.ToString("C");
-                    Username.Text = guestStatement.Guest.FullName;
+                    Username.Text = reservation.GuestName;
                     FoodCost.Text = guestStatement.FoodCost;
                     OtherCost.Text = guestStatement.OtherCost;
                     RoomCost.Text = guestStatement.RoomCost;
@@ -62,15 +61,15 @@ namespace DALVEREX.Stay.FolioReview
                     OtherTransactions.RowHeight = RowHeight;
                     PaymentTransactions.RowHeight = RowHeight;
 
-                    FoodTransactions.HeightRequest = FoodTransactions.RowHeight * (guestStatement.FoodTransactions.Length + 1);
-                    RoomTransactions.HeightRequest = RoomTransactions.RowHeight * (guestStatement.RoomTransactions.Length + 1);
-                    OtherTransactions.HeightRequest = OtherTransactions.RowHeight * (guestStatement.OtherTransactions.Length + 1);
-                    PaymentTransactions.HeightRequest = PaymentTransactions.RowHeight * (guestStatement.PaymentTransactions.Length + 1);
+                    FoodTransactions.HeightRequest = FoodTransactions.RowHeight * (guestStatement.FoodTransactions.Count + 1);
+                    RoomTransactions.HeightRequest = RoomTransactions.RowHeight * (guestStatement.RoomTransactions.Count + 1);
+                    OtherTransactions.HeightRequest = OtherTransactions.RowHeight * (guestStatement.OtherTransactions.Count + 1);
+                    PaymentTransactions.HeightRequest = PaymentTransactions.RowHeight * (guestStatement.PaymentTransactions.Count + 1);
 
-                    FoodTransactions.IsVisible = guestStatement.FoodTransactions.Length > 0;
-                    RoomTransactions.IsVisible = guestStatement.RoomTransactions.Length > 0;
-                    OtherTransactions.IsVisible = guestStatement.OtherTransactions.Length > 0;
-                    PaymentTransactions.IsVisible = guestStatement.PaymentTransactions.Length > 0;
+                    FoodTransactions.IsVisible = guestStatement.FoodTransactions.Count > 0;
+                    RoomTransactions.IsVisible = guestStatement.RoomTransactions.Count > 0;
+                    OtherTransactions.IsVisible = guestStatement.OtherTransactions.Count > 0;
+                    PaymentTransactions.IsVisible = guestStatement.PaymentTransactions.Count > 0;
                 }
             }
             catch (Exception ex)

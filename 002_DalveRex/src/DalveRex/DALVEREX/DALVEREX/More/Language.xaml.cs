@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using DALVEREX.Common;
-using DALVEREX.Models.Views;
 using DALVEREX.Stay.FolioReview;
 using VelreTo;
 using VelreTo.I18n;

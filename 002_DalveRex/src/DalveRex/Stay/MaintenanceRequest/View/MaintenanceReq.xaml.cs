@@ -91,7 +91,7 @@ namespace DALVEREX.Stay.MaintenanceRequest
 
 				if (Maintenances == null)
 				{
-					Maintenances = await DALVEREXAppCore.DALVEREXService.GetMaintenances ();
+					Maintenances = (await DALVEREXAppCore.DALVEREXService.GetGuestServicesItems(DALVEREXAppCore.DALVEREXService.HotelCode, DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_BRAND_CODE"), "POS")).Select(r => new BasicService { ServiceID = r.Id, PMSCode = r.PMSCode, Departament = r.Department, ServiceTypeID = r.ServiceTypeId, Active = true, ServiceDetails = { new BasicServiceDetail { Name = r.Name, Description = r.Description } } }).ToList();
 				}
 
 

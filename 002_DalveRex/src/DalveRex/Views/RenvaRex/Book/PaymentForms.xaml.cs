@@ -110,6 +110,7 @@ namespace DALVEREX.Views.RenvaRex.Book
         public PaymentForms()
         {
             InitializeComponent();
+            MessagingCenter.Subscribe<DALVEREXApp, string>(this, "CardTokenData", OnCardTokenReceived);
             if (Device.RuntimePlatform.Equals("Android"))
                 EntryCardNumber.Behaviors.Add(new XamarinFastEntryBehaviour
                 {

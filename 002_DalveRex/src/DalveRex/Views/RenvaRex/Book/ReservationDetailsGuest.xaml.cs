@@ -29,6 +29,8 @@ namespace DALVEREX.Views.RenvaRex.Book
         public ReservationDetailsGuest()
         {
             InitializeComponent();
+            MemberRateRooms = new List<GenericBookingRoom>();
+            MessagingCenter.Subscribe<DALVEREXApp>(this, "UpdateBookingFlow", CheckGuestMode);
         }
 
         //Terms Validator

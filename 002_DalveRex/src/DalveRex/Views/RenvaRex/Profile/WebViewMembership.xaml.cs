@@ -36,6 +36,57 @@ namespace DALVEREX.Views.RenvaRex.Profile
 
         }
 
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                StackShadow.IsVisible = true;
+                Indicator.IsVisible = true;
+                bindingReservation = (FRCustomer)BindingContext;
+                LabelName.Text = TextToTitleCase(bindingReservation.FirstName);
+                LabelLastName.Text = TextToTitleCase(bindingReservation.LastName);
+                LabelNumber.Text = bindingReservation.MemberNumber;
+                LabelPoints.Text = bindingReservation.Since;
+
+                var tier = bindingReservation.TierName;
+                var levelName = tier.Contains("Azul") ? VelreTo.I18n.L10n.Localize("Classic", "") : tier.Contains("Oro") ? VelreTo.I18n.L10n.Localize("Gold", "") : tier.Contains("Platino") ? VelreTo.I18n.L10n.Localize("Platinum", "") : tier;
+                var program = (await VelreTo.DALVEREXAppCore.DALVEREXService.LoyaltyPrograms("POS")).First();
+                var level = (await VelreTo.DALVEREXAppCore.DALVEREXService.LoyaltyLevels("POS", program.Code)).First(x => x.Name.Contains(levelName.Trim()));
+                loyaltyLevel = await VelreTo.DALVEREXAppCore.DALVEREXService.LoyaltyLevelDetails("POS", program.Code, level.Id.ToString());
+
+                TitleLabel.Text = loyaltyLevel.Name;
+                MembershipImage.Source = loyaltyLevel.Image;
+                StackMembershipText.Text = loyaltyLevel.Description;
+                StackText.Children.Clear();
+                foreach (var item in loyaltyLevel.GeneralBenefits ?? new List<GeneralBenefit>())
+                {
+                    StackText.Children.Add(new CustomLabel { Text = item.Description });
+                }
+                ConditionsStack.Children.Clear();
+                foreach (var item in loyaltyLevel.Policies ?? new List<Policy>())
+                {
+                    ConditionsStack.Children.Add(new CustomLabel { Text = item.Description });
+                }
+                StackBrands.Children.Clear();
+                foreach (var brand in await VelreTo.DALVEREXAppCore.DALVEREXService.GetBrands("POS"))
+                {
+                    var button = new CustomButton { Text = brand.Name, BindingContext = brand };
+                    button.Clicked += BrandButton_Clicked;
+                    StackBrands.Children.Add(button);
+                }
+                if (StackBrands.Children.Count > 0)
+                {
+                    BrandButton_Clicked(StackBrands.Children[0], EventArgs.Empty);
+                }
+            }
+            catch (Exception)
+            {
+            }
+            StackShadow.IsVisible = false;
+            Indicator.IsVisible = false;
+        }
+
 
         void BrandButton_Clicked(object sender, EventArgs args)
         {

@@ -55,7 +55,7 @@ namespace DALVEREX.Search
 			try
 			{
 				if (this.FullHotelList == null || this.FullHotelList.Count == 0)
-					this.FullHotelList = await DALVEREXAppCore.DALVEREXService.GetHotelSearchList();
+					this.FullHotelList = (await DALVEREXAppCore.DALVEREXService.GetHotels("POS")).Select(h => new BasicHotel { HotelCode = h.HotelCode, BrandCode = h.BrandCode, Name = h.HotelName }).ToList();
 
 				HotelListItems.Clear();
 				foreach (var hotel in this.FullHotelList)
@@ -92,7 +92,7 @@ namespace DALVEREX.Search
 				return;
 			var hotel = (BasicHotel)e.Item;
 			((ListView)sender).SelectedItem = null;
-			var hotelDetail = new Hotel(hotel.HotelCode);
+			var hotelDetail = new Hotel(hotel.HotelCode, hotel.BrandCode);
 			await Navigation.PushAsync(hotelDetail);
 
 		}
@@ -107,7 +107,7 @@ namespace DALVEREX.Search
 			var label = (Label)sender;
 			if (string.IsNullOrEmpty(label.Text))
 				return;
-			DALVEREXAppCore.DALVEREXService.DialNumber(label.Text.Trim());
+			Device.OpenUri(new Uri("tel:" + label.Text.Trim()));
 		}
 
 

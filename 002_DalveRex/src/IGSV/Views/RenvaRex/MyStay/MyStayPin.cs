@@ -34,6 +34,16 @@ namespace DALVEREX.Views.RenvaRex.MyStay
 
         public bool ShowCode = false;
 
+        public MyStayPin()
+        {
+            InitializeComponent();
+            SearchpreCheckIn = new SearchPreCheckIn();
+            MessagingCenter.Subscribe<DALVEREXApp, GenericHotel>((DALVEREXApp)Application.Current, "SelectedHotel", OnHotelSelected);
+            MessagingCenter.Subscribe<DALVEREXApp, DateTime>((DALVEREXApp)Application.Current, "SelectedDate", OnDateSelected);
+            MessagingCenter.Subscribe<DALVEREXApp, string>((DALVEREXApp)Application.Current, "ShowCodeEntry", OnConfirmedCode);
+            MessagingCenter.Subscribe<DALVEREXApp, int>((DALVEREXApp)Application.Current, "MyStayNavigation", OnGoSelected);
+        }
+
         private async void Handle_CloseTapped(object sender, EventArgs e)
         {
             await Navigation.PopAsync();

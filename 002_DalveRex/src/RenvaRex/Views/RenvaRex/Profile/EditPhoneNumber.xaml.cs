@@ -277,6 +277,7 @@ namespace DALVEREX.Views.RenvaRex.Profile
                 string number = HomeFrame.IsVisible ? EntryHomeNumber.Text : OfficeFrame.IsVisible ? EntryOfficeNumber.Text : EntryMobileNumber.Text;
                 number = number.Equals("") ? "0" : number;
                 await DALVEREXAppCore.DALVEREXService.EditTelephone(bindingReservation.CustomerData.ContactId, bindingReservation.CustomerData.MemberNumber, number, type);
+                MessagingCenter.Send<DALVEREXApp>((DALVEREXApp)Application.Current, "UpdateProfile");
 
                 StackShadow.IsVisible = false;
                 Indicator.IsVisible = false;

@@ -1,7 +1,5 @@
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
-using DALVEREX.Logs;
-using DALVEREX.Views.RenvaRex.MyStay.FrontDesk;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,12 +7,9 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using VelreTo.Source.Models.MyStay;
-using DALVEREX.Models.RenvaRex;
-using VelreTo.Source.Services;
 using VelreTo.Source.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using VelreTo.Source.Enums;
 using Microsoft.AppCenter.Analytics;
 using DALVEREX.Helpers;
 
@@ -49,13 +44,19 @@ namespace DALVEREX.Views.RenvaRex.MyStay.RoomService
             base.OnAppearing();
             try
             {
-                SettingsBadge.Value = App.DALVEREXServices.CartProducts.Count;
-                ((VisualElement)BadgeView).IsVisible = SettingsBadge.Value > 0;
-                fullDishesList = App.DALVEREXServices.DishesList.AsParallel().ToList();
+                SettingsBadge.Value = VelreTo.DALVEREXAppCore.DALVEREXService.CartItems.Count.ToString();
+                ((VisualElement)BadgeView).IsVisible = VelreTo.DALVEREXAppCore.DALVEREXService.CartItems.Count > 0;
+                string hotelCode = VelreTo.DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_HOTEL_CODE"), brandCode = VelreTo.DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_BRAND_CODE");
+                categoriesList = await VelreTo.DALVEREXAppCore.DALVEREXService.GetRoomServiceCategories(hotelCode, brandCode, "POS");
+                fullDishesList.Clear();
                 StackCategories.Children.Clear();
+                CategoriesDetailsStack.Children.Clear();
 
-                foreach (VelreTo.Source.Models.MyStay.Family family in App.DALVEREXServices.CategoriesList)
+                foreach (VelreTo.Source.Models.MyStay.Family family in categoriesList)
                 {
+                    var dishes = await VelreTo.DALVEREXAppCore.DALVEREXService.GetRoomServiceItems(hotelCode, brandCode, "POS", family.Id.ToString(), null, "2.3");
+                    fullDishesList.AddRange(dishes);
+                    CategoriesDetailsStack.Children.Add(new DALVEREX.CustomControls.CellViews.CustomCategoryDetailCellView { ClassId = "CustomCategory_" + family.Name, BindingContext = new CustomCategory { Id = family.Id, Name = family.Name, Dishes = dishes } });
                     DALVEREX.CustomControls.CustomButton button = new DALVEREX.CustomControls.CustomButton
                     {
                         ClassId = "CustomCategory_" + family.Name,

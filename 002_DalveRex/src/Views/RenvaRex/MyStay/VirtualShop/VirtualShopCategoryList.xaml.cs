@@ -39,6 +39,29 @@ namespace DALVEREX.Views.RenvaRex.MyStay
             });
         }
 
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                string hotelCode = VelreTo.DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_HOTEL_CODE"), brandCode = VelreTo.DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_BRAND_CODE");
+                categoriesList = await VelreTo.DALVEREXAppCore.DALVEREXService.GetVirtualShopCategories(hotelCode, brandCode, "POS");
+                fullShopItemsList.Clear();
+                StackCategories.Children.Clear();
+                CategoriesDetailsStack.Children.Clear();
+                foreach (Family family in categoriesList)
+                {
+                    var items = await VelreTo.DALVEREXAppCore.DALVEREXService.GetVirtualShopItems(hotelCode, brandCode, "POS", family.Id.ToString(), "2.3");
+                    fullShopItemsList.AddRange(items);
+                    var button = new CustomButton { ClassId = "CustomCategory_" + family.Name, Text = family.Name, BindingContext = family };
+                    button.Clicked += CategoryTapped;
+                    StackCategories.Children.Add(button);
+                    CategoriesDetailsStack.Children.Add(new DALVEREX.CustomControls.CellViews.CustomShopCategoryCellView { ClassId = "CustomCategory_" + family.Name, BindingContext = new CustomCategory { Id = family.Id, Name = family.Name, Items = items } });
+                }
+            }
+            catch (Exception) { }
+        }
+
         async private void Handle_RequestTapped(string message)
         {
             LabelMessage.Text = message;

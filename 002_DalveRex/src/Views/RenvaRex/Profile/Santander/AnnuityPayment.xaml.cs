@@ -45,6 +45,7 @@ namespace DALVEREX.Views.RenvaRex.Profile.Santander
                 }
                 else
                 {
+                    CombinedStack.IsEnabled = true;
                     LabelPayCombined.Text = $"{bindingItem.PointsCombinedPayment}";
                 }
 

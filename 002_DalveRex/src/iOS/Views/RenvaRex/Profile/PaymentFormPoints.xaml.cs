@@ -40,6 +40,7 @@ namespace DALVEREX.Views.RenvaRex.Profile
         public PaymentFormPoints(bool fromDetailScreen, bool fromRewards)
         {
             InitializeComponent();
+            MessagingCenter.Subscribe<DALVEREXApp, string>(this, "CardTokenData", OnCardTokenReceived);
             this.fromDetailScreen = fromDetailScreen;
             this.fromRewards = fromRewards;
         }

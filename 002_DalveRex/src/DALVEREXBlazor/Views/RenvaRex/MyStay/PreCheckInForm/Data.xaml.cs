@@ -28,6 +28,11 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm
     public Data()
     {
       InitializeComponent();
+      this.enableClicked = true;
+      MessagingCenter.Subscribe<DALVEREXApp, ZipCodePlace>(this, "ZipCodeTapped", this.OnZipCodePlaceTapped);
+      MessagingCenter.Subscribe<DALVEREXApp, string>(this, "SetBackButtonText", this.OnBackButtonTextReceived);
+      MessagingCenter.Subscribe<DALVEREXApp, PhonePrefix>(this, "SelectedPhonePefix", this.OnPhonePrefixTapped);
+      this.RetrieveData();
     }
 
     private bool ValidFirstName;

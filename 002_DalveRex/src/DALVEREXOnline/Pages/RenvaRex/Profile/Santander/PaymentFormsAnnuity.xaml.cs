@@ -67,6 +67,7 @@ namespace DALVEREX.Views.RenvaRex.Profile.Santander
         public PaymentFormsAnnuity()
 		{
 			InitializeComponent();
+            MessagingCenter.Subscribe<DALVEREXApp, string>(this, "CardTokenData", IGBookingEngineService_CardFound1);
         }
         #endregion
 

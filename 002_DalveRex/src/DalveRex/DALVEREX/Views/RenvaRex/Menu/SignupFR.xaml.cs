@@ -581,6 +581,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
                     ButtonFemale.BorderColor = Color.FromHex("E6E6E6");
                     gender = "Male";
                 }
+                ValidGender = true;
 
                 ButtonCreateValidation();
             }

@@ -296,6 +296,7 @@ namespace DALVEREX.Views.RenvaRex.Profile
                 Indicator.IsVisible = true;
                 string birthDate = EntryMonth.Text +"/"+ EntryDay.Text +"/"+EntryYear.Text;
                 await DALVEREXService.EditBirthdate(bindingReservation.CustomerData.ContactId, bindingReservation.CustomerData.MemberNumber, birthDate);
+                MessagingCenter.Send<DALVEREXApp>((DALVEREXApp)Application.Current, "UpdateProfile");
                 StackShadow.IsVisible = false;
                 Indicator.IsVisible = false;
                 await Navigation.PopAsync();

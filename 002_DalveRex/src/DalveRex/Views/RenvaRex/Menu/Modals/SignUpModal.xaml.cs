@@ -40,6 +40,11 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals
         private ContactInfo contact;
         private List<Countries> countryList;
 
+        public SignUpModal()
+        {
+            InitializeComponent();
+        }
+
         protected async override void OnAppearing()
         {
             base.OnAppearing();
@@ -609,6 +614,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals
                     ButtonFemale.BorderColor = Color.FromHex("E6E6E6");
                     gender = "Male";
                 }
+                ValidGender = true;
                 ButtonCreateValidation();
             }
             catch (Exception)

@@ -39,7 +39,7 @@ namespace DALVEREX.Views.RenvaRex.Profile
                     break;
             }
             var lang = VelreTo.I18n.L10n.GetLanguage().Contains("en") ? "en" : "es";
-            var newURL = $"https://www.loyalty-cards.example/{lang}/informacion-tarjeta-{url}";
+            var newURL = $"{System.Environment.GetEnvironmentVariable("DALVEREX_LOYALTY_CARDS_URL") ?? "https://www.loyalty-cards.example"}/{lang}/informacion-tarjeta-{url}";
             webview.Source = newURL;
         }
 

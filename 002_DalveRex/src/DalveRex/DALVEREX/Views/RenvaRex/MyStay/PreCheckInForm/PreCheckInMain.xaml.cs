@@ -152,6 +152,39 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm
                 });
 
 
+                /* Observer: PreCheckInFormConfirm
+                * Description: the review step confirms: sends the guest data and the chosen room, goes back to the stay and shows the pre-check-in done.
+                * sender: DALVEREXApp.
+                */
+                MessagingCenter.Subscribe<DALVEREXApp>(Application.Current as DALVEREXApp, "PreCheckInFormConfirm", async (DALVEREXApp sender) =>
+                {
+                    try
+                    {
+                        StackShadow.IsVisible = true;
+                        Indicator.IsVisible = true;
+                        await DALVEREXAppCore.DALVEREXService.UpdateReservation(reservation, DALVEREXAppCore.DALVEREXService.PreCheckIn);
+                        await DALVEREXAppCore.DALVEREXService.AuthorizePrecheckIn(reservation, DALVEREXAppCore.DALVEREXService.PreCheckIn);
+                        var done = await DALVEREXAppCore.DALVEREXService.SearchPreCheckIn(DALVEREXAppCore.DALVEREXService.CurrentSearchPreCheckIn);
+                        done.HotelGroup = reservation.HotelGroup;
+                        done.HotelCode = reservation.HotelCode;
+                        done.HotelName = reservation.HotelName;
+                        DALVEREXAppCore.DALVEREXService.CurrentPreCheckIn = done;
+                        var navigation = Navigation;
+                        MessagingCenter.Send(Application.Current as DALVEREXApp, "FinishPreCheckIn");
+                        while (navigation.NavigationStack.Count > 1 && !(navigation.NavigationStack[navigation.NavigationStack.Count - 1] is PreCheckInGuest.PreCheckInResult || navigation.NavigationStack[navigation.NavigationStack.Count - 1] is Stays))
+                        {
+                            await navigation.PopAsync(false);
+                        }
+                        MessagingCenter.Send(Application.Current as DALVEREXApp, "ConfirmationPreCheckIn", true);
+                    }
+                    catch (Exception ex)
+                    {
+                        StackShadow.IsVisible = false;
+                        Indicator.IsVisible = false;
+                        await DisplayAlert("RenvaRex", ex.Message, "Ok");
+                    }
+                });
+
                 MessagingCenter.Subscribe<DALVEREXApp, bool>(Application.Current as DALVEREXApp, "SetNextStep", async (DALVEREXApp sender, bool tappedItem) =>
                 {
                     ActiveNextTab();
@@ -228,6 +261,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm
                 MessagingCenter.Unsubscribe<DALVEREXApp, bool>(Application.Current as DALVEREXApp, "SetSecondStep");
                 MessagingCenter.Unsubscribe<DALVEREXApp, bool>(Application.Current as DALVEREXApp, "InvisibleLoading");
                 MessagingCenter.Unsubscribe<DALVEREXApp>(Application.Current as DALVEREXApp, "FinishPreCheckIn");
+                MessagingCenter.Unsubscribe<DALVEREXApp>(Application.Current as DALVEREXApp, "PreCheckInFormConfirm");
 
             }
             catch (Exception e)

@@ -200,10 +200,8 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals
                             p = new Book.MyBooking(false);
                         if (DALVEREXAppCore.DALVEREXService.CurrentModule.Equals("PROFILE"))
                             p = new Profile.MyProfile();
-#if MYREWARDS // MyRewards is left out of the build (see DALVEREX.csproj)
                         if (DALVEREXAppCore.DALVEREXService.CurrentModule.Equals("REWARDS"))
                             p = new Rewards.MyRewards();
-#endif
 
                         DALVEREXAppCore.DALVEREXService.StoreData("FRCODE", gigyaRS.MemberNumber);
                         Application.Current.MainPage = new HomeTabbedPage()

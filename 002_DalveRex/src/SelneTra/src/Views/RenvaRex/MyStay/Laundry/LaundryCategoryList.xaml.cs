@@ -40,6 +40,32 @@ namespace DALVEREX.Views.RenvaRex.MyStay.Laundry
             });
         }
 
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            try
+            {
+                string hotelCode = VelreTo.DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_HOTEL_CODE"), brandCode = VelreTo.DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_BRAND_CODE");
+                categoriesList = await VelreTo.DALVEREXAppCore.DALVEREXService.GetLaundryCategories(hotelCode, brandCode, "POS");
+                fullDishesList.Clear();
+                StackCategories.Children.Clear();
+                CategoriesDetailsStack.Children.Clear();
+                foreach (LaundryCategory category in categoriesList)
+                {
+                    var items = await VelreTo.DALVEREXAppCore.DALVEREXService.GetLaundryItems(hotelCode, brandCode, "POS", category.Id.ToString(), null, "2.3");
+                    fullDishesList.AddRange(items);
+                    var button = new CustomButton { ClassId = "CustomCategory_" + category.Name, Text = category.Name, BindingContext = category };
+                    button.Clicked += CategoryTapped;
+                    StackCategories.Children.Add(button);
+                    CategoriesDetailsStack.Children.Add(new CustomLaundryCategoryCellView { ClassId = "CustomCategory_" + category.Name, BindingContext = new CustomCategory { Id = category.Id, Name = category.Name, LaundryItems = items } });
+                }
+                Indicator.IsVisible = false;
+            }
+            catch (Exception)
+            {
+            }
+        }
+
         async void CategoryTapped(object sender, EventArgs e)
         {
             try

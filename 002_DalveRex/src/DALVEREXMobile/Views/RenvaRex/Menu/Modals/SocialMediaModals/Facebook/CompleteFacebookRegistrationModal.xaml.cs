@@ -16,6 +16,8 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Facebook
 		public CompleteFacebookRegistrationModal()
 		{
 		    InitializeComponent();
+		    // the gender is optional (GenderClicked never sets ValidGender), as on the Apple sign-up pages
+		    ValidGender = true;
 		}
 
 		bool ValidFirstName, ValidSurname, ValidEmail, ValidMonth, ValidDay, ValidYear, ValidGender, ValidMarital, ValidLanguage, ValidPassword, ValidTerms_Terms, ValidTerms_Privacy, ValidTerms_Publicity;
@@ -288,9 +290,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Facebook
 
 						if (DALVEREXService.CurrentModule.Equals("REWARDS"))
 						{
-#if MYREWARDS // MyRewards is left out of the build (see DALVEREX.csproj)
 							page = new Rewards.MyRewards();
-#endif
 						}
 
 						DALVEREXService.StoreData("FRCODE", editGigya.MemberNumber);

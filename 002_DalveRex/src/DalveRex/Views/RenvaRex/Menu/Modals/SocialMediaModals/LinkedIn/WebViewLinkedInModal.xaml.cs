@@ -92,9 +92,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.LinkedIn
                                     }
 
                                     if (VelreTo.DALVEREXAppCore.DALVEREXService.CurrentModule.Equals ("REWARDS")) {
-#if MYREWARDS // MyRewards is left out of the build (see DALVEREX.csproj)
                                         paginaInicio = new RenvaRex.Rewards.MyRewards ();
-#endif
                                     }
                                     Application.Current.MainPage = new HomeTabbedPage() {BarTextColor = Color.White, BarBackgroundColor = Color.Transparent, SelectedItem = paginaInicio};
                                 } else{
@@ -110,7 +108,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.LinkedIn
                                     }
                                     else{
                                         if (gigyaData.StatusCode == 206) {
-                                            await this.Navigation.PushAsync (new CompleteLinkedInRegistrationModal () { BindingContext = gigyaData });
+                                            await this.Navigation.PushModalAsync (new CompleteLinkedInRegistrationModal () { BindingContext = gigyaData });
                                         }
                                         else {
                                             if (gigyaData.StatusCode == 208) {
@@ -124,11 +122,11 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.LinkedIn
                                                 }
                                                 else {
                                                     if (gigyaData.StatusCode == 300) {
-                                                        await this.Navigation.PushAsync (new AskMemberNumberModal () { BindingContext = gigyaData });
+                                                        await this.Navigation.PushModalAsync (new AskMemberNumberModal () { BindingContext = gigyaData });
                                                     }
                                                     else {
                                                         if (gigyaData.StatusCode == 303) {
-                                                            await this.Navigation.PushAsync (new LinkSocialToMediaModal () { BindingContext = gigyaData });
+                                                            await this.Navigation.PushModalAsync (new LinkSocialToMediaModal () { BindingContext = gigyaData });
                                                         }
                                                     }
                                                 }

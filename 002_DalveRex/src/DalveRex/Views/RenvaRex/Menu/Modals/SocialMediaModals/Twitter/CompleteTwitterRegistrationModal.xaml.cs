@@ -23,6 +23,8 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Twitter
         public CompleteTwitterRegistrationModal()
         {
             InitializeComponent();
+            // the gender is optional (GenderClicked never sets ValidGender), as on the Apple sign-up pages
+            ValidGender = true;
         }
 
         bool ValidFirstName, ValidSurname, ValidEmail, ValidMonth, ValidDay, ValidYear, ValidGender, ValidMarital, ValidLanguage, ValidPassword, ValidTerms_Terms, ValidTerms_Privacy, ValidTerms_Publicity;
@@ -294,9 +296,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Twitter
                         }
                         if (VelreTo.DALVEREXAppCore.DALVEREXService.CurrentModule.Equals("REWARDS"))
                         {
-#if MYREWARDS // MyRewards is left out of the build (see DALVEREX.csproj)
                             page = new MyRewards();
-#endif
                         }
 
                         VelreTo.DALVEREXAppCore.DALVEREXService.StoreData("FRCODE", editProfileRS.MemberNumber);

@@ -117,10 +117,8 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Twitter
                                 if (DALVEREXAppCore.DALVEREXService.CurrentModule.Equals("PROFILE"))
                                     homePage = new MyProfile();
 
-#if MYREWARDS // MyRewards is left out of the build (see DALVEREX.csproj)
                                 if (DALVEREXAppCore.DALVEREXService.CurrentModule.Equals("REWARDS"))
                                     homePage = new MyRewards();
-#endif
 
                                 DALVEREXAppCore.DALVEREXService.StoreData("FRCODE", gigyaResponse.MemberNumber);
 

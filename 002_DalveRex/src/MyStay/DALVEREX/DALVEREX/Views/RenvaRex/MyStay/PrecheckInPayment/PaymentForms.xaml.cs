@@ -25,6 +25,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PrecheckInPayment
 		public PaymentForms()
 		{
 			InitializeComponent();
+            MessagingCenter.Subscribe<DALVEREXApp, string>(this, "CardTokenData", CardTokenized);
         }
         #endregion
         private bool ValidCard;

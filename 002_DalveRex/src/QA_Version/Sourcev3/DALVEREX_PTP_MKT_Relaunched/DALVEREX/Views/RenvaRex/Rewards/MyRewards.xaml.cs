@@ -1230,7 +1230,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                 if (!isItemTapped)
                 {
                     isItemTapped = true;
-                    MessagingCenter.Send<DALVEREXApp>(Application.Current, "MyRewardsToCategories");
+                    MessagingCenter.Send<DALVEREXApp>((DALVEREXApp)Application.Current, "MyRewardsToCategories");
                     await Navigation.PushAsync(new RewardsCategoryList(true) { BindingContext = categoryList });
                     isItemTapped = false;
                 }

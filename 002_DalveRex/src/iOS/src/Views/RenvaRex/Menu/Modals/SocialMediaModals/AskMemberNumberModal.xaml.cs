@@ -38,6 +38,11 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals
 
         #endregion
 
+        public AskMemberNumberModal()
+        {
+            __InitComponentRuntime();
+        }
+
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
@@ -203,9 +208,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals
                     }
                     if (DALVEREXAppCore.DALVEREXService.CurrentModule.Equals("REWARDS"))
                     {
-#if MYREWARDS // MyRewards is left out of the build (see DALVEREX.csproj)
                         page = new DALVEREX.Views.RenvaRex.Rewards.MyRewards();
-#endif
                     }
 
                     DALVEREXAppCore.DALVEREXService.StoreData("FRCODE", NewData.MemberNumber);

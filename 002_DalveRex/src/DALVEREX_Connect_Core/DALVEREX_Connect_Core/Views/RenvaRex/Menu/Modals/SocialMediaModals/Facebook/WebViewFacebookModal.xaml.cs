@@ -98,9 +98,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Facebook
 
                                 if (DALVEREXAppCore.DALVEREXService.CurrentModule.Equals("REWARDS"))
                                 {
-#if MYREWARDS // MyRewards is left out of the build (see DALVEREX.csproj)
                                     pageToShow = new Rewards.MyRewards();
-#endif
                                 }
                                 Application.Current.MainPage = new HomeTabbedPage()
                                 {

@@ -16,6 +16,8 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.LinkedIn
         public CompleteLinkedInRegistrationModal()
         {
             InitializeComponent();
+            // the gender is optional (GenderClicked never sets ValidGender), as on the Apple sign-up pages
+            ValidGender = true;
         }
 
         #region COMPONENTS INITIALIZATION STATUS
@@ -274,9 +276,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.LinkedIn
                         if (currentModule.Equals("HOME")) { nextPage = new HomePage(); }
                         if (currentModule.Equals("BOOKING")) { nextPage = new DALVEREX.Views.RenvaRex.Book.MyBooking(false); }
                         if (currentModule.Equals("PROFILE")) { nextPage = new DALVEREX.Views.RenvaRex.Profile.MyProfile(); }
-#if MYREWARDS // MyRewards is left out of the build (see DALVEREX.csproj)
                         if (currentModule.Equals("REWARDS")) { nextPage = new DALVEREX.Views.RenvaRex.Rewards.MyRewards(); }
-#endif
                         VelreTo.DALVEREXAppCore.DALVEREXService.StoreData("FRCODE", result.MemberNumber);
                         Application.Current.MainPage = new HomeTabbedPage
                         {

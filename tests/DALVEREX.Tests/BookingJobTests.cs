@@ -1,0 +1,300 @@
+using System;
+using System.IO;
+using System.Linq;
+using DeviceStandIn;
+using Xunit;
+
+namespace DALVEREX.Tests
+{
+    // Booking jobs 17-21 (issue 11): search, availability and room choice, booking with points, by card, as a guest.
+    [Collection("Device")]
+    public class BookingJobTests
+    {
+        static readonly DateTime CheckIn = DateTime.Today.AddDays(10);
+        static readonly DateTime CheckOut = DateTime.Today.AddDays(12);
+
+        static void Run(Action<AndroidDevice> job)
+        {
+            var data = Path.Combine(Path.GetTempPath(), "dalverex-booking-" + Guid.NewGuid().ToString("N"));
+            using (var device = new AndroidDevice(new DeviceOptions { DataDir = data }))
+            {
+                device.Launch();
+                Assert.True(device.WaitFor("[EntryUsername:"), device.Screen());
+                job(device);
+            }
+            Directory.Delete(data, true);
+        }
+
+        static void SignIn(AndroidDevice device, string email, string password)
+        {
+            device.Type("EntryUsername", email);
+            device.Type("EntryPassword", password);
+            device.Tap("ButtonLogin");
+            Assert.True(device.WaitFor(" pts"), device.Screen());
+        }
+
+        // Tab Book -> MyBooking -> SearchHotels -> CheckInCalendar -> RoomsBooking -> MyBooking.
+        static void SetUpSearch(AndroidDevice device, string destination, DateTime from, DateTime to)
+        {
+            device.Tap("TabbedBook2x.png");
+            Assert.True(device.WaitFor("(SEARCH)"), device.Screen());
+            device.Tap("LabelDestination");
+            device.Type("EntryDestination", destination);
+            device.Select("Predictions_ListView", 1);
+            Assert.Equal("CheckInCalendar", device.CurrentPage.GetType().Name);
+            device.Pick("SyncfusionCalendar", from.ToString("yyyy-MM-dd"));
+            device.Pick("SyncfusionCalendar", to.ToString("yyyy-MM-dd"));
+            device.Tap("ButtonDone");
+            Assert.Equal("RoomsBooking", device.CurrentPage.GetType().Name);
+        }
+
+        static void SearchRooms(AndroidDevice device, string destination, DateTime from, DateTime to)
+        {
+            SetUpSearch(device, destination, from, to);
+            device.Tap("ButtonDone");
+            device.Tap("ButtonSearch");
+            Assert.True(device.WaitFor("Select a room"), device.Screen());
+            device.Settle();
+        }
+
+        static void AcceptTermsAndContinue(AndroidDevice device)
+        {
+            device.Tap("TermsCheck");
+            device.Tap("PrivacyCheck");
+            device.Tap("ButtonContinue");
+        }
+
+        static void TokenizeCard(AndroidDevice device)
+        {
+            Assert.True(device.WaitFor("[EntryCardNumber: ]"), device.Screen());
+            device.Tap("ButtonTokenizer");
+            Assert.True(device.WaitFor("/tokenizer?lang=en}"), device.Screen());
+            device.WebSubmit("tokenizer", "card_number=4111111111111111&card_holder_name=Ana+Lopez&expire_month=12&expire_year=2030");
+            Assert.True(device.WaitFor("<visa.svg>"), device.Screen());
+            Assert.Equal("PaymentForms", device.CurrentPage.GetType().Name);
+            Assert.DoesNotContain("4111111111111111", device.Screen().Replace(" ", ""));
+        }
+
+        [Fact]
+        public void Job17_SetsUpTheSearchFromDestinationDatesAndRooms()
+        {
+            Run(device =>
+            {
+                SignIn(device, "ana.lopez@example.com", "Secret123");
+                SetUpSearch(device, "Reforma", CheckIn, CheckOut);
+                device.Tap("AdultMoreImage");
+                Assert.Contains("Adults", device.Screen());
+                device.Tap("ButtonDone");
+
+                var screen = device.Screen();
+                Assert.Equal("MyBooking", device.CurrentPage.GetType().Name);
+                Assert.Contains("Dalverex Grand Reforma", screen);
+                Assert.Contains(CheckIn.ToString("MMM dd"), screen);
+                Assert.Contains(CheckOut.ToString("MMM dd") + " (2 nights)", screen);
+                Assert.Contains("1 room, 2 guests", screen);
+            });
+        }
+
+        [Fact]
+        public void Job18_ListsAvailableRoomsSortsThemAndShowsARoom()
+        {
+            Run(device =>
+            {
+                SignIn(device, "ana.lopez@example.com", "Secret123");
+                SearchRooms(device, "Cancun", CheckIn, CheckOut);
+                var screen = device.Screen();
+                Assert.Contains("1. </img/rooms/2x/ocv-main.jpg> | Ocean View Double | $8840.00 / 80000 pts", screen);
+                Assert.Contains("2. </img/rooms/2x/mst-main.jpg> | Master Suite | $13600.00 / 128000 pts", screen);
+
+                device.Tap("SortImage");
+                device.Tap("Price: high to low");
+                device.Tap("ButtonSort");
+                Assert.True(device.WaitFor("1. </img/rooms/2x/mst-main.jpg> | Master Suite"), device.Screen());
+
+                device.Select("FullRooms_ListView", 2);
+                Assert.True(device.WaitFor("(RESERVE)"), device.Screen());
+                screen = device.Screen();
+                Assert.Contains("Ocean View Double", screen);
+                Assert.Contains("Two double beds and balcony over the sea.", screen);
+                Assert.Contains("80,000", screen);
+
+                device.Tap("ImageGallery");
+                Assert.Equal("RoomGallery", device.CurrentPage.GetType().Name);
+                Assert.Contains("/img/rooms/R3x/ocv1.jpg", device.Screen());
+            });
+        }
+
+        [Fact]
+        public void Job18_PastDatesOrNoFreeRoomShowNoRooms()
+        {
+            Run(device =>
+            {
+                SignIn(device, "carla.ruiz@example.com", "Secret789");
+                SearchRooms(device, "Cancun", DateTime.Today.AddDays(-3), DateTime.Today.AddDays(-1));
+                Assert.Contains("There are no rooms to show.", device.Screen());
+                Assert.DoesNotContain("Ocean View Double", device.Screen());
+
+                device.Tap("RoomsCountLabel");
+                for (int i = 0; i < 2; i++)
+                {
+                    device.Tap("AdultMoreImage");
+                    device.Tap("ChildrenMoreImage");
+                }
+                device.Tap("ButtonDone");
+                device.Tap("DateLabel");
+                device.Pick("SyncfusionCalendar", CheckIn.ToString("yyyy-MM-dd"));
+                device.Pick("SyncfusionCalendar", CheckOut.ToString("yyyy-MM-dd"));
+                device.Tap("ButtonDone");
+                device.Settle();
+                Assert.Contains("There are no rooms to show.", device.Screen());
+                Assert.DoesNotContain("Ocean View Double", device.Screen());
+            });
+        }
+
+        [Fact]
+        public void Job19_MemberBooksWithPointsAddsItToTheCalendarAndSeesTheStay()
+        {
+            Run(device =>
+            {
+                SignIn(device, "ana.lopez@example.com", "Secret123");
+                SearchRooms(device, "Cancun", CheckIn, CheckOut);
+                device.Select("FullRooms_ListView", 1);
+                device.Tap("ButtonReserve");
+                Assert.True(device.WaitFor("150,000 pts"), device.Screen());
+                device.Tap("80,000 pts");
+                AcceptTermsAndContinue(device);
+
+                Assert.True(device.WaitFor("(ADD TO CALENDAR)"), device.Screen());
+                var screen = device.Screen();
+                Assert.Contains("Your reservation is confirmed.", screen);
+                Assert.Contains("70,000 pts", screen);
+                var code = screen.Split('\n').Select(l => l.Trim()).First(l => l.StartsWith("DX"));
+
+                device.Tap("ButtonAddCalendar");
+                Assert.True(device.WaitFor("added to your calendar"), device.Screen());
+                var events = Android.App.Application.Context.ContentResolver.Query(Android.Provider.CalendarContract.Events.ContentUri, new[] { "title", "description" }, null, null, null);
+                Assert.True(events.MoveToPosition(events.Count - 1));
+                Assert.Equal("Reserve at: Dalverex Resort Cancun", events.GetString(0));
+                Assert.Contains(code, events.GetString(1));
+                device.Answer("Ok");
+
+                device.Tap("TabbedStays2x.png");
+                Assert.True(device.WaitFor("Dalverex Resort Cancun | Ana Lopez | " + CheckIn.ToString("ddd dd MMM")), device.Screen());
+            });
+        }
+
+        [Fact]
+        public void Job19_TooFewPointsOffersToBuyPoints()
+        {
+            Run(device =>
+            {
+                SignIn(device, "carla.ruiz@example.com", "Secret789");
+                SearchRooms(device, "Cancun", CheckIn, CheckOut);
+                device.Select("FullRooms_ListView", 1);
+                device.Tap("ButtonReserve");
+                Assert.True(device.WaitFor("80,000 pts"), device.Screen());
+                device.Tap("80,000 pts");
+                device.Tap("TermsCheck");
+                device.Tap("PrivacyCheck");
+
+                var screen = device.Screen();
+                Assert.Contains("You do not have enough points", screen);
+                Assert.DoesNotContain("(CONTINUE)", screen);
+                device.Tap("Buy points");
+                Assert.Equal("BuyPoints", device.CurrentPage.GetType().Name);
+            });
+        }
+
+        [Fact]
+        public void Job20_MemberPaysTheMemberRateWithATokenizedCard()
+        {
+            Run(device =>
+            {
+                SignIn(device, "ana.lopez@example.com", "Secret123");
+                SearchRooms(device, "Cancun", CheckIn, CheckOut);
+                device.Select("FullRooms_ListView", 1);
+                device.Tap("ButtonReserve");
+                Assert.True(device.WaitFor("Member rate"), device.Screen());
+                device.Tap("Member rate");
+                AcceptTermsAndContinue(device);
+
+                TokenizeCard(device);
+                device.Type("EntryCardHolderName", "Ana Lopez");
+                device.Type("EntryExpiry", "12/30");
+                device.Tap("ButtonPay");
+
+                Assert.True(device.WaitFor("(ADD TO CALENDAR)"), device.Screen());
+                var screen = device.Screen();
+                Assert.Contains("Your reservation is confirmed.", screen);
+                Assert.Contains("Your card will not be charged now.", screen);
+                Assert.Contains("150,000 pts", screen);
+
+                device.Tap("WhiteClose.svg");
+                device.Tap("TabbedStays2x.png");
+                Assert.True(device.WaitFor("Dalverex Resort Cancun | Ana Lopez | " + CheckIn.ToString("ddd dd MMM")), device.Screen());
+            });
+        }
+
+        [Fact]
+        public void Job20_MemberPaysPointsAndCardWithAScannedCard()
+        {
+            Run(device =>
+            {
+                SignIn(device, "ana.lopez@example.com", "Secret123");
+                SearchRooms(device, "Cancun", CheckIn, CheckOut);
+                device.Select("FullRooms_ListView", 1);
+                device.Tap("ButtonReserve");
+                Assert.True(device.WaitFor("+ 40,000 pts"), device.Screen());
+                device.Tap("+ 40,000 pts");
+                AcceptTermsAndContinue(device);
+
+                Assert.True(device.WaitFor("[EntryCardNumber: ]"), device.Screen());
+                device.Tap("ButtonScan");
+                Assert.Contains("card scanner open", device.Screen());
+                device.Scan("5555555555554444", 12, 2030, "ANA LOPEZ");
+                Assert.Contains("<Mastercard.svg>", device.Screen());
+                device.Type("EntryCardHolderName", "Ana Lopez");
+                device.Type("EntryExpiry", "12/30");
+                device.Type("EntryCVVRegular", "123");
+                device.Tap("ButtonPay");
+
+                Assert.True(device.WaitFor("110,000 pts"), device.Screen());
+                Assert.Contains("Your reservation is being processed", device.Screen(), StringComparison.OrdinalIgnoreCase);
+            });
+        }
+
+        [Fact]
+        public void Job21_GuestBooksPayingWithATokenizedCard()
+        {
+            Run(device =>
+            {
+                device.Tap("GUEST");
+                Assert.True(device.WaitFor("TabbedBook2x.png"), device.Screen());
+                SearchRooms(device, "Vallarta", CheckIn, CheckOut);
+                device.Select("FullRooms_ListView", 1);
+                Assert.True(device.WaitFor("(JOIN)"), device.Screen());
+                device.Tap("ButtonReserve");
+                Assert.True(device.WaitFor("[EntryName: ]"), device.Screen());
+                device.Type("EntryName", "Luis");
+                device.Type("EntryLastName", "Perez");
+                device.Type("EntryMobileNumber", "5512345678");
+                device.Type("EntryEmail", "luis.perez@example.com");
+                device.Tap("Terms and conditions");
+                Assert.Equal("TermsBooking", device.CurrentPage.GetType().Name);
+                device.Back();
+                AcceptTermsAndContinue(device);
+
+                TokenizeCard(device);
+                device.Type("EntryCardHolderName", "Luis Perez");
+                device.Type("EntryExpiry", "12/30");
+                device.Tap("ButtonPay");
+
+                Assert.True(device.WaitFor("luis.perez@example.com"), device.Screen());
+                var screen = device.Screen();
+                Assert.Contains("Your reservation is confirmed.", screen);
+                Assert.Contains("Luis Perez", screen);
+                Assert.Contains("DX", screen);
+            });
+        }
+    }
+}

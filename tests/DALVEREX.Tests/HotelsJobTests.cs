@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using DeviceStandIn;
+using Xunit;
+
+namespace DALVEREX.Tests
+{
+    // Home and hotels jobs 12, 14-16 (issue 10): dashboard, hotel details, a venue, the room catalogue.
+    [Collection("Device")]
+    public class HotelsJobTests
+    {
+        static void Run(Action<AndroidDevice> job)
+        {
+            var data = Path.Combine(Path.GetTempPath(), "dalverex-hotels-" + Guid.NewGuid().ToString("N"));
+            using (var device = new AndroidDevice(new DeviceOptions { DataDir = data }))
+            {
+                device.Launch();
+                Assert.True(device.WaitFor("[EntryUsername:"), device.Screen());
+                job(device);
+            }
+            Directory.Delete(data, true);
+        }
+
+        static void SignIn(AndroidDevice device)
+        {
+            device.Type("EntryUsername", "ana.lopez@example.com");
+            device.Type("EntryPassword", "Secret123");
+            device.Tap("ButtonLogin");
+            Assert.True(device.WaitFor("150,000 pts"), device.Screen());
+        }
+
+        static void OpenHotel(AndroidDevice device)
+        {
+            Assert.True(device.WaitFor("</img/hotels/drcun/>"), device.Screen());
+            device.Tap("Dalverex Resorts");
+            Assert.True(device.WaitFor("Mar Azul"), device.Screen());
+            Assert.Equal("HotelDetails", device.CurrentPage.GetType().Name);
+        }
+
+        [Fact]
+        public void Job12_HomeShowsMemberNearbyHotelsAndNews()
+        {
+            Run(device =>
+            {
+                SignIn(device);
+                var screen = device.Screen();
+                Assert.Equal("HomePage", device.CurrentPage.GetType().Name);
+                Assert.Contains("Hello Ana Lopez", screen);
+                Assert.Contains("</img/hotels/drcun/>", screen);
+
+                device.Type("EntrySearch_Android", "Reforma");
+                Assert.DoesNotContain("</img/hotels/drcun/>", device.Screen());
+
+                device.Tap("SUMMER STAYS: DOUBLE POINTS");
+                Assert.Contains(">> opened: http", device.Screen());
+            });
+        }
+
+        [Fact]
+        public void Job14_HotelDetailsShowFacilitiesTripAdvisorGalleryAndMap()
+        {
+            Run(device =>
+            {
+                SignIn(device);
+                OpenHotel(device);
+                var screen = device.Screen();
+                Assert.Contains("Dalverex Resort Cancun", screen);
+                Assert.Contains("Infinity pool", screen);
+                Assert.Contains("3,210 reviews", screen);
+                Assert.Contains("#45 of 300 hotels in Cancun", screen);
+
+                device.Tap("ImageGallery");
+                Assert.Equal("HotelGallery", device.CurrentPage.GetType().Name);
+                device.Back();
+                device.Tap("ImageLocation");
+                Assert.Equal("Location", device.CurrentPage.GetType().Name);
+            });
+        }
+
+        [Fact]
+        public void Job15_AVenueOfTheHotelOpensItsPage()
+        {
+            Run(device =>
+            {
+                SignIn(device);
+                OpenHotel(device);
+                device.Tap("ButtonViewMore");
+                Assert.True(device.WaitFor("RestaurantDetail"), device.Screen());
+                var screen = device.Screen();
+                Assert.Contains("Mar Azul", screen);
+                Assert.Contains("Seafood", screen);
+                Assert.DoesNotContain("Spa Maya", screen);
+            });
+        }
+
+        [Fact]
+        public void Job16_TheRoomCatalogueShowsARoomAndItsGallery()
+        {
+            Run(device =>
+            {
+                SignIn(device);
+                OpenHotel(device);
+                device.Tap("ButtonRooms");
+                Assert.True(device.WaitFor("Master Suite"), device.Screen());
+                Assert.Contains("Ocean View Double", device.Screen());
+                device.Select("FullRooms_ListView", 1);
+                Assert.True(device.WaitFor("RoomDetailsHome"), device.Screen());
+                Assert.Contains("Two double beds and balcony over the sea.", device.Screen());
+                device.Tap("ImageGallery");
+                Assert.Equal("RoomGalleryHome", device.CurrentPage.GetType().Name);
+                Assert.Contains("/img/rooms/R3x/ocv1.jpg", device.Screen());
+            });
+        }
+    }
+}

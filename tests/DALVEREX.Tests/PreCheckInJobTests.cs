@@ -1,0 +1,126 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using DeviceStandIn;
+using Xunit;
+
+namespace DALVEREX.Tests
+{
+    // Pre-check-in (issue 15, jobs 44-46 of screens.md section 3): each test starts at MainActivity. The seed stay is
+    // Ben Smith's DX10000200 at Dalverex Resort Puerto Vallarta, arriving tomorrow with no room yet (2 adults, 1 junior).
+    [Collection("Device")]
+    public class PreCheckInJobTests
+    {
+        static void Run(string name, Action<AndroidDevice> job)
+        {
+            var data = Path.Combine(Path.GetTempPath(), "dalverex-precheckin-" + name + "-" + Guid.NewGuid().ToString("N"));
+            using (var device = new AndroidDevice(new DeviceOptions { DataDir = data }))
+            {
+                job(device);
+            }
+            Directory.Delete(data, true);
+        }
+
+        // As a guest, finds Ben's reservation on MyStayPin (hotel, arrival date, names) and lands on PreCheckInResult.
+        static void FindAsGuest(AndroidDevice device, string givenName = "Ben")
+        {
+            device.Launch();
+            Assert.True(device.WaitFor("[EntryUsername:"), device.Screen());
+            device.Tap("GUEST");
+            Assert.True(device.WaitFor("tabs:"), device.Screen());
+            device.Tap("TabbedStays2x.png");
+            Assert.True(device.WaitFor("(PRE CHECK-IN)"), device.Screen());
+            device.Tap("LabelDestination");
+            Assert.True(device.WaitFor("[EntryDestination:"), device.Screen());
+            device.Type("EntryDestination", "Vallarta");
+            device.Select("Predictions_ListView", 1);
+            device.Tap("LabelCheckIn");
+            device.Pick("SyncfusionCalendar", DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"));
+            device.Tap("DoneClicked");
+            device.Type("GivenName", givenName);
+            device.Type("Surname", "Smith");
+            device.Tap("ButtonAccess_Precheckin");
+            if (givenName == "Ben")
+            {
+                Assert.True(device.WaitFor("Begin pre check-in"), device.Screen());
+                Assert.Equal("PreCheckInResult", device.CurrentPage.GetType().Name);
+            }
+        }
+
+        // Step 1 of the form: the guest's details (country and state from the server's lists).
+        static void FillData(AndroidDevice device)
+        {
+            Assert.True(device.WaitFor("+52"), device.Screen());
+            device.Type("EntryFirstName", "Ben");
+            device.Type("EntrySurname", "Smith");
+            device.Type("EntryEmail", "ben.smith@example.com");
+            device.Type("EntryAreaCode", "33");
+            device.Type("EntryPhone", "12345678");
+            device.Type("EntryAddress", "Av. Vallarta 100");
+            device.Pick("customCountryPicker", "Mexico");
+            // the postal code offers its places (AutocompletePostalCode): the chosen one fills city, colony and state
+            device.Type("EntryPostalcode", "77500");
+            device.Tap("PostKeyReleased");
+            Assert.True(device.WaitFor("77500 Centro"), device.Screen());
+            device.Select("ZipcodesListView", 1);
+        }
+
+        // Job 44: a guest finds the reservation by hotel, arrival date and names; when the names do not match, the app
+        // asks for the reservation code (PreCheckInCodePopup) and finds it by that.
+        [Fact]
+        public void GuestFindsReservationToPreCheckIn()
+        {
+            Run("find", device =>
+            {
+                FindAsGuest(device, "Benjamin");
+                Assert.Equal("PreCheckInCodePopup", device.CurrentPage.GetType().Name);
+                device.Type("CsrCode", "DX10000200");
+                device.Tap("OK");
+                Assert.True(device.WaitFor("Begin pre check-in"), device.Screen());
+                Assert.Equal("PreCheckInResult", device.CurrentPage.GetType().Name);
+                Assert.Contains("Ben Smith", device.Screen());
+                Assert.Contains("2 Adults", device.Screen());
+            });
+        }
+
+        // Job 45: the guest fills the form (data, companions, room, review) and submits it; the stay then shows it done.
+        [Fact]
+        public void GuestFillsAndSubmitsPreCheckIn()
+        {
+            Run("form", device =>
+            {
+                FindAsGuest(device);
+                device.Tap("Begin pre check-in");
+                Assert.True(device.WaitFor("[EntryEmail:"), device.Screen());
+                // a required field left empty: the step keeps its Next button disabled
+                Assert.Throws<DeviceException>(() => device.Tap("ButtonNextData"));
+                FillData(device);
+                device.Tap("ButtonNextData");
+                Assert.True(device.WaitFor("2 of 4"), device.Screen());
+                device.Type("Adult 1 (optional)", "Ana Smith");
+                device.Tap("ButtonNextData");
+                Assert.True(device.WaitFor("3 of 4"), device.Screen());
+                Assert.True(device.WaitFor("Garden View King"), device.Screen());
+                device.Select("FullRooms_ListView", 2);
+                device.Tap("ButtonSelectRoom");
+                Assert.True(device.WaitFor("ROOM NUMBER 111"), device.Screen());
+                device.Tap("ButtonNextData");
+                Assert.True(device.WaitFor("4 of 4"), device.Screen());
+                device.Tap("BEGIN YOUR STAY");
+
+                // sent: the pre-check-in is shown with the room the server gave, then as done on the stay
+                Assert.True(device.WaitFor("ROOM NUMBER 111"), device.Screen());
+                Assert.Equal("FinishPreCheckIn", device.CurrentPage.GetType().Name);
+                Assert.Contains("ANA SMITH", device.Screen());
+                device.Tap("FinishClicked");
+                Assert.True(device.WaitFor("Your pre check-in is complete"), device.Screen());
+                Assert.DoesNotContain("BEGIN PRE CHECK-IN", device.Screen());
+
+                // reviewing the data already sent
+                device.Tap("Your pre check-in is complete");
+                Assert.True(device.WaitFor("AV. VALLARTA 100"), device.Screen());
+                Assert.Contains("ROOM NUMBER 111", device.Screen());
+            });
+        }
+    }
+}

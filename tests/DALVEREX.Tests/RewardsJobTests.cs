@@ -1,0 +1,188 @@
+using System;
+using System.IO;
+using DeviceStandIn;
+using Xunit;
+
+namespace DALVEREX.Tests
+{
+    // Rewards jobs 22-25 (issue 12): browse the catalogue, redeem (cart or Amazon gift card), transfer points, buy points.
+    [Collection("Device")]
+    public class RewardsJobTests
+    {
+        static void Run(string email, string password, Action<AndroidDevice> job)
+        {
+            var data = Path.Combine(Path.GetTempPath(), "dalverex-rewards-" + Guid.NewGuid().ToString("N"));
+            using (var device = new AndroidDevice(new DeviceOptions { DataDir = data }))
+            {
+                device.Launch();
+                Assert.True(device.WaitFor("[EntryUsername:"), device.Screen());
+                device.Type("EntryUsername", email);
+                device.Type("EntryPassword", password);
+                device.Tap("ButtonLogin");
+                Assert.True(device.WaitFor(" pts"), device.Screen());
+                job(device);
+            }
+            Directory.Delete(data, true);
+        }
+
+        // Tab Rewards: MyRewards shows its one-time popup, then opens the category list over itself.
+        static void OpenRewards(AndroidDevice device)
+        {
+            device.Tap("TabbedRewards2x.png");
+            device.Settle();
+            if (device.Screen().Contains("== BonificationPopup"))
+            {
+                device.Back();
+            }
+            Assert.True(device.WaitFor("[EntrySearch:"), device.Screen());
+            Assert.Equal("RewardsCategoryList", device.CurrentPage.GetType().Name);
+        }
+
+        static void OpenReward(AndroidDevice device, string search, int row)
+        {
+            device.Type("EntrySearch", search);
+            device.Tap("ButtonSearch");
+            Assert.True(device.WaitFor("list AllItems_ListView:"), device.Screen());
+            device.Select("AllItems_ListView", row);
+        }
+
+        static void AddToCartWithPoints(AndroidDevice device, string search)
+        {
+            OpenReward(device, search, 1);
+            Assert.Equal("RewardsItemDetail", device.CurrentPage.GetType().Name);
+            device.Tap("Points_Tapped");
+            device.Tap("ButtonAdd");
+            Assert.True(device.WaitFor("[EntrySearch:"), device.Screen());
+            device.Tap("Cart");
+            Assert.Equal("RewardsCart", device.CurrentPage.GetType().Name);
+        }
+
+        static void AssertProfilePoints(AndroidDevice device, string points)
+        {
+            device.Tap("TabbedProfile2x.png");
+            Assert.True(device.WaitFor(points + " pts"), device.Screen());
+        }
+
+        [Fact]
+        public void Job22_BrowsesTheCatalogueFromTheRewardsTab()
+        {
+            Run("ana.lopez@example.com", "Secret123", device =>
+            {
+                OpenRewards(device);
+                OpenReward(device, "head", 1);
+                Assert.Equal("RewardsItemDetail", device.CurrentPage.GetType().Name);
+                Assert.Contains("Noise cancelling headphones", device.Screen());
+                Assert.Contains("18,000 pts", device.Screen());
+                device.Back();
+                device.Tap("Sort");
+                Assert.Equal("RewardsSortBy", device.CurrentPage.GetType().Name);
+            });
+        }
+
+        [Fact]
+        public void Job23_RedeemsACartWithShippingAndAnAmazonGiftCard()
+        {
+            Run("ana.lopez@example.com", "Secret123", device =>
+            {
+                OpenRewards(device);
+                AddToCartWithPoints(device, "speaker");
+                Assert.Contains("(CONTINUE (5,000 PTS))", device.Screen());
+                device.Tap("ButtonSubmit");
+                Assert.True(device.WaitFor("[EntryEmail: ana.lopez@example.com]"), device.Screen());
+                device.Type("EntryPhone", "5512345678");
+                device.Tap("ButtonShipping");
+                device.Type("EntryPostalcode", "06600");
+                device.Type("EntryState", "CDMX");
+                device.Type("EntryCity", "Mexico City");
+                device.Type("EntryColony", "Juarez");
+                device.Type("EntryStreetName", "Reforma");
+                device.Type("EntryExternalNumber", "222");
+                device.Tap("FinishButton");
+                Assert.True(device.WaitFor("Successful transaction"), device.Screen());
+                Assert.Equal("ConfirmedTransaction", device.CurrentPage.GetType().Name);
+
+                device.Tap("WhiteClose.svg");
+                Assert.True(device.WaitFor("[EntrySearch:"), device.Screen());
+                OpenReward(device, "amazon", 1);
+                device.Tap("Points_Tapped");
+                device.Tap("ButtonAdd");
+                Assert.True(device.WaitFor("Successful transaction"), device.Screen());
+
+                AssertProfilePoints(device, "139,000");
+            });
+        }
+
+        [Fact]
+        public void Job23_EmptyCartCannotContinueAndTooFewPointsOffersBuyingPoints()
+        {
+            Run("carla.ruiz@example.com", "Secret789", device =>
+            {
+                OpenRewards(device);
+                device.Tap("Cart");
+                Assert.Contains("(CONTINUE (MXN $0.00))", device.Screen());
+                Assert.Throws<DeviceException>(() => device.Tap("ButtonSubmit"));
+                Assert.Equal("RewardsCart", device.CurrentPage.GetType().Name);
+                device.Back();
+
+                AddToCartWithPoints(device, "speaker");
+                Assert.Contains("You do not have enough points.", device.Screen());
+                Assert.DoesNotContain("(CONTINUE", device.Screen());
+                device.Tap("BuyPointsTapped");
+                Assert.Equal("BuyPoints", device.CurrentPage.GetType().Name);
+                device.Back();
+                device.Tap("Clear_Clicked");
+                Assert.Contains("(CONTINUE (MXN $0.00))", device.Screen());
+            });
+        }
+
+        [Fact]
+        public void Job24_TransfersPointsToClubPremier()
+        {
+            Run("ana.lopez@example.com", "Secret123", device =>
+            {
+                OpenRewards(device);
+                OpenReward(device, "Club Premier", 2);
+                Assert.Equal("RewardsTransferDetail", device.CurrentPage.GetType().Name);
+                device.Tap("Points_Tapped");
+                device.Tap("ButtonAdd");
+                Assert.Equal("TransferPointsForm", device.CurrentPage.GetType().Name);
+                device.Pick("accountNumberPicker", "CP900001");
+                device.Type("EntryPhone", "5512345678");
+                device.Type("EntryQuantity", "8000");
+                Assert.Contains("2000", device.Screen());
+                device.Tap("FinishButton");
+                Assert.True(device.WaitFor("Successful transaction"), device.Screen());
+                Assert.Equal("ConfirmedTransferer", device.CurrentPage.GetType().Name);
+
+                AssertProfilePoints(device, "142,000");
+            });
+        }
+
+        [Fact]
+        public void Job25_BuysPointsPayingByCard()
+        {
+            Run("ana.lopez@example.com", "Secret123", device =>
+            {
+                device.Tap("TabbedProfile2x.png");
+                Assert.True(device.WaitFor("(POINTS)"), device.Screen());
+                device.Tap("POINTS");
+                Assert.True(device.WaitFor("$250.00"), device.Screen());
+                device.Tap("QuantityMoreTapped");
+                Assert.Contains("$500.00", device.Screen());
+                device.Tap("ButtonContinue");
+                Assert.Equal("PaymentFormPoints", device.CurrentPage.GetType().Name);
+                device.Tap("ImageCard");
+                Assert.True(device.WaitFor("/tokenizer?lang=en}"), device.Screen());
+                device.WebSubmit(null, "card_number=4111111111111111&card_holder_name=Ana+Lopez&expire_month=12&expire_year=2030");
+                Assert.True(device.WaitFor("<visa.svg>"), device.Screen());
+                device.Type("EntryCardHolderName", "Ana Lopez");
+                device.Type("EntryExpiry", "12/30");
+                device.Type("EntryCVVRegular", "123");
+                device.Tap("ButtonPay");
+                Assert.True(device.WaitFor("== ConfirmPaymentPoints"), device.Screen());
+
+                AssertProfilePoints(device, "152,000");
+            });
+        }
+    }
+}
