@@ -141,7 +141,7 @@ namespace DALVEREX.Server
                 ["member_number"] = "1" + Next().PadLeft(7, '0'), ["contact_id"] = "1-N" + Next(), ["email"] = email.Trim().ToLowerInvariant(),
                 ["password"] = password, ["first_name"] = firstName ?? "", ["middle_name"] = middleName ?? "", ["last_name"] = lastName ?? "",
                 ["second_last_name"] = secondLastName ?? "", ["birth_date"] = birthDate ?? "", ["gender"] = gender ?? "", ["marital_status"] = "",
-                ["language"] = language ?? "es-MX", ["tier"] = "Classic", ["points"] = 0, ["start_date"] = Web.Day(Today),
+                ["language"] = language ?? "es-MX", ["tier"] = "Azul", ["points"] = 0, ["start_date"] = Web.Day(Today),
                 ["telephones"] = new JsonArray(), ["addresses"] = new JsonArray(), ["vouchers"] = new JsonArray(), ["partners"] = new JsonArray(),
                 ["social"] = new JsonArray()
             };

@@ -442,6 +442,7 @@ namespace DALVEREX.Server
                     {
                         stay["email"] = email;
                     }
+                    stay["telephone"] = data["guest_list"]?[0]?["telephone"]?.S("phone_number") ?? stay.S("telephone");
                     return Results.NoContent();
                 }
             });

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DALVEREX.Tests
 {
-    // Home and hotels jobs 12, 14-16 (issue 10): dashboard, hotel details, a venue, the room catalogue.
+    // Home and hotels jobs 12-16 (issue 10): dashboard, hotel search and filter, hotel details, a venue, the room catalogue.
     [Collection("Device")]
     public class HotelsJobTests
     {
@@ -74,6 +74,13 @@ namespace DALVEREX.Tests
                 device.Back();
                 device.Tap("ImageLocation");
                 Assert.Equal("Location", device.CurrentPage.GetType().Name);
+                device.Back();
+
+                // 'Reserve' switches to the Book tab with this hotel as the destination.
+                device.Tap("ButtonReserve");
+                Assert.True(device.WaitFor("(SEARCH)"), device.Screen());
+                Assert.Equal("MyBooking", device.CurrentPage.GetType().Name);
+                Assert.Contains("Dalverex Resort Cancun", device.Screen());
             });
         }
 
@@ -109,6 +116,47 @@ namespace DALVEREX.Tests
                 device.Tap("ImageGallery");
                 Assert.Equal("RoomGalleryHome", device.CurrentPage.GetType().Name);
                 Assert.Contains("/img/rooms/R3x/ocv1.jpg", device.Screen());
+            });
+        }
+
+        [Fact]
+        public void Job13_SearchesAndFiltersHotels()
+        {
+            Run(device =>
+            {
+                SignIn(device);
+                // The home search field opens the hotel list once it shows its placeholder.
+                device.Type("EntrySearch_Android", "");
+                device.Tap("EntrySearch_Android");
+                Assert.True(device.WaitFor("Dalverex Resort Puerto Vallarta"), device.Screen());
+                Assert.Equal("HotelsList", device.CurrentPage.GetType().Name);
+                Assert.Contains("Dalverex Grand Reforma", device.Screen());
+
+                device.Type("EntrySearch", "vallarta");
+                Assert.DoesNotContain("Dalverex Resort Cancun", device.Screen());
+                Assert.Contains("Dalverex Resort Puerto Vallarta", device.Screen());
+                device.Type("EntrySearch", "zzz");
+                Assert.DoesNotContain("Dalverex Resort", device.Screen());
+                device.Type("EntrySearch", "");
+
+                device.Tap("DALVEREX GRAND");
+                Assert.DoesNotContain("Dalverex Resort Cancun", device.Screen());
+                Assert.Contains("Dalverex Grand Reforma", device.Screen());
+                device.Tap("VIEW ALL");
+
+                // Filter by 'Beach' in the sort-by popup: the city hotel drops out.
+                device.Tap("Filter");
+                Assert.Equal("HotelsSortBy", device.CurrentPage.GetType().Name);
+                device.Tap("Beach");
+                device.Tap("Show_Clicked");
+                Assert.True(device.WaitFor("Dalverex Resort Cancun"), device.Screen());
+                Assert.DoesNotContain("Dalverex Grand Reforma", device.Screen());
+
+                // Puerto Vallarta has no venues: its details show no venue sections.
+                device.Tap("Dalverex Resort Puerto Vallarta");
+                Assert.True(device.WaitFor("HotelDetails"), device.Screen());
+                Assert.DoesNotContain("Restaurants", device.Screen());
+                Assert.DoesNotContain("(VIEW MORE)", device.Screen());
             });
         }
     }

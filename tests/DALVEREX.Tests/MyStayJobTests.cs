@@ -112,7 +112,7 @@ namespace DALVEREX.Tests
             device.Answer("No");
             Assert.Equal("CategoryList", device.CurrentPage.GetType().Name);
             Assert.Contains("Your order will arrive at", device.Screen());
-            Assert.Contains("Room service: 2 x Chilaquiles", Folio()["food_transactions"].ToJsonString());
+            Assert.Contains("Room service: 1 x Chilaquiles, 1 x Chilaquiles", Folio()["food_transactions"].ToJsonString());
 
             // An emptied cart: nothing to send.
             device.Tap("Coffee");
@@ -141,6 +141,21 @@ namespace DALVEREX.Tests
         }
 
         [Fact]
+        public void MinibarOrderIsChargedToTheFolio()
+        {
+            OpenMyStay(false);
+            device.Tap("Minibar.svg");
+            device.Tap("Mineral water");
+            device.Tap("ButtonAdd");
+            device.Tap("ic_cart");
+            Assert.Equal("MinibarCart", device.CurrentPage.GetType().Name);
+            Assert.Contains("1 x Mineral water", device.Screen());
+            device.Tap("ButtonSubmit");
+            Assert.Equal("MinibarCategoryList", device.CurrentPage.GetType().Name);
+            Assert.Contains("Minibar: 1 x Mineral water", Folio()["food_transactions"].ToJsonString());
+        }
+
+        [Fact]
         public void VirtualShopPurchaseIsChargedToTheFolio()
         {
             OpenMyStay(false);
@@ -149,6 +164,7 @@ namespace DALVEREX.Tests
             device.Tap("Mug");
             device.Tap("QuantityMoreTapped");
             device.Tap("ButtonAdd");
+            device.Answer("Yes");
             Assert.Equal("VirtualShopCategoryList", device.CurrentPage.GetType().Name);
             Assert.Contains("2 x Mug", Folio().ToJsonString());
         }

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Net.Http;
+using System.Text;
+using System.Text.Json.Nodes;
 using DeviceStandIn;
 using Xunit;
 
@@ -21,8 +23,23 @@ namespace DALVEREX.Tests
             Directory.Delete(data, true);
         }
 
+        // What the server stand-in now holds for a reservation's pre-check-in (POST PreCheckIn/ValidatePreCheckIn).
+        static JsonNode PreCheckInOnServer(AndroidDevice device, string hotelCode, string surname, string crsCode)
+        {
+            using (var http = new HttpClient())
+            {
+                var login = http.PostAsync(device.ServerUrl + "/api/LoginAPI", new StringContent("{\"username\":\"API_USER_PLACEHOLDER\",\"password\":\"API_PASSWORD_PLACEHOLDER\"}",
+                    Encoding.UTF8, "application/json")).GetAwaiter().GetResult();
+                var token = JsonNode.Parse(login.Content.ReadAsStringAsync().GetAwaiter().GetResult())["access_token"].ToString();
+                http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
+                var body = new JsonObject { ["hotelCode"] = hotelCode, ["surname"] = surname, ["crsCode"] = crsCode }.ToJsonString();
+                var reply = http.PostAsync(device.ServerUrl + "/api/PreCheckIn/ValidatePreCheckIn", new StringContent(body, Encoding.UTF8, "application/json")).GetAwaiter().GetResult();
+                return JsonNode.Parse(reply.Content.ReadAsStringAsync().GetAwaiter().GetResult());
+            }
+        }
+
         // As a guest, finds Ben's reservation on MyStayPin (hotel, arrival date, names) and lands on PreCheckInResult.
-        static void FindAsGuest(AndroidDevice device, string givenName = "Ben")
+        static void FindAsGuest(AndroidDevice device, string givenName = "Ben", string surname = "Smith", string hotel = "Vallarta", int arrivalDays = 1)
         {
             device.Launch();
             Assert.True(device.WaitFor("[EntryUsername:"), device.Screen());
@@ -32,17 +49,17 @@ namespace DALVEREX.Tests
             Assert.True(device.WaitFor("(PRE CHECK-IN)"), device.Screen());
             device.Tap("LabelDestination");
             Assert.True(device.WaitFor("[EntryDestination:"), device.Screen());
-            device.Type("EntryDestination", "Vallarta");
+            device.Type("EntryDestination", hotel);
             device.Select("Predictions_ListView", 1);
             device.Tap("LabelCheckIn");
-            device.Pick("SyncfusionCalendar", DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"));
+            device.Pick("SyncfusionCalendar", DateTime.Today.AddDays(arrivalDays).ToString("yyyy-MM-dd"));
             device.Tap("DoneClicked");
             device.Type("GivenName", givenName);
-            device.Type("Surname", "Smith");
+            device.Type("Surname", surname);
             device.Tap("ButtonAccess_Precheckin");
-            if (givenName == "Ben")
+            if (givenName != "Benjamin")
             {
-                Assert.True(device.WaitFor("Begin pre check-in"), device.Screen());
+                Assert.True(device.WaitFor("We found your reservation"), device.Screen());
                 Assert.Equal("PreCheckInResult", device.CurrentPage.GetType().Name);
             }
         }
@@ -120,6 +137,44 @@ namespace DALVEREX.Tests
                 device.Tap("Your pre check-in is complete");
                 Assert.True(device.WaitFor("AV. VALLARTA 100"), device.Screen());
                 Assert.Contains("ROOM NUMBER 111", device.Screen());
+            });
+        }
+
+        // Job 46: a guest whose hotel asks for payment first pays the stay by card (tokenizer), then the form goes on
+        // from the payment review; the payment is on the stay's folio.
+        [Fact]
+        public void GuestPaysStayInAdvance()
+        {
+            Run("pay", device =>
+            {
+                FindAsGuest(device, "Luis", "Martin", "Reforma", 2);
+                device.Tap("Continue to payment");
+                Assert.Equal("PaymentTerms", device.CurrentPage.GetType().Name);
+                Assert.Throws<DeviceException>(() => device.Tap("ButtonContinue"));
+                device.Tap("Agree_Privacy");
+                device.Tap("ButtonContinue");
+                Assert.True(device.WaitFor("[EntryCardNumber:"), device.Screen());
+                device.Tap("EntryCardNumber");
+                Assert.True(device.WaitFor("/tokenizer?lang="), device.Screen());
+                device.WebSubmit(null, "card_number=4111111111111111&card_holder_name=LUIS+MARTIN&expire_month=12&expire_year=2030");
+                Assert.True(device.WaitFor("[EntryCardNumber: 411111"), device.Screen());
+                device.Type("EntryCardHolderName", "Luis Martin");
+                device.Type("EntryExpiry", "12/30");
+                device.Type("EntryCVVRegular", "123");
+                device.Tap("ButtonPay");
+
+                // paid: the form opens on the payment review with the success alert, then goes on to the guest's details
+                Assert.True(device.WaitFor("Payment successful"), device.Screen());
+                // (a PaymentReview of an earlier test's app process-wide still answers "ShowPopUp": one alert each)
+                for (int i = 0; i < 3 && device.Screen().Contains("Payment successful"); i++)
+                {
+                    device.Tap("Accept");
+                }
+                Assert.True(device.WaitFor("2 of 5"), device.Screen());
+                Assert.Equal("PreCheckInMain", device.CurrentPage.GetType().Name);
+                var held = PreCheckInOnServer(device, "DGCDMX", "MARTIN", "DX10000300");
+                Assert.Equal("Full", held["payment_status"].ToString());
+                Assert.False(string.IsNullOrEmpty(held["transaction_id"].ToString()));
             });
         }
     }

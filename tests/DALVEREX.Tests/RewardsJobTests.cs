@@ -107,6 +107,7 @@ namespace DALVEREX.Tests
                 device.Tap("Points_Tapped");
                 device.Tap("ButtonAdd");
                 Assert.True(device.WaitFor("Successful transaction"), device.Screen());
+                Assert.True(device.WaitFor(",000 pts"), device.Screen());
 
                 AssertProfilePoints(device, "139,000");
             });
@@ -182,6 +183,39 @@ namespace DALVEREX.Tests
                 Assert.True(device.WaitFor("== ConfirmPaymentPoints"), device.Screen());
 
                 AssertProfilePoints(device, "152,000");
+            });
+        }
+
+        [Fact]
+        public void Job24_TransfersToAAdvantagePayingTheDifferenceByCard()
+        {
+            Run("ana.lopez@example.com", "Secret123", device =>
+            {
+                OpenRewards(device);
+                OpenReward(device, "Aadvantage", 2);
+                Assert.Equal("RewardsTransferDetail", device.CurrentPage.GetType().Name);
+                device.Tap("ImageCombinedPay");
+                device.Tap("ButtonAdd");
+                Assert.Equal("TransferPointsForm", device.CurrentPage.GetType().Name);
+                device.Pick("accountNumberPicker", "AA700001");
+                device.Type("EntryPhone", "5512345678");
+                device.Type("EntryQuantity", "20000");
+                Assert.Contains("6000", device.Screen());
+                device.Tap("FinishButton");
+                Assert.True(device.WaitFor("== AAdvantagePayment"), device.Screen());
+                device.Tap("ImageCard");
+                Assert.True(device.WaitFor("/tokenizer?lang=en}"), device.Screen());
+                device.WebSubmit(null, "card_number=4111111111111111&card_holder_name=Ana+Lopez&expire_month=12&expire_year=2030");
+                Assert.True(device.WaitFor("<visa.svg>"), device.Screen());
+                device.Type("EntryCardHolderName", "Ana Lopez");
+                device.Type("EntryExpiry", "12/30");
+                device.Type("EntryCVVRegular", "123");
+                device.Tap("TermsAgreementImage");
+                device.Tap("ButtonPay");
+                Assert.True(device.WaitFor("Successful transaction"), device.Screen());
+                Assert.Equal("ConfirmedTransferer", device.CurrentPage.GetType().Name);
+
+                AssertProfilePoints(device, "130,000");
             });
         }
     }

@@ -15,6 +15,8 @@ namespace VelreTo.Models
 
         public HotelInformation(VelreTo.Source.Models.DALVEREX.HotelInformation hotel)
         {
+            HotelCode = hotel.HotelCode;
+            BrandCode = hotel.BrandCode;
             Name = hotel.HotelName;
             Address = new HotelInformationAddress
             {
@@ -33,6 +35,8 @@ namespace VelreTo.Models
             ReservationUrl = BOOKING_URL;
         }
 
+        public string HotelCode { get; set; }
+        public string BrandCode { get; set; }
         public string Name { get; set; }
         public HotelInformationAddress Address { get; set; }
         public List<HotelInformationPhone> Phones { get; set; }

@@ -49,7 +49,7 @@ namespace DALVEREX.Search
 			 * */
 			try
 			{
-				Venues = await DALVEREXAppCore.DALVEREXService.GetVenues (hotelInfo);
+				Venues = (await DALVEREXAppCore.DALVEREXService.GetFacilitiesVenues(hotelInfo.HotelCode, hotelInfo.BrandCode, "POS")).Select(v => new Venue { Name = v.Name, Description = v.Description, BusinessType = v.CategoryName, PrimaryClassification = v.CategoryName, Address = new VenueAddress() }).ToList();
 
 
 				if (Venues == null || Venues.Count < 1) {

@@ -200,9 +200,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                             await Navigation.PushAsync(new Laundry.LaundryCategoryList());
                             break;
                         case 11:
-#if MINIBARCATEGORYLIST // left out of the build (see DALVEREX.csproj)
                             await Navigation.PushAsync(new Minibar.MinibarCategoryList());
-#endif
                             break;
                     }
 

@@ -37,7 +37,7 @@ namespace DALVEREX.Views.RenvaRex.Book
             SantanderRooms = new List<GenericBookingRoom>();
             vouchersPoints = new ObservableCollection<Voucher>();
             retrieveAppConfig();
-            MessagingCenter.Subscribe<DALVEREXApp, GenericBookingRoom>((DALVEREXApp)Application.Current, "UpdateTotalPoints", RoomVoucherToggled);
+            MessagingCenter.Subscribe<DALVEREXApp, GenericBookingRoom>(this, "UpdateTotalPoints", RoomVoucherToggled);
         }
 
         bool ValidTerms_Terms, ValidTerms_Privacy, Valid_Payment, CombinedVoucher, PointsVoucher, GiveAway, ValidFirstName, ValidLastName, ValidEmail, ValidMobileNumber, PaymentMemberRate, PaymentFR,

@@ -45,6 +45,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
             MessagingCenter.Unsubscribe<DALVEREXApp, MyStayOptionFilter>(Application.Current, "OnCheckData");
             MessagingCenter.Unsubscribe<DALVEREXApp, bool>(Application.Current, "ConfirmationPreCheckIn");
             MessagingCenter.Unsubscribe<DALVEREXApp, bool>(Application.Current, "FinishPreCheckIn");
+            MessagingCenter.Unsubscribe<DALVEREXApp>(this, "OpenPaymentForm");
         }
 
         protected async override void OnAppearing()
@@ -170,6 +171,8 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                 Indicator.IsVisible = false;
 
             });
+            // the payment terms accepted (PaymentTerms): the card form of the pre-check-in payment
+            MessagingCenter.Subscribe<DALVEREXApp>(this, "OpenPaymentForm", async sender => await Navigation.PushAsync(new PaymentForms()));
             MessagingCenter.Subscribe(Application.Current, "ConfirmationPreCheckIn", async delegate (DALVEREXApp sender, bool confirmation)
             {
                 try

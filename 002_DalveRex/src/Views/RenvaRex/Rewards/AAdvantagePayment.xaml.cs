@@ -29,6 +29,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
         public AAdvantagePayment()
         {
             InitializeComponent();
+            MessagingCenter.Subscribe<DALVEREXApp, string>(this, "CardTokenData", OnCardTokenReceived);
         }
 
         static readonly Regex visaRegex = new Regex(@"^4[0-9]{6,}$");
@@ -50,6 +51,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
         {
             base.OnBindingContextChanged();
             bindingTransfer = (TransferPoints)BindingContext;
+            bankData = bindingTransfer.BankData;
             ButtonPay.Text = L10n.Localize("Pay", "");
         }
         protected override async void OnAppearing()

@@ -10,9 +10,9 @@ using Xamarin.Essentials;
 using VelreTo.Source.Models.Booking;
 using DALVEREX.Services;
 using VelreTo.I18n;
-using VelreTo.Source.Models.SendBird;
 using FFImageLoading.Forms;
 using DALVEREX.CustomControls;
+using Api.Source.Services;
 
 namespace DALVEREX.Views.RenvaRex.Home
 {
@@ -55,9 +55,8 @@ namespace DALVEREX.Views.RenvaRex.Home
             try
             {
                 var isTestUser = Preferences.Get("IsTestUser", false);
-                var btnIcon = (CustomButton)(StackBrands.Children[0]);
-                var bindingSender = (Brand)btnIcon.BindingContext;
-                var userName = Preferences.Get("ProfileLastName", "").Substring(0, 1) + ". " + Preferences.Get("ProfileFirstName", "");
+                var btnIcon = (CustomButton)(StackBrands.Children.FirstOrDefault());
+                var bindingSender = (Brand)btnIcon?.BindingContext;
 
                 if (fullHotelList.Count == 0 && Connectivity.NetworkAccess == Xamarin.Essentials.NetworkAccess.Internet)
                 {
@@ -96,7 +95,8 @@ namespace DALVEREX.Views.RenvaRex.Home
                     BindableLayout.SetItemTemplate(StackBrands, new DataTemplate(() =>
                     {
                         var btn = new BrandSelectCustomButton();
-                        return new ExtendedViewCell { SelectedBackgroundColor = Color.Transparent, View = btn };
+                        btn.Clicked += BrandButton_Clicked;
+                        return btn;
                     }));
 
                     //Adding "All" option
@@ -162,7 +162,8 @@ namespace DALVEREX.Views.RenvaRex.Home
                     BindableLayout.SetItemTemplate(StackBrands, new DataTemplate(() =>
                     {
                         var btn = new BrandSelectCustomButton();
-                        return new ExtendedViewCell { SelectedBackgroundColor = Color.Transparent, View = btn };
+                        btn.Clicked += BrandButton_Clicked;
+                        return btn;
                     }));
 
                     //Adding "All" option
@@ -278,7 +279,8 @@ namespace DALVEREX.Views.RenvaRex.Home
                     BindableLayout.SetItemTemplate(StackBrands, new DataTemplate(() =>
                     {
                         var btn = new BrandSelectCustomButton();
-                        return new ExtendedViewCell { SelectedBackgroundColor = Color.Transparent, View = btn };
+                        btn.Clicked += BrandButton_Clicked;
+                        return btn;
                     }));
 
                     //Adding "All" option

@@ -3,17 +3,25 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+#if MINIBARAPICLIENT
 using DALVEREX.Helpers.Constants;
+#endif
 using DALVEREX.CustomControls.CellViews;
 using DALVEREX.CustomControls;
 using Xamarin.Forms.Xaml;
+#if MINIBARAPICLIENT
 using DALVEREX.CustomControls.DataTemplates;
+#endif
 using VelreTo.I18n;
 using VelreTo.Source.Models.MyStay;
 using Xamarin.Forms;
 using Rg.Plugins.Popup.Services;
+#if MINIBARAPICLIENT
 using VelreTo.Source.Services.API.APIClientRepos.MyStay;
+#endif
+#if MINIBARAPICLIENT
 using VelreTo.Source.Services.API.Arguments;
+#endif
 using DALVEREX.Views.RenvaRex.MyStay.RoomService;
 
 namespace DALVEREX.Views.RenvaRex.MyStay.Minibar
@@ -51,6 +59,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.Minibar
             categoriesList = new List<MinibarCategory>();
             fullDishesList = new List<MinibarItem>();
 
+#if MINIBARAPICLIENT // the other code generation's minibar client (MinibarApiClient, CustomDish, MinibarItem_DataTemplate ...), defined nowhere
             /*--Servicio--*/
             System.Diagnostics.Debug.WriteLine("Buscando Categorias");
 
@@ -248,6 +257,27 @@ namespace DALVEREX.Views.RenvaRex.MyStay.Minibar
                 }
 
             }
+#else
+            try
+            {
+                string hotelCode = VelreTo.DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_HOTEL_CODE"), brandCode = VelreTo.DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_BRAND_CODE");
+                categoriesList = await VelreTo.DALVEREXAppCore.DALVEREXService.GetMinibarCategories(hotelCode, brandCode, "POS");
+                StackCategories.Children.Clear();
+                CategoriesDetailsStack.Children.Clear();
+                foreach (MinibarCategory category in categoriesList)
+                {
+                    var items = await VelreTo.DALVEREXAppCore.DALVEREXService.GetMinibarItems(hotelCode, brandCode, "POS", category.Id.ToString(), null, "2.3");
+                    fullDishesList.AddRange(items);
+                    var button = new CustomButton { ClassId = "CustomCategory_" + category.Name, Text = category.Name, BindingContext = category };
+                    button.Clicked += CategoryTapped;
+                    StackCategories.Children.Add(button);
+                    CategoriesDetailsStack.Children.Add(new CustomMinibarCategoryCellView { ClassId = "CustomCategory_" + category.Name, BindingContext = new CustomCategory { Id = category.Id, Name = category.Name, MinibarItems = items } });
+                }
+            }
+            catch (Exception)
+            {
+            }
+#endif
             Indicator.IsRunning = false;
             System.Diagnostics.Debug.WriteLine("Termino");
 

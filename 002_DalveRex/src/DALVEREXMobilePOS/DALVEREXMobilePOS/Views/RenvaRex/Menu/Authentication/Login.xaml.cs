@@ -309,9 +309,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
                 if (customEntry.Text.Equals(L10n.Localize("SearchHotels", "")))
                     customEntry.Text = string.Empty;
 
-#if HOTELSLIST // left out of the build (see DALVEREX.csproj)
                 Navigation.PushAsync(new Home.HotelsList());
-#endif
             }
             catch (Exception) { }
         }
@@ -347,9 +345,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
         {
             try
             {
-#if HOTELSLIST // left out of the build (see DALVEREX.csproj)
                 await Navigation.PushAsync(new Home.HotelsList());
-#endif
             }
             catch (Exception) { }
         }

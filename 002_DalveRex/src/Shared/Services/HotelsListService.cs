@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using VelreTo;
+using VelreTo.Source.Models.DALVEREX;
+using Xamarin.Essentials;
+
+namespace Api.Source.Services
+{
+    /// <summary>
+    /// The chain's hotels of a brand (all of them for no brand or "All"), kept in the preferences for when there is no connection.
+    /// </summary>
+    public static class HotelsListService
+    {
+        const string PreferencesKey = "HotelsList";
+
+        public static async Task<List<GenericHotel>> GetHotels(Brand brand)
+        {
+            var hotels = await DALVEREXAppCore.DALVEREXService.GetHotels("POS") ?? new List<GenericHotel>();
+            if (brand != null && brand.BrandCode != "All")
+            {
+                hotels = hotels.FindAll(hotel => hotel.BrandCode == brand.BrandCode);
+            }
+            Preferences.Set(PreferencesKey, JsonConvert.SerializeObject(hotels));
+            return hotels;
+        }
+
+        public static List<GenericHotel> ReadListFromPreferences()
+        {
+            var json = Preferences.Get(PreferencesKey, "");
+            return string.IsNullOrEmpty(json) ? new List<GenericHotel>() : JsonConvert.DeserializeObject<List<GenericHotel>>(json);
+        }
+    }
+}
