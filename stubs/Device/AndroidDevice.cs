@@ -163,6 +163,7 @@ namespace DeviceStandIn
             }
             // The app's in-memory cache of service answers went with the old process.
             System.Type.GetType("DALVEREX.utils.CacheManager, DALVEREX")?.GetMethod("clearCache")?.Invoke(null, null);
+            MessagingCenter.ClearSubscribers();
             var register = typeof(DependencyService).GetMethod("RegisterSingleton");
             foreach (DependencyAttribute dependency in appAssembly.GetCustomAttributes(typeof(DependencyAttribute), false))
             {

@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Essentials (not served by any registry here): Preferences.Get, read from a JSON file of
 // key/value pairs (DALVEREX_PREFERENCES_FILE, default <LocalApplicationData>/DALVEREX/preferences.json). The project
-// reads preferences and, for the hotel list's offline copy, sets strings; a missing file or key gives the caller's default.
+// only reads preferences; a missing file or key gives the caller's default.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -49,16 +49,6 @@ namespace Xamarin.Essentials
         public static bool Get(string key, bool defaultValue)
         {
             return TryRead(key, out var value) && bool.TryParse(value, out var result) ? result : defaultValue;
-        }
-
-        public static void Set(string key, string value)
-        {
-            var path = FilePath;
-            var values = File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(path)) : null;
-            values = values ?? new Dictionary<string, JsonElement>();
-            values[key] = JsonSerializer.SerializeToElement(value);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, JsonSerializer.Serialize(values));
         }
     }
 }

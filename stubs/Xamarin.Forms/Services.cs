@@ -167,6 +167,16 @@ namespace Xamarin.Forms
 
         readonly Dictionary<Tuple<string, Type, Type>, List<Subscription>> _subscriptions = new Dictionary<Tuple<string, Type, Type>, List<Subscription>>();
 
+        // The device stand-in starts each launch as a new process would: no subscriber of an earlier run is left.
+        public static void ClearSubscribers()
+        {
+            var center = (MessagingCenter)Instance;
+            lock (center._subscriptions)
+            {
+                center._subscriptions.Clear();
+            }
+        }
+
         public static void Send<TSender, TArgs>(TSender sender, string message, TArgs args) where TSender : class
         {
             Instance.Send(sender, message, args);

@@ -9,7 +9,8 @@ using Xamarin.Essentials;
 namespace Api.Source.Services
 {
     /// <summary>
-    /// The chain's brands for the hotel list, kept in the preferences for when there is no connection.
+    /// The chain's brands for the hotel list;
+    /// without a connection, the copy the preferences hold.
     /// </summary>
     public static class BrandsService
     {
@@ -22,7 +23,6 @@ namespace Api.Source.Services
             {
                 brands.Insert(0, new Brand { BrandCode = "All", Name = L10n.Localize("ViewAll", "") });
             }
-            Preferences.Set(PreferencesKey, JsonConvert.SerializeObject(brands));
             return brands;
         }
 

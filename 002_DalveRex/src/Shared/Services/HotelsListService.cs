@@ -8,7 +8,8 @@ using Xamarin.Essentials;
 namespace Api.Source.Services
 {
     /// <summary>
-    /// The chain's hotels of a brand (all of them for no brand or "All"), kept in the preferences for when there is no connection.
+    /// The chain's hotels of a brand (all of them for no brand or "All");
+    /// without a connection, the copy the preferences hold.
     /// </summary>
     public static class HotelsListService
     {
@@ -21,7 +22,6 @@ namespace Api.Source.Services
             {
                 hotels = hotels.FindAll(hotel => hotel.BrandCode == brand.BrandCode);
             }
-            Preferences.Set(PreferencesKey, JsonConvert.SerializeObject(hotels));
             return hotels;
         }
 
