@@ -105,6 +105,38 @@ namespace DALVEREX.Server
                 }
             });
 
+            // the wake-up calls of a stay, as the older Wake-up call page lists them, and the cancelling of one (its folio line goes with it)
+            app.MapGet(Api + "ISL/WakeUpCallRequest", (HttpRequest req) =>
+            {
+                lock (State.Gate)
+                {
+                    var stay = State.Stay(req.Q("hotelCode"), req.Q("pmsCode"));
+                    return stay == null ? Web.Status(404) : Web.Json(Web.Array(stay["requests"].AsArray().Where(r => r.S("type") == "wake_up").Select(r => (JsonNode)new JsonObject
+                    {
+                        ["ReferenceId"] = r.S("id"), ["Hotel"] = stay.S("hotel_code"), ["ReservationCode"] = stay.S("pms_code"), ["Code"] = r.S("code"),
+                        ["Description"] = r.S("description"), ["Date"] = r.S("when").Substring(0, 10), ["Time"] = r.S("when").Substring(11, 5)
+                    })));
+                }
+            });
+
+            app.MapDelete(Api + "ISL/WakeUpCallRequest", async (HttpRequest req) =>
+            {
+                var body = await Web.Body(req);
+                lock (State.Gate)
+                {
+                    var stay = State.Stay(body?.S("hotelCode"), body?.S("pmsCode"));
+                    var request = stay?["requests"].AsArray().FirstOrDefault(r => r.S("type") == "wake_up" && r.S("id") == body.S("requestId"));
+                    if (request == null)
+                    {
+                        return Web.Status(404, "Unknown wake-up call");
+                    }
+                    stay["requests"].AsArray().Remove(request);
+                    stay["folio"].AsArray().Remove(stay["folio"].AsArray().FirstOrDefault(f => f.S("transaction_id") == request.S("id")));
+                    Console.WriteLine("[server] stay " + stay.S("pms_code") + ": wake_up cancelled, " + request.S("description"));
+                    return Results.NoContent();
+                }
+            });
+
             app.MapPost(Api + "ISL/RoomCleanUpRequest", async (HttpRequest req) =>
             {
                 var body = await Web.Body(req);

@@ -64,7 +64,7 @@ namespace DALVEREX.Tests
             device.Tap("ButtonContinue");
         }
 
-        static void TokenizeCard(AndroidDevice device)
+        static void PayWithTokenizedCard(AndroidDevice device, string cardholder)
         {
             Assert.True(device.WaitFor("[EntryCardNumber: ]"), device.Screen());
             device.Tap("ButtonTokenizer");
@@ -73,6 +73,9 @@ namespace DALVEREX.Tests
             Assert.True(device.WaitFor("<visa.svg>"), device.Screen());
             Assert.Equal("PaymentForms", device.CurrentPage.GetType().Name);
             Assert.DoesNotContain("4111111111111111", device.Screen().Replace(" ", ""));
+            device.Type("EntryCardHolderName", cardholder);
+            device.Type("EntryExpiry", "12/30");
+            device.Tap("ButtonPay");
         }
 
         [Fact]
@@ -218,10 +221,7 @@ namespace DALVEREX.Tests
                 device.Tap("Member rate");
                 AcceptTermsAndContinue(device);
 
-                TokenizeCard(device);
-                device.Type("EntryCardHolderName", "Ana Lopez");
-                device.Type("EntryExpiry", "12/30");
-                device.Tap("ButtonPay");
+                PayWithTokenizedCard(device, "Ana Lopez");
 
                 Assert.True(device.WaitFor("(ADD TO CALENDAR)"), device.Screen());
                 var screen = device.Screen();
@@ -284,10 +284,7 @@ namespace DALVEREX.Tests
                 device.Back();
                 AcceptTermsAndContinue(device);
 
-                TokenizeCard(device);
-                device.Type("EntryCardHolderName", "Luis Perez");
-                device.Type("EntryExpiry", "12/30");
-                device.Tap("ButtonPay");
+                PayWithTokenizedCard(device, "Luis Perez");
 
                 Assert.True(device.WaitFor("luis.perez@example.com"), device.Screen());
                 var screen = device.Screen();

@@ -26,14 +26,18 @@ namespace DALVEREX.Tests
         // What the server stand-in now holds for a reservation's pre-check-in (POST PreCheckIn/ValidatePreCheckIn).
         static JsonNode PreCheckInOnServer(AndroidDevice device, string hotelCode, string surname, string crsCode)
         {
+            return CallServer(device, "PreCheckIn/ValidatePreCheckIn", new JsonObject { ["hotelCode"] = hotelCode, ["surname"] = surname, ["crsCode"] = crsCode });
+        }
+
+        static JsonNode CallServer(AndroidDevice device, string path, JsonObject request)
+        {
             using (var http = new HttpClient())
             {
                 var login = http.PostAsync(device.ServerUrl + "/api/LoginAPI", new StringContent("{\"username\":\"API_USER_PLACEHOLDER\",\"password\":\"API_PASSWORD_PLACEHOLDER\"}",
                     Encoding.UTF8, "application/json")).GetAwaiter().GetResult();
                 var token = JsonNode.Parse(login.Content.ReadAsStringAsync().GetAwaiter().GetResult())["access_token"].ToString();
                 http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
-                var body = new JsonObject { ["hotelCode"] = hotelCode, ["surname"] = surname, ["crsCode"] = crsCode }.ToJsonString();
-                var reply = http.PostAsync(device.ServerUrl + "/api/PreCheckIn/ValidatePreCheckIn", new StringContent(body, Encoding.UTF8, "application/json")).GetAwaiter().GetResult();
+                var reply = http.PostAsync(device.ServerUrl + "/api/" + path, new StringContent(request.ToJsonString(), Encoding.UTF8, "application/json")).GetAwaiter().GetResult();
                 return JsonNode.Parse(reply.Content.ReadAsStringAsync().GetAwaiter().GetResult());
             }
         }
@@ -80,6 +84,20 @@ namespace DALVEREX.Tests
             device.Tap("PostKeyReleased");
             Assert.True(device.WaitFor("77500 Centro"), device.Screen());
             device.Select("ZipcodesListView", 1);
+        }
+
+        // PaymentForms: the card goes through the tokenizer page, then the guest completes the fields and pays.
+        static void PayByCard(AndroidDevice device)
+        {
+            Assert.True(device.WaitFor("[EntryCardNumber:"), device.Screen());
+            device.Tap("EntryCardNumber");
+            Assert.True(device.WaitFor("/tokenizer?lang="), device.Screen());
+            device.WebSubmit(null, "card_number=4111111111111111&card_holder_name=LUIS+MARTIN&expire_month=12&expire_year=2030");
+            Assert.True(device.WaitFor("[EntryCardNumber: 411111"), device.Screen());
+            device.Type("EntryCardHolderName", "Luis Martin");
+            device.Type("EntryExpiry", "12/30");
+            device.Type("EntryCVVRegular", "123");
+            device.Tap("ButtonPay");
         }
 
         // Job 44: a guest finds the reservation by hotel, arrival date and names; when the names do not match, the app
@@ -153,15 +171,7 @@ namespace DALVEREX.Tests
                 Assert.Throws<DeviceException>(() => device.Tap("ButtonContinue"));
                 device.Tap("Agree_Privacy");
                 device.Tap("ButtonContinue");
-                Assert.True(device.WaitFor("[EntryCardNumber:"), device.Screen());
-                device.Tap("EntryCardNumber");
-                Assert.True(device.WaitFor("/tokenizer?lang="), device.Screen());
-                device.WebSubmit(null, "card_number=4111111111111111&card_holder_name=LUIS+MARTIN&expire_month=12&expire_year=2030");
-                Assert.True(device.WaitFor("[EntryCardNumber: 411111"), device.Screen());
-                device.Type("EntryCardHolderName", "Luis Martin");
-                device.Type("EntryExpiry", "12/30");
-                device.Type("EntryCVVRegular", "123");
-                device.Tap("ButtonPay");
+                PayByCard(device);
 
                 // paid: the form opens on the payment review with the success alert, then goes on to the guest's details
                 Assert.True(device.WaitFor("Payment successful"), device.Screen());
@@ -175,6 +185,31 @@ namespace DALVEREX.Tests
                 var held = PreCheckInOnServer(device, "DGCDMX", "MARTIN", "DX10000300");
                 Assert.Equal("Full", held["payment_status"].ToString());
                 Assert.False(string.IsNullOrEmpty(held["transaction_id"].ToString()));
+            });
+        }
+
+        // Job 46, payment refused: the desk has meanwhile taken a deposit, so the stay total the app charges is more than the
+        // balance; the server refuses it, the guest sees the failure, and the stay holds only the deposit.
+        [Fact]
+        public void GuestPaymentRefusedShowsPaymentFailed()
+        {
+            Run("payfail", device =>
+            {
+                FindAsGuest(device, "Luis", "Martin", "Reforma", 2);
+                var deposit = CallServer(device, "PreCheckIn/PostPayment", new JsonObject
+                {
+                    ["hotelCode"] = "DGCDMX", ["pmsCode"] = "PMS7001", ["amount"] = 1000, ["cardNumber"] = "4111111111111111", ["paymentCode"] = "VISA"
+                });
+                device.Tap("Continue to payment");
+                device.Tap("Agree_Privacy");
+                device.Tap("ButtonContinue");
+                PayByCard(device);
+
+                Assert.True(device.WaitFor("Your payment could not be processed"), device.Screen());
+                Assert.Equal("PaymentFailed", device.CurrentPage.GetType().Name);
+                var held = PreCheckInOnServer(device, "DGCDMX", "MARTIN", "DX10000300");
+                Assert.Equal("Partial", held["payment_status"].ToString());
+                Assert.Equal(deposit["transaction_id"].ToString(), held["transaction_id"].ToString());
             });
         }
     }

@@ -63,6 +63,25 @@ namespace DALVEREX.Tests
             Assert.True(device.WaitFor(points + " pts"), device.Screen());
         }
 
+        // The card form: the card goes through the tokenizer page (or, given a number, is typed in), then the other fields.
+        static void EnterCard(AndroidDevice device, string typedNumber = null)
+        {
+            if (typedNumber == null)
+            {
+                device.Tap("ImageCard");
+                Assert.True(device.WaitFor("/tokenizer?lang=en}"), device.Screen());
+                device.WebSubmit(null, "card_number=4111111111111111&card_holder_name=Ana+Lopez&expire_month=12&expire_year=2030");
+            }
+            else
+            {
+                device.Type("EntryCardNumber", typedNumber);
+            }
+            Assert.True(device.WaitFor("<visa.svg>"), device.Screen());
+            device.Type("EntryCardHolderName", "Ana Lopez");
+            device.Type("EntryExpiry", "12/30");
+            device.Type("EntryCVVRegular", "123");
+        }
+
         [Fact]
         public void Job22_BrowsesTheCatalogueFromTheRewardsTab()
         {
@@ -172,17 +191,31 @@ namespace DALVEREX.Tests
                 Assert.Contains("$500.00", device.Screen());
                 device.Tap("ButtonContinue");
                 Assert.Equal("PaymentFormPoints", device.CurrentPage.GetType().Name);
-                device.Tap("ImageCard");
-                Assert.True(device.WaitFor("/tokenizer?lang=en}"), device.Screen());
-                device.WebSubmit(null, "card_number=4111111111111111&card_holder_name=Ana+Lopez&expire_month=12&expire_year=2030");
-                Assert.True(device.WaitFor("<visa.svg>"), device.Screen());
-                device.Type("EntryCardHolderName", "Ana Lopez");
-                device.Type("EntryExpiry", "12/30");
-                device.Type("EntryCVVRegular", "123");
+                EnterCard(device);
                 device.Tap("ButtonPay");
                 Assert.True(device.WaitFor("== ConfirmPaymentPoints"), device.Screen());
 
                 AssertProfilePoints(device, "152,000");
+            });
+        }
+
+        // Job 25, card refused: a typed card number that fails the card check; the purchase fails and no points are added.
+        [Fact]
+        public void Job25_RefusedCardBuysNoPoints()
+        {
+            Run("ana.lopez@example.com", "Secret123", device =>
+            {
+                device.Tap("TabbedProfile2x.png");
+                Assert.True(device.WaitFor("(POINTS)"), device.Screen());
+                device.Tap("POINTS");
+                Assert.True(device.WaitFor("$250.00"), device.Screen());
+                device.Tap("ButtonContinue");
+                EnterCard(device, "4111111111111112");
+                device.Tap("ButtonPay");
+                Assert.True(device.WaitFor("== BuyPointsFailed"), device.Screen());
+
+                device.Tap("Handle_CloseTapped");
+                AssertProfilePoints(device, "150,000");
             });
         }
 
@@ -203,13 +236,7 @@ namespace DALVEREX.Tests
                 Assert.Contains("6000", device.Screen());
                 device.Tap("FinishButton");
                 Assert.True(device.WaitFor("== AAdvantagePayment"), device.Screen());
-                device.Tap("ImageCard");
-                Assert.True(device.WaitFor("/tokenizer?lang=en}"), device.Screen());
-                device.WebSubmit(null, "card_number=4111111111111111&card_holder_name=Ana+Lopez&expire_month=12&expire_year=2030");
-                Assert.True(device.WaitFor("<visa.svg>"), device.Screen());
-                device.Type("EntryCardHolderName", "Ana Lopez");
-                device.Type("EntryExpiry", "12/30");
-                device.Type("EntryCVVRegular", "123");
+                EnterCard(device);
                 device.Tap("TermsAgreementImage");
                 device.Tap("ButtonPay");
                 Assert.True(device.WaitFor("Successful transaction"), device.Screen());

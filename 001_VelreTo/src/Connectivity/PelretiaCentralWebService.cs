@@ -519,6 +519,23 @@ namespace VelreTo.BL.WS
             var url = ServiceUrl(DalverexService.SETWAKEUPCALL);
             return await PostAsyncRequest<RequestConfirmation>(DalverexService.SETWAKEUPCALL, url, L10n.GetLocale(), content);
         }
+        public async Task<List<VelreTo.Models.SpecialRequest>> GetWakeUpCalls(String hotelCode, String pmsCode)
+        {
+            var param = new Dictionary<string, string>();
+            param.Add("hotelCode", hotelCode);
+            param.Add("pmsCode", pmsCode);
+            var url = ServiceUrl(DalverexService.WAKEUPCALLS);
+            return await GetAsyncRequest<List<VelreTo.Models.SpecialRequest>>(DalverexService.WAKEUPCALLS, url, L10n.GetLocale(), param);
+        }
+        public async Task<VelreTo.Models.SpecialRequestResponse> DeleteWakeUpCall(String hotelCode, String pmsCode, String requestId)
+        {
+            var body = new { hotelCode = hotelCode, pmsCode = pmsCode, requestId = requestId };
+            var settings = new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore };
+            var content = new StringContent(JsonConvert.SerializeObject(body, Formatting.None, settings), Encoding.UTF8, "application/json");
+
+            var url = ServiceUrl(DalverexService.WAKEUPCALLS);
+            return await DeleteAsyncRequest<VelreTo.Models.SpecialRequestResponse>(DalverexService.WAKEUPCALLS, url, L10n.GetLocale(), content);
+        }
         public async Task<RequestConfirmation> SetRoomCleanRequest(String groupCode, String brandCode, String hotelCode, String pmsCode, DateTime date)
         {
             var body = new { groupCode = groupCode, brandCode = brandCode, hotelCode = hotelCode, pmsCode = pmsCode, date = date };
@@ -1035,6 +1052,7 @@ namespace VelreTo.BL.WS
             [StringValue("RenvaRex/Rewards/Catalogs/Product")]        REWARDSSINGLEPRODUCT,
             [StringValue("DALVEREX/DailyActivities")]                          GETDAILYACTIVITIES,
             [StringValue("ISL/WakeUpCallRequest")]                         SETWAKEUPCALL,
+            [StringValue("ISL/WakeUpCallRequest")]                         WAKEUPCALLS,
             [StringValue("ISL/RoomCleanUpRequest")]                        SETROOMCLEANREQUEST,
             [StringValue("ISL/ExpressCheckOut")]                           SETEXPRESSCHECKOUT,
             [StringValue("ISL/AccountStatement")]                          GETACCOUNTBALANCE,

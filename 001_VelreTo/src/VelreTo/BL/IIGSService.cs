@@ -172,6 +172,10 @@ namespace VelreTo.BL
 
         Task<RequestConfirmation> SetWakeupCall(string groupCode, string brandCode, string hotelCode, string pmsCode, string date);
 
+        Task<List<VelreTo.Models.SpecialRequest>> GetWakeUpCall(string pmsCode);
+
+        Task<VelreTo.Models.SpecialRequestResponse> DeleteWakeUpCall(VelreTo.Models.SpecialRequest request);
+
         Task<RequestConfirmation> SetRoomCleanRequest(string groupCode, string brandCode, string hotelCode, string pmsCode, DateTime date);
 
         Task<List<DailyActivity>> GetDailyActivities(string groupCode, string brandCode, string hotelCode, string date);

@@ -20,7 +20,7 @@ namespace DALVEREX.Common
         private void ValidateItems()
         {
             //All inclusive
-            if (DALVEREXAppCore.DALVEREXService.IsAllInclusiveEnabled)
+            if (DALVEREXAppCore.DALVEREXService.CurrentFeaturesMyStay?.AllInclusive == true)
             {
                 AllInclusiveIcon.Source = "allinclusive_solid_gray.png";
                 AllInclusiveLabel.TextColor = Color.FromHex("#4d4d4d");
@@ -72,7 +72,7 @@ namespace DALVEREX.Common
                     }
                 case HomeScreen.AllInclusive:
                     {
-                        if (DALVEREXAppCore.DALVEREXService.IsAllInclusiveEnabled)
+                        if (DALVEREXAppCore.DALVEREXService.CurrentFeaturesMyStay?.AllInclusive == true)
                             ProtectedPage(typeof(DALVEREX.AllInclusive.AllInclusive));
                         break;
                     }

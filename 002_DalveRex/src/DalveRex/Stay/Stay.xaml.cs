@@ -103,9 +103,7 @@ namespace DALVEREX.Stay
                     await Navigation.PushAsync(new FolioReview.FolioReview());
                     break;
                 case StayScreenMenu.WakeUpCall:
-#if WAKEUPCALL
                     await Navigation.PushAsync(new WakeUpCall.WakeUpCall());
-#endif
                     break;
                 case StayScreenMenu.GuestServices:
                     await Navigation.PushAsync(new GuestServices());
@@ -120,9 +118,7 @@ namespace DALVEREX.Stay
                     await Navigation.PushAsync(new RoomClean());
                     break;
                 case StayScreenMenu.DayProgram:
-#if DAYPROGRAMS
                     await Navigation.PushAsync(new AllInclusive.DayProgram.DayPrograms());
-#endif
                     break;
                 case StayScreenMenu.VirtualShop:
                      await Navigation.PushAsync(new AllInclusive.VirtualShop.VirtualShopList());

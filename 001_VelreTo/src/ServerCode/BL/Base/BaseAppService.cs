@@ -180,6 +180,42 @@ namespace VelreTo.BL
 		}
 
 		/// <summary>
+		/// The wake-up calls of a stay of the current hotel
+		/// </summary>
+		/// <param name="pmsCode">PMS code</param>
+		/// <returns>Wake-up calls</returns>
+		public async Task<List<VelreTo.Models.SpecialRequest>> GetWakeUpCall(string pmsCode)
+		{
+			try
+			{
+				return await PelretiaCentral.GetWakeUpCalls(HotelCode, pmsCode);
+			}
+			catch (Exception e)
+			{
+				Log($"GetWakeUpCall Error:{e.Message}");
+				throw e;
+			}
+		}
+
+		/// <summary>
+		/// Cancel a wake-up call
+		/// </summary>
+		/// <param name="request">The wake-up call, as GetWakeUpCall listed it</param>
+		/// <returns>Response</returns>
+		public async Task<VelreTo.Models.SpecialRequestResponse> DeleteWakeUpCall(VelreTo.Models.SpecialRequest request)
+		{
+			try
+			{
+				return await PelretiaCentral.DeleteWakeUpCall(request.Hotel, request.PMSCode, request.ReferenceId);
+			}
+			catch (Exception e)
+			{
+				Log($"DeleteWakeUpCall Error:{e.Message}");
+				throw e;
+			}
+		}
+
+		/// <summary>
 		/// Request a room cleaning
 		/// </summary>
 		/// <param name="groupCode">Group code</param>

@@ -79,9 +79,7 @@ namespace DALVEREX.AllInclusive
 			switch (value)
 			{
 				case AllInclusiveScreenMenu.DayProgram:
-#if DAYPROGRAMS
 					await Navigation.PushAsync(new DayPrograms());
-#endif
 					break;
 				case AllInclusiveScreenMenu.VirtualShop:
 

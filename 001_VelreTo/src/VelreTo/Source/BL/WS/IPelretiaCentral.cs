@@ -126,6 +126,10 @@ namespace VelreTo.BL.WS
 
         Task<RequestConfirmation> SetWakeupCall(string groupCode, string brandCode, string hotelCode, string pmsCode, string date);
 
+        Task<List<VelreTo.Models.SpecialRequest>> GetWakeUpCalls(string hotelCode, string pmsCode);
+
+        Task<VelreTo.Models.SpecialRequestResponse> DeleteWakeUpCall(string hotelCode, string pmsCode, string requestId);
+
         Task<RequestConfirmation> SetRoomCleanRequest(string groupCode, string brandCode, string hotelCode, string pmsCode, DateTime date);
 
         Task<List<DailyActivity>> GetDailyActivities(string groupCode, string brandCode, string hotelCode, string date);

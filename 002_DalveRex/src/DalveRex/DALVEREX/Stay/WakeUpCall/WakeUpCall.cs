@@ -56,7 +56,7 @@ namespace DALVEREX.Stay.WakeUpCall
 
 					try
 					{
-						satResponse = await DALVEREXAppCore.DALVEREXService.PostWakeUpCall(satStd);
+						reqFailed = await DALVEREXAppCore.DALVEREXService.SetWakeupCall("POS", DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_BRAND_CODE"), satStd.Hotel, satStd.PMSCode, satStd.Date + "T" + satStd.Time + ":00") == null;
 					}
 					catch (Exception ex)
 					{
