@@ -57,6 +57,15 @@ namespace DALVEREX.Tests
             device.Settle();
         }
 
+        // Signs in, searches Cancun for the stay's dates and opens the first room's rates.
+        static void ReserveFirstRoomInCancun(AndroidDevice device, string email, string password)
+        {
+            SignIn(device, email, password);
+            SearchRooms(device, "Cancun", CheckIn, CheckOut);
+            device.Select("FullRooms_ListView", 1);
+            device.Tap("ButtonReserve");
+        }
+
         static void AcceptTermsAndContinue(AndroidDevice device)
         {
             device.Tap("TermsCheck");
@@ -159,10 +168,7 @@ namespace DALVEREX.Tests
         {
             Run(device =>
             {
-                SignIn(device, "ana.lopez@example.com", "Secret123");
-                SearchRooms(device, "Cancun", CheckIn, CheckOut);
-                device.Select("FullRooms_ListView", 1);
-                device.Tap("ButtonReserve");
+                ReserveFirstRoomInCancun(device, "ana.lopez@example.com", "Secret123");
                 Assert.True(device.WaitFor("150,000 pts"), device.Screen());
                 device.Tap("80,000 pts");
                 AcceptTermsAndContinue(device);
@@ -191,10 +197,7 @@ namespace DALVEREX.Tests
         {
             Run(device =>
             {
-                SignIn(device, "carla.ruiz@example.com", "Secret789");
-                SearchRooms(device, "Cancun", CheckIn, CheckOut);
-                device.Select("FullRooms_ListView", 1);
-                device.Tap("ButtonReserve");
+                ReserveFirstRoomInCancun(device, "carla.ruiz@example.com", "Secret789");
                 Assert.True(device.WaitFor("80,000 pts"), device.Screen());
                 device.Tap("80,000 pts");
                 device.Tap("TermsCheck");
@@ -213,10 +216,7 @@ namespace DALVEREX.Tests
         {
             Run(device =>
             {
-                SignIn(device, "ana.lopez@example.com", "Secret123");
-                SearchRooms(device, "Cancun", CheckIn, CheckOut);
-                device.Select("FullRooms_ListView", 1);
-                device.Tap("ButtonReserve");
+                ReserveFirstRoomInCancun(device, "ana.lopez@example.com", "Secret123");
                 Assert.True(device.WaitFor("Member rate"), device.Screen());
                 device.Tap("Member rate");
                 AcceptTermsAndContinue(device);
@@ -240,10 +240,7 @@ namespace DALVEREX.Tests
         {
             Run(device =>
             {
-                SignIn(device, "ana.lopez@example.com", "Secret123");
-                SearchRooms(device, "Cancun", CheckIn, CheckOut);
-                device.Select("FullRooms_ListView", 1);
-                device.Tap("ButtonReserve");
+                ReserveFirstRoomInCancun(device, "ana.lopez@example.com", "Secret123");
                 Assert.True(device.WaitFor("+ 40,000 pts"), device.Screen());
                 device.Tap("+ 40,000 pts");
                 AcceptTermsAndContinue(device);

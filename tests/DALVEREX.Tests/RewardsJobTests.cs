@@ -63,6 +63,15 @@ namespace DALVEREX.Tests
             Assert.True(device.WaitFor(points + " pts"), device.Screen());
         }
 
+        // Profile's POINTS opens BuyPoints on its first package.
+        static void OpenBuyPoints(AndroidDevice device)
+        {
+            device.Tap("TabbedProfile2x.png");
+            Assert.True(device.WaitFor("(POINTS)"), device.Screen());
+            device.Tap("POINTS");
+            Assert.True(device.WaitFor("$250.00"), device.Screen());
+        }
+
         // The card form: the card goes through the tokenizer page (or, given a number, is typed in), then the other fields.
         static void EnterCard(AndroidDevice device, string typedNumber = null)
         {
@@ -183,10 +192,7 @@ namespace DALVEREX.Tests
         {
             Run("ana.lopez@example.com", "Secret123", device =>
             {
-                device.Tap("TabbedProfile2x.png");
-                Assert.True(device.WaitFor("(POINTS)"), device.Screen());
-                device.Tap("POINTS");
-                Assert.True(device.WaitFor("$250.00"), device.Screen());
+                OpenBuyPoints(device);
                 device.Tap("QuantityMoreTapped");
                 Assert.Contains("$500.00", device.Screen());
                 device.Tap("ButtonContinue");
@@ -205,10 +211,7 @@ namespace DALVEREX.Tests
         {
             Run("ana.lopez@example.com", "Secret123", device =>
             {
-                device.Tap("TabbedProfile2x.png");
-                Assert.True(device.WaitFor("(POINTS)"), device.Screen());
-                device.Tap("POINTS");
-                Assert.True(device.WaitFor("$250.00"), device.Screen());
+                OpenBuyPoints(device);
                 device.Tap("ButtonContinue");
                 EnterCard(device, "4111111111111112");
                 device.Tap("ButtonPay");
