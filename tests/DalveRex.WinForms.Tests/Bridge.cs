@@ -281,31 +281,32 @@ namespace DalveRex.WinForms.Tests
         public void Close()
         {
             Ips.Dispose();
-            if (Form != null && !ended.WaitOne(0))
+            if (Form != null)
             {
-                try
+                if (!ended.WaitOne(0))
                 {
-                    WaitFor(() => CloseDialogs() >= 0 && !Ui(() => Form.BackgroundWorker.IsBusy), "IPS watcher ended", 5000);
+                    try
+                    {
+                        WaitFor(() => CloseDialogs() >= 0 && !Ui(() => Form.BackgroundWorker.IsBusy), "IPS watcher ended", 5000);
+                    }
+                    catch (TimeoutException)
+                    {
+                    }
+                    Form.BeginInvoke(new Action(Form.Close));
+                    WaitFor(() => CloseDialogs() >= 0 && ended.WaitOne(0), "DalveRex ended", 15000);
                 }
-                catch (TimeoutException)
-                {
-                }
-                Form.BeginInvoke(new Action(Form.Close));
-                WaitFor(() => CloseDialogs() >= 0 && ended.WaitOne(0), "DalveRex ended", 15000);
                 // A watcher that ends after its window closed still starts the window's reconnect timer (the process
-                // would have ended by then); stop it, so it cannot reconnect during the next run in this process.
+                // would have ended by then); stop it, now and whenever the watcher ends later (the program's own handler,
+                // subscribed first, starts it first), before the next run's IPS opens, so it cannot connect to that one.
                 global::DalveRex.DalveRex form = Form;
+                ManualResetEvent stopped = new ManualResetEvent(false);
                 UiJobs.Add(() =>
                 {
-                    DateTime until = DateTime.UtcNow.AddSeconds(5);
-                    while (form.BackgroundWorker.IsBusy && DateTime.UtcNow < until)
-                    {
-                        Application.DoEvents();
-                        Thread.Sleep(20);
-                    }
-                    Application.DoEvents();
+                    form.BackgroundWorker.RunWorkerCompleted += (sender, e) => form.Reconn_delay.Stop();
                     form.Reconn_delay.Stop();
+                    stopped.Set();
                 });
+                stopped.WaitOne(15000);
             }
         }
 
