@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DALVEREX.Tests
 {
-    // Rewards jobs 22-25 (issue 12): browse the catalogue, redeem (cart or Amazon gift card), transfer points, buy points.
+    // Rewards jobs 22-25 (issues 12, 23): browse the catalogue, redeem (cart paid partly by card, or Amazon gift card), transfer points, buy points.
     [Collection("Device")]
     public class RewardsJobTests
     {
@@ -50,7 +50,7 @@ namespace DALVEREX.Tests
         {
             OpenReward(device, search, 1);
             Assert.Equal("RewardsItemDetail", device.CurrentPage.GetType().Name);
-            device.Tap("Points_Tapped");
+            device.Tap("ImagePointsPay");
             device.Tap("ButtonAdd");
             Assert.True(device.WaitFor("[EntrySearch:"), device.Screen());
             device.Tap("Cart");
@@ -97,6 +97,17 @@ namespace DALVEREX.Tests
             Run("ana.lopez@example.com", "Secret123", device =>
             {
                 OpenRewards(device);
+                Assert.True(device.WaitFor("(GIFT CARDS)"), device.Screen());
+                Assert.DoesNotContain("(...)", device.Screen());
+                device.Tap("GIFT CARDS");
+                device.Tap("View all#2");
+                Assert.Equal("RewardsItemsList", device.CurrentPage.GetType().Name);
+                Assert.True(device.WaitFor("Cinema gift card"), device.Screen());
+                device.Select("Items_ListView", 2);
+                Assert.Equal("RewardsItemDetail", device.CurrentPage.GetType().Name);
+                Assert.DoesNotContain("You do not have enough points.", device.Screen());
+                device.Back();
+                device.Back();
                 OpenReward(device, "head", 1);
                 Assert.Equal("RewardsItemDetail", device.CurrentPage.GetType().Name);
                 Assert.Contains("Noise cancelling headphones", device.Screen());
@@ -108,23 +119,33 @@ namespace DALVEREX.Tests
         }
 
         [Fact]
-        public void Job23_RedeemsACartWithShippingAndAnAmazonGiftCard()
+        public void Job23_RedeemsACartPaidPartlyByCardWithShippingAndAnAmazonGiftCard()
         {
             Run("ana.lopez@example.com", "Secret123", device =>
             {
                 OpenRewards(device);
-                AddToCartWithPoints(device, "speaker");
-                Assert.Contains("(CONTINUE (5,000 PTS))", device.Screen());
+                OpenReward(device, "head", 1);
+                device.Tap("ImageCombinedPay");
+                device.Tap("QuantityMoreImage");
+                Assert.Contains("(ADD TO CART (18,000 PTS + MXN $2,200.00))", device.Screen());
+                device.Tap("QuantityMinusImage");
+                device.Tap("ButtonAdd");
+                Assert.True(device.WaitFor("[EntrySearch:"), device.Screen());
+                device.Tap("Cart");
                 device.Tap("ButtonSubmit");
                 Assert.True(device.WaitFor("[EntryEmail: ana.lopez@example.com]"), device.Screen());
+                Assert.Contains("(CONTACT)\n(SHIPPING)\n(PAYMENT)", device.Screen().Replace("\r", ""));
                 device.Type("EntryPhone", "5512345678");
                 device.Tap("ButtonShipping");
-                device.Type("EntryPostalcode", "06600");
-                device.Type("EntryState", "CDMX");
-                device.Type("EntryCity", "Mexico City");
-                device.Type("EntryColony", "Juarez");
-                device.Type("EntryStreetName", "Reforma");
-                device.Type("EntryExternalNumber", "222");
+                device.Type("EntryPostalcode", "90210");
+                device.Tap("searchblue.svg");
+                device.Select("ZipcodesListView", 1);
+                Assert.True(device.WaitFor("[EntryCity: Beverly Hills]"), device.Screen());
+                device.Type("EntryStreetName", "Rodeo Drive");
+                device.Type("EntryExternalNumber", "9");
+                device.Tap("ButtonPayment");
+                EnterCard(device);
+                device.Tap("radio_unchecked.png");
                 device.Tap("FinishButton");
                 Assert.True(device.WaitFor("Successful transaction"), device.Screen());
                 Assert.Equal("ConfirmedTransaction", device.CurrentPage.GetType().Name);
@@ -132,12 +153,13 @@ namespace DALVEREX.Tests
                 device.Tap("WhiteClose.svg");
                 Assert.True(device.WaitFor("[EntrySearch:"), device.Screen());
                 OpenReward(device, "amazon", 1);
-                device.Tap("Points_Tapped");
+                Assert.DoesNotContain("You do not have enough points.", device.Screen());
+                device.Tap("ImagePointsPay");
                 device.Tap("ButtonAdd");
                 Assert.True(device.WaitFor("Successful transaction"), device.Screen());
                 Assert.True(device.WaitFor(",000 pts"), device.Screen());
 
-                AssertProfilePoints(device, "139,000");
+                AssertProfilePoints(device, "135,000");
             });
         }
 
@@ -195,6 +217,7 @@ namespace DALVEREX.Tests
                 OpenBuyPoints(device);
                 device.Tap("QuantityMoreTapped");
                 Assert.Contains("$500.00", device.Screen());
+                Assert.Contains("(BUY (2,000 PTS))", device.Screen());
                 device.Tap("ButtonContinue");
                 Assert.Equal("PaymentFormPoints", device.CurrentPage.GetType().Name);
                 EnterCard(device);
@@ -216,8 +239,10 @@ namespace DALVEREX.Tests
                 EnterCard(device, "4111111111111112");
                 device.Tap("ButtonPay");
                 Assert.True(device.WaitFor("== BuyPointsFailed"), device.Screen());
+                Assert.Contains("Your payment could not be processed.", device.Screen());
+                Assert.Contains("(RETRY)", device.Screen());
 
-                device.Tap("Handle_CloseTapped");
+                device.Tap("WhiteClose.svg");
                 AssertProfilePoints(device, "150,000");
             });
         }

@@ -161,7 +161,7 @@ namespace VelreTo.Source.Models.Rewards
 			Rewards = items;
 			Category = category;
 			CategoryCode = category.Code;
-			Name = category.Name ?? category.Description;
+			Name = category.Name ?? category.Description ?? category.Attributes?.Select (attribute => attribute.Name).FirstOrDefault ();
 			TranslatedCodeCategory = category.Code;
 			ImageCategory = items.Select (item => item.Thumbnail).FirstOrDefault (image => !string.IsNullOrEmpty (image)) ?? "about:blank";
 		}

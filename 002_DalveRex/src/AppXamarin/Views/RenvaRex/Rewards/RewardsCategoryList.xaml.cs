@@ -74,6 +74,30 @@ namespace DALVEREX.Views.RenvaRex.Rewards {
             this.categoriesList = (List<GenericCategory>) base.BindingContext;
         }
 
+        protected override async void OnAppearing() {
+            base.OnAppearing();
+            try {
+                this.StackCategories.Children.Clear();
+                this.CategoriesDetailsStack.Children.Clear();
+                foreach (var category in this.categoriesList) {
+                    var items = await DALVEREXService.GetRewardsProducts(DALVEREXService.RewardsLanguage, category.Code, null, null);
+                    if (items == null || items.Count == 0) {
+                        continue;
+                    }
+
+                    var categoryBinding = new CustomRewardCategory(items, items.Count, category) {TappedFrom = nameof(RewardsCategoryList)};
+                    var newCategoryButton = new CustomButton {Text = categoryBinding.Name, BindingContext = categoryBinding, BackgroundColor = Color.White, TextColor = Color.FromHex("004B87"), CornerRadius = 25};
+                    newCategoryButton.Clicked += this.CategoryTapped;
+                    this.StackCategories.Children.Add(newCategoryButton);
+                    this.CategoriesDetailsStack.Children.Add(new CustomRewardsCategoryCellView {ClassId = "CustomCategory_" + categoryBinding.Name, BindingContext = categoryBinding});
+                }
+            } catch (Exception) {
+            }
+
+            this.StackShadow.IsVisible = false;
+            this.Indicator.IsVisible = false;
+        }
+
         private async void CategoryTapped(object sender, EventArgs e) {
             try {
                 var senderCategory = (CustomButton) sender;

@@ -28,6 +28,7 @@ namespace DALVEREX.CustomControls
         public RedemptionPaymentCellView()
         {
             InitializeComponent();
+            MessagingCenter.Subscribe<DALVEREXApp, string>(this, "CardTokenData", OnCardTokenReceived);
         }
 
 

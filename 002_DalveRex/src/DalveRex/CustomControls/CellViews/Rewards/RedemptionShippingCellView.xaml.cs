@@ -20,6 +20,7 @@ namespace DALVEREX.CustomControls
         public RedemptionShippingCellView()
         {
             InitializeComponent();
+            MessagingCenter.Subscribe<DALVEREXApp, ZipCodePlace>(this, "ZipCodeTapped", OnSelectedPlace);
         }
 
         bool validCountry = false;

@@ -252,7 +252,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                         items = response.Data;
                         foreach (var category in categoryList)
                         {
-                            if (category.Code.Equals(response.Data.FirstOrDefault().CategoryCode))
+                            if (category.Code.Equals(response.Data.FirstOrDefault()?.CategoryCode))
                             {
                                 CustomRewardCategory customCategory = new CustomRewardCategory(items.Take(10).ToList(), items.Count, category);
                                 categoriesRewards.Add(customCategory);
