@@ -102,6 +102,10 @@ namespace DALVEREX.Server
             {
                 error = "NO_AVAILABILITY";
             }
+            else if (error == null)
+            {
+                result["bonus_point"] = (State.Hotel(hotelCode).L("bonus_points_per_night") * (long)(to.Value - from.Value).TotalDays).ToString();
+            }
             if (error != null)
             {
                 result["status"] = "error";
@@ -130,13 +134,23 @@ namespace DALVEREX.Server
                 {
                     contracts.Add(Contract(tier.S("contract"), tier.S("name") + " member rate", types, from, to, tier.N("discount")));
                 }
-                contracts.Add(Contract(SantanderContract, "Santander card holders", types, from, to, SantanderDiscount));
+                if (SantanderVoucher(member) != null)
+                {
+                    contracts.Add(Contract(SantanderContract, "Santander card holders", types, from, to, SantanderDiscount));
+                }
             }
             return Web.Json(new JsonObject
             {
                 ["availability"] = result,
                 ["availability_public_rate"] = new JsonObject { ["request_id"] = requestId, ["status"] = result.S("status"), ["contract_list"] = contracts }
             });
+        }
+
+        /// <summary>The member's active Santander card holder certificate, which the Santander contract asks for.</summary>
+        static JsonObject SantanderVoucher(JsonObject member, string number = null)
+        {
+            return member?["vouchers"].AsArray().FirstOrDefault(v => v.S("certificate_type") == "SANTANDER1" && v.S("status") == "Active"
+                && (number == null || v.S("number") == number))?.AsObject();
         }
 
         static JsonObject Contract(string code, string description, List<JsonObject> types, DateTime? from, DateTime? to, double discount)
@@ -243,6 +257,7 @@ namespace DALVEREX.Server
                 var ratePerNight = type.N("rate");
                 long points = 0;
                 double cash = 0;
+                var guarantee = false;
                 var vouchers = new List<JsonObject>();
                 var payment = body["payment"];
                 if (kind == "points")
@@ -256,7 +271,8 @@ namespace DALVEREX.Server
                         }
                         vouchers.Add(voucher);
                     }
-                    points = type.L("points") * nights * Math.Max(0, rooms - vouchers.Count);
+                    // a free-night certificate pays half of its room's points
+                    points = type.L("points") * nights * Math.Max(0, rooms - vouchers.Count) + type.L("points") * nights / 2 * Math.Min(rooms, vouchers.Count);
                     if (payment.L("points") * rooms + rooms < points)
                     {
                         return Fail("RATE_MISMATCH");
@@ -273,6 +289,12 @@ namespace DALVEREX.Server
                     var plan = body.S("ratePlanCode");
                     if (kind == "public" && plan == SantanderContract)
                     {
+                        var voucher = SantanderVoucher(member, body.S("voucher"));
+                        if (voucher == null)
+                        {
+                            return Fail("INVALID_VOUCHER");
+                        }
+                        vouchers.Add(voucher);
                         discount = SantanderDiscount;
                     }
                     else if (kind == "public" && member != null && State.Tier(member.S("tier")).S("contract") == plan)
@@ -280,21 +302,22 @@ namespace DALVEREX.Server
                         discount = State.Tier(member.S("tier")).N("discount");
                     }
                     ratePerNight = Nightly(type, discount);
-                    cash = ratePerNight * nights * rooms * (1 + taxes);
+                    guarantee = true; // member, Santander and open rates: the card guarantees the stay, the hotel charges it
                 }
                 if (points > 0 && State.Points(member) < points)
                 {
                     return Fail("INSUFFICIENT_POINTS");
                 }
                 string authorization = null;
-                if (cash > 0)
+                if (cash > 0 || guarantee)
                 {
                     var card = body["paymentCard"];
                     if (card == null || string.IsNullOrEmpty(card.S("card_number")))
                     {
                         return Fail("CARD_REQUIRED");
                     }
-                    authorization = State.Charge(card.S("card_number"), cash, "Reservation " + quote.S("hotel_code"), (int)card.N("expire_month"), (int)card.N("expire_year"));
+                    authorization = guarantee ? State.Guarantee(card.S("card_number"), (int)card.N("expire_month"), (int)card.N("expire_year"))
+                        : State.Charge(card.S("card_number"), cash, "Reservation " + quote.S("hotel_code"), (int)card.N("expire_month"), (int)card.N("expire_year"));
                     if (authorization == null)
                     {
                         return Fail("CARD_DECLINED");
@@ -319,7 +342,7 @@ namespace DALVEREX.Server
                     ["valid_pre_check_in"] = false, ["booking_kind"] = kind, ["points_paid"] = points, ["cash_paid"] = Math.Round(cash, 2), ["authorization"] = authorization
                 };
                 State.Reservations.Add(reservation);
-                State.PostRoomCharges(reservation, ratePerNight, kind == "points" ? "with points" : kind == "combined" ? "with points and card" : "by card");
+                State.PostRoomCharges(reservation, ratePerNight, kind == "points" ? "with points" : kind == "combined" ? "with points and card" : null);
                 if (points > 0)
                 {
                     State.AddPoints(member, -points, "night", hotel.S("hotel_name"), nights + " nights " + type.S("name"), crs);

@@ -31,7 +31,8 @@ namespace DALVEREX.Server
                 if (body == null || !double.TryParse(body.S("latitude"), NumberStyles.Float, CultureInfo.InvariantCulture, out lat)
                     || !double.TryParse(body.S("longitude"), NumberStyles.Float, CultureInfo.InvariantCulture, out lon))
                 {
-                    return Web.Status(400, "latitude and longitude are required");
+                    // no position (location refused or off): every hotel, as the home page's discover list
+                    return Web.Json(Web.Array(State.List("hotels").Select(h => (JsonNode)h.Pick(HotelFields))));
                 }
                 return Web.Json(Web.Array(State.List("hotels").Select(h => new { h, d = Km(lat, lon, h.N("latitude"), h.N("longitude")) })
                     .Where(x => x.d <= 500).OrderBy(x => x.d).Select(x => (JsonNode)x.h.Pick(HotelFields))));

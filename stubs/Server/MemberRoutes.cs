@@ -122,7 +122,8 @@ namespace DALVEREX.Server
                     return Web.Json(new JsonObject
                     {
                         ["member_number"] = m.S("member_number"), ["program_id"] = "FR", ["program_name"] = "RenvaRex", ["available_points"] = State.Points(m).ToString(),
-                        ["tier"] = tier.S("name"), ["upgrade_tier"] = tier.S("next"), ["points_upgrade_tier"] = "0"
+                        ["tier"] = tier.S("name"), ["upgrade_tier"] = tier.S("next"),
+                        ["points_upgrade_tier"] = Math.Max(0, State.Tier(tier.S("next")).L("points") - State.Points(m)).ToString()
                     });
                 }
             });
@@ -225,7 +226,7 @@ namespace DALVEREX.Server
                     {
                         return Web.Status(m == null ? 404 : 400);
                     }
-                    var useType = req.Q("useType") ?? "Mobile";
+                    var useType = req.Q("useType") ?? "Cellphone";
                     var phones = m["telephones"].AsArray();
                     var phone = phones.FirstOrDefault(p => p.S("use_type").Same(useType));
                     if (phone == null)

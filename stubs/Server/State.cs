@@ -307,21 +307,31 @@ namespace DALVEREX.Server
             return sum % 10 == 0;
         }
 
+        static bool Valid(string card, int expireMonth, int expireYear)
+        {
+            var year = expireYear < 100 ? 2000 + expireYear : expireYear;
+            return Luhn(card) && (expireYear <= 0 || year > Today.Year || (year == Today.Year && (expireMonth <= 0 || expireMonth >= Today.Month)));
+        }
+
+        /// <summary>Takes a card (or a tokenizer token) as the guarantee of a stay without charging it; returns a guarantee number, or null when the card is refused.</summary>
+        public static string Guarantee(string number, int expireMonth, int expireYear)
+        {
+            var card = CardNumber(number);
+            if (!Valid(card, expireMonth, expireYear))
+            {
+                return null;
+            }
+            Console.WriteLine("[server] card ************" + card.Substring(card.Length - 4) + " held as guarantee, not charged");
+            return "G" + Digits(6);
+        }
+
         /// <summary>Charges a card (or a tokenizer token); returns the authorisation number, or null when the card is refused.</summary>
         public static string Charge(string number, double amount, string concept, int expireMonth = 0, int expireYear = 0)
         {
             var card = CardNumber(number);
-            if (!Luhn(card))
+            if (!Valid(card, expireMonth, expireYear))
             {
                 return null;
-            }
-            if (expireYear > 0)
-            {
-                var year = expireYear < 100 ? 2000 + expireYear : expireYear;
-                if (year < Today.Year || (year == Today.Year && expireMonth > 0 && expireMonth < Today.Month))
-                {
-                    return null;
-                }
             }
             var authorization = Digits(6);
             Charges.Add(new JsonObject

@@ -23,7 +23,7 @@ namespace DALVEREX.Server
             app.MapGet(Api + "DALVEREX/VirtualShop/Categories", (HttpRequest req) => Families(req, "shop"));
             app.MapGet(Api + "DALVEREX/VirtualShop/Items", (HttpRequest req) => State.Hotel(req.Q("hotelCode")) == null ? Web.Status(404)
                 : Web.Json(Web.Array(State.Data["shop"]["items"].AsArray().Where(i => req.Q("categoryId") == null || i.S("family_id") == req.Q("categoryId"))
-                    .Select(i => (JsonNode)i.Pick("id", "name", "description", "pms_code", "image_url", "price", "currency")))));
+                    .Select(i => (JsonNode)i.Pick("id", "name", "description", "pms_code", "image_url", "images", "price", "currency")))));
             app.MapGet(Api + "DALVEREX/GuestServices", (HttpRequest req) => State.Hotel(req.Q("hotelCode")) == null ? Web.Status(404)
                 : Web.Json(Web.Array(State.List("guest_services").Select(g => { var item = g.DeepClone(); item["hotel_code"] = req.Q("hotelCode"); return item; }))));
 
@@ -67,7 +67,7 @@ namespace DALVEREX.Server
                         return Web.Status(409, "Price changed");
                     }
                     var request = State.Request(stay, "shop", quantity + " x " + item.S("name"), item.S("pms_code"), amount, null, body.S("comments"));
-                    return Web.Json(Confirmation(stay, request, DateTime.Now.AddHours(1), "Your purchase will be delivered to your room"));
+                    return Web.Json(Confirmation(stay, request, Served(body, 60), "Your purchase will be delivered to your room"));
                 }
             });
 
@@ -241,6 +241,15 @@ namespace DALVEREX.Server
             return DateTime.TryParseExact(time ?? "", new[] { "HH:mm", "HH:mm:ss", "hh:mm tt", "h:mm tt" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out value) ? value : (DateTime?)null;
         }
 
+        /// <summary>When an order is served: at the date and time the guest asked for when that is still ahead, else once it is ready.</summary>
+        static DateTime Served(JsonObject body, int minutes)
+        {
+            var day = Web.Date(body.S("date"));
+            var time = Web.Date(body.S("time")) ?? When(body.S("time"));
+            var asked = time == null ? (DateTime?)null : (day ?? DateTime.Today).Date + time.Value.TimeOfDay;
+            return asked > DateTime.Now ? asked.Value : DateTime.Now.AddMinutes(minutes);
+        }
+
         static JsonObject Confirmation(JsonObject stay, JsonObject request, DateTime when, string message)
         {
             return new JsonObject
@@ -294,7 +303,7 @@ namespace DALVEREX.Server
                 }
                 var label = key == "room_service" ? "Room service" : key == "laundry" ? "Laundry" : "Minibar";
                 var request = State.Request(stay, key, label + ": " + string.Join(", ", lines), key.ToUpperInvariant(), amount, null, body.S("comments"));
-                return Web.Json(Confirmation(stay, request, DateTime.Now.AddMinutes(minutes), label + " order received"));
+                return Web.Json(Confirmation(stay, request, Served(body, minutes), label + " order received"));
             }
         }
 
@@ -347,6 +356,13 @@ namespace DALVEREX.Server
                 ["payment_form_type"] = "Card", ["to_display"] = f.S("description")
             }).ToList();
             var guest = new JsonObject { ["person_name"] = PersonName(stay), ["primary_indicator"] = true };
+            var guests = new JsonArray(guest);
+            for (var i = 1; i < stay.L("adults") + stay.L("children"); i++)
+            {
+                // the companions, named when the pre-check-in named them
+                var name = stay["precheckin"]?["guest_list"]?.AsArray().Where(g => g?["primary_indicator"]?.GetValue<bool>() != true).ElementAtOrDefault(i - 1)?["person_name"];
+                guests.Add(new JsonObject { ["person_name"] = name?.DeepClone() ?? new JsonObject { ["surname"] = stay.S("surname"), ["name_type"] = "Companion" }, ["primary_indicator"] = false });
+            }
             var closed = stay.S("status") == "Checked out";
             return new JsonObject
             {
@@ -360,7 +376,7 @@ namespace DALVEREX.Server
                     ["room_view_code"] = ""
                 },
                 ["adults_quantity"] = stay.L("adults"), ["children_quantity"] = stay.L("children"),
-                ["guest_list"] = new JsonArray(guest),
+                ["guest_list"] = guests,
                 ["agency_code"] = "", ["agency_name"] = "",
                 ["stay_date_range"] = new JsonObject { ["arrival_date"] = stay.S("arrival"), ["departure_date"] = stay.S("departure"), ["nights"] = (long)(departure - arrival).TotalDays },
                 ["total_rate"] = (long)Math.Round(Sum(stay, "room")), ["currency_code"] = "MXN",

@@ -57,11 +57,11 @@ namespace DALVEREX.Tests
             device.Settle();
         }
 
-        // Signs in, searches Cancun for the stay's dates and opens the first room's rates.
-        static void ReserveFirstRoomInCancun(AndroidDevice device, string email, string password)
+        // Signs in, searches Cancun for the stay's dates (or up to checkOut) and opens the first room's rates.
+        static void ReserveFirstRoomInCancun(AndroidDevice device, string email, string password, DateTime? checkOut = null)
         {
             SignIn(device, email, password);
-            SearchRooms(device, "Cancun", CheckIn, CheckOut);
+            SearchRooms(device, "Cancun", CheckIn, checkOut ?? CheckOut);
             device.Select("FullRooms_ListView", 1);
             device.Tap("ButtonReserve");
         }
@@ -168,15 +168,20 @@ namespace DALVEREX.Tests
         {
             Run(device =>
             {
-                ReserveFirstRoomInCancun(device, "ana.lopez@example.com", "Secret123");
+                // One night: Ana's free-night certificate pays half the room; she holds a Santander certificate too.
+                ReserveFirstRoomInCancun(device, "ana.lopez@example.com", "Secret123", CheckIn.AddDays(1));
                 Assert.True(device.WaitFor("150,000 pts"), device.Screen());
-                device.Tap("80,000 pts");
+                Assert.Contains("Pay with a Santander certificate", device.Screen());
+                Assert.Contains("Book now and earn 1,000 bonus points for your stay", device.Screen());
+                device.Tap("40,000 pts");
+                device.Tap("Room 1");
+                Assert.Contains("50% certificate 20,000 pts", device.Screen());
                 AcceptTermsAndContinue(device);
 
                 Assert.True(device.WaitFor("(ADD TO CALENDAR)"), device.Screen());
                 var screen = device.Screen();
                 Assert.Contains("Your reservation is confirmed.", screen);
-                Assert.Contains("70,000 pts", screen);
+                Assert.Contains("130,000 pts", screen);
                 var code = screen.Split('\n').Select(l => l.Trim()).First(l => l.StartsWith("DX"));
 
                 device.Tap("ButtonAddCalendar");
@@ -199,6 +204,7 @@ namespace DALVEREX.Tests
             {
                 ReserveFirstRoomInCancun(device, "carla.ruiz@example.com", "Secret789");
                 Assert.True(device.WaitFor("80,000 pts"), device.Screen());
+                Assert.DoesNotContain("Pay with a Santander certificate", device.Screen());
                 device.Tap("80,000 pts");
                 device.Tap("TermsCheck");
                 device.Tap("PrivacyCheck");
@@ -228,6 +234,8 @@ namespace DALVEREX.Tests
                 Assert.Contains("Your reservation is confirmed.", screen);
                 Assert.Contains("Your card will not be charged now.", screen);
                 Assert.Contains("150,000 pts", screen);
+                Assert.Contains(device.ServerOutput, l => l.Contains("held as guarantee, not charged"));
+                Assert.DoesNotContain(device.ServerOutput, l => l.Contains("card charge"));
 
                 device.Tap("WhiteClose.svg");
                 device.Tap("TabbedStays2x.png");
@@ -288,6 +296,7 @@ namespace DALVEREX.Tests
                 Assert.Contains("Your reservation is confirmed.", screen);
                 Assert.Contains("Luis Perez", screen);
                 Assert.Contains("DX", screen);
+                Assert.DoesNotContain(device.ServerOutput, l => l.Contains("card charge"));
             });
         }
     }

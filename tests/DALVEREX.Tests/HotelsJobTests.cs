@@ -31,8 +31,8 @@ namespace DALVEREX.Tests
 
         static void OpenHotel(AndroidDevice device)
         {
-            Assert.True(device.WaitFor("</img/hotels/drcun/>"), device.Screen());
-            device.Tap("Dalverex Resorts");
+            Assert.True(device.WaitFor("</img/hotels/drcun/card.jpg>"), device.Screen());
+            device.Tap("Cancun");
             Assert.True(device.WaitFor("Mar Azul"), device.Screen());
             Assert.Equal("HotelDetails", device.CurrentPage.GetType().Name);
         }
@@ -46,10 +46,10 @@ namespace DALVEREX.Tests
                 var screen = device.Screen();
                 Assert.Equal("HomePage", device.CurrentPage.GetType().Name);
                 Assert.Contains("Hello Ana Lopez", screen);
-                Assert.Contains("</img/hotels/drcun/>", screen);
+                Assert.Contains("</img/hotels/drcun/card.jpg>", screen);
 
                 device.Type("EntrySearch_Android", "Reforma");
-                Assert.DoesNotContain("</img/hotels/drcun/>", device.Screen());
+                Assert.DoesNotContain("</img/hotels/drcun/card.jpg>", device.Screen());
 
                 device.Tap("SUMMER STAYS: DOUBLE POINTS");
                 Assert.Contains(">> opened: http", device.Screen());
@@ -68,9 +68,12 @@ namespace DALVEREX.Tests
                 Assert.Contains("Infinity pool", screen);
                 Assert.Contains("3,210 reviews", screen);
                 Assert.Contains("#45 of 300 hotels in Cancun", screen);
+                Assert.Contains("</img/hotels/drcun/main.jpg>", screen);
+                Assert.Contains("<subrating45.svg>", screen);
 
                 device.Tap("ImageGallery");
                 Assert.Equal("HotelGallery", device.CurrentPage.GetType().Name);
+                Assert.Contains("</img/hotels/drcun/1.jpg>", device.Screen());
                 device.Back();
                 device.Tap("ImageLocation");
                 Assert.Equal("Location", device.CurrentPage.GetType().Name);
@@ -96,6 +99,7 @@ namespace DALVEREX.Tests
                 var screen = device.Screen();
                 Assert.Contains("Mar Azul", screen);
                 Assert.Contains("Seafood", screen);
+                Assert.Contains("<Gallery.svg>", screen);
                 Assert.DoesNotContain("Spa Maya", screen);
             });
         }

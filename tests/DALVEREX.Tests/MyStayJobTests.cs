@@ -85,6 +85,7 @@ namespace DALVEREX.Tests
             device.Tap("Handle_ReservationTapped");
             Assert.Equal("Reservation", device.CurrentPage.GetType().Name);
             Assert.Contains("DX10000100", device.Screen());
+            Assert.Contains("Guests\n2\n", device.Screen());
         }
 
         [Fact]
@@ -161,6 +162,7 @@ namespace DALVEREX.Tests
             OpenMyStay(false);
             device.Tap("MyStayExperience.svg");
             Assert.Equal("VirtualShopCategoryList", device.CurrentPage.GetType().Name);
+            Assert.Contains("</img/shop/mug.jpg>", device.Screen());
             device.Tap("Mug");
             device.Tap("QuantityMoreTapped");
             device.Tap("ButtonAdd");

@@ -58,12 +58,13 @@ namespace DALVEREX.Tests
                 OnProfile(device);
                 Assert.Contains("10000001", device.Screen());
                 Assert.Contains("Lopez Garcia", device.Screen());
+                Assert.Contains("50,000 pts Points needed", device.Screen());
 
                 device.Tap("GOLD#2");
                 Assert.True(device.WaitFor("Earn 12 points per MXN 100"), device.Screen());
                 Assert.Equal("WebViewMembership", device.CurrentPage.GetType().Name);
                 Assert.Contains("Points expire after 24 months", device.Screen());
-                device.Tap("Dalverex Resorts");
+                device.Tap("Dalverex Resort");
                 Assert.True(device.WaitFor("Room upgrade on availability"), device.Screen());
             });
         }
@@ -128,6 +129,9 @@ namespace DALVEREX.Tests
                 device.Back();
 
                 device.Tap("LblPhoneNumber");
+                device.Tap("MOBILE");
+                Assert.Contains("[EntryMobileNumber: 5512345678]", device.Screen());
+                device.Tap("HOME");
                 device.Type("EntryHomeNumber", "55123");
                 Assert.Throws<DeviceException>(() => device.Tap("ButtonDone"));
                 device.Type("EntryHomeNumber", "5598765432");
@@ -139,7 +143,7 @@ namespace DALVEREX.Tests
 
                 device.Tap("LblAddresses");
                 Assert.True(device.WaitFor("[EntryStreetName: Calle Orizaba]"), device.Screen());
-                device.Pick("customCountryPicker", "Mexico");
+                Assert.Contains("[customCountryPicker v Mexico]", device.Screen());
                 device.Type("EntryStreetName", "Calle Durango");
                 device.Tap("ButtonDone");
                 Assert.True(device.WaitFor("Date of birth"), device.Screen());
