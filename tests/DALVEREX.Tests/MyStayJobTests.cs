@@ -234,6 +234,22 @@ namespace DALVEREX.Tests
         [Fact]
         public void ExpressCheckoutWaitsForThePaymentThenChecksOut()
         {
+            // the app refuses express check-out from 23:50 to 05:00 device time: the device's clock is set to a zone where it is midday
+            Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (DateTime.UtcNow.Hour - 12).ToString("+0;-0"));
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                CheckOutExpress();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", null);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
+        void CheckOutExpress()
+        {
             OpenMyStay(false);
             device.Tap("MyStayExpressCheckout.svg");
             device.Tap("ButtonCheckoutClicked");
