@@ -6,5 +6,6 @@ namespace VelreTo.Source.Models.DALVEREX
         public int id { get; set; }
         public DateTime StartDate {get;set;}
         public DateTime EndDate {get;set;}
+        public bool read { get; set; }
     }
 }

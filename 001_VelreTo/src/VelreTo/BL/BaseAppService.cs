@@ -58,6 +58,10 @@ namespace VelreTo.BL
         public string HotelCode { get; set; }
         public NotificationDevice NotificationDevice { get; set; }
         public List<VelreTo.Models.BasicHotel> HotelList { get; set; } = new List<VelreTo.Models.BasicHotel>();
+        public string Current { get { return "POS"; } }
+        public string GetCurrency { get { return "Catalogs/Currency"; } }
+        public GenericCategory LastCategoryShown { get; set; }
+        public BookingPreferences PreferencesSorted { get; set; } = new BookingPreferences { Code = "None" };
 
         protected IPelretiaCentral PelretiaCentral
         {

@@ -12,6 +12,7 @@ using VelreTo.Source.Models.MyStay;
 using VelreTo.Source.Models.Rewards;
 using VelreTo.Source.Models.Statement;
 using VelreTo.Source.Models.TripAdvisor;
+using DALVEREX.ViewModels;
 
 namespace VelreTo.BL
 {
@@ -53,6 +54,10 @@ namespace VelreTo.BL
         string HotelCode { get; set; }
         NotificationDevice NotificationDevice { get; set; }
         List<VelreTo.Models.BasicHotel> HotelList { get; set; }
+        string Current { get; }
+        string GetCurrency { get; }
+        GenericCategory LastCategoryShown { get; set; }
+        BookingPreferences PreferencesSorted { get; set; }
 
         string RetrieveData(string key);
         void StoreData(string key, string value);
@@ -158,7 +163,11 @@ namespace VelreTo.BL
 
         Task<UserGigya> GetUserGigya(string email);
 
-        Task<List<GenericCategory>> GetRewardsCategories(string locale);
+        Task<GenericCategoryList> GetRewardsCategories(string locale);
+
+        Task<MainResponse<List<GenericItemRewards>>> GetRewardsHome(bool useCache);
+
+        Task<MainResponse<RewardsHomeCategory>> GetRewardsHomeCategories(string categoryId, bool useCache, string locale);
 
         Task<List<GenericItemRewards>> GetRewardsProducts(string locale, string categoryId = null, string page = null, string textFilter = null);
 
@@ -211,6 +220,10 @@ namespace VelreTo.BL
         Task<List<GenericItemRewards>> GetNewProducts();
 
         Task<AppConfig> GetAppConfig();
+
+        Task<List<Alert>> GetAlertsLogin();
+
+        Task<SystemForms> GetFormStatus(string groupCode);
 
         Task RegisterNotificationDevice(NotificationDevice notification);
 

@@ -8,16 +8,13 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using DALVEREX.ViewModels;
 using Rg.Plugins.Popup.Pages;
-using VelreTo.BL;
 using VelreTo.I18n;
 using VelreTo.Source.ExchangeRate;
-using VelreTo.Source.Models.Booking;
 using VelreTo.Source.Models.Rewards;
 using Xamarin.Forms;
 
 // Types and members the second part of MyRewards (QA_Version/.../Rewards/MyRewards.xaml.cs, the rewards home) uses and
-// no file of the project defines; written from its lines, with only the members it uses. The home joins the service the
-// app has: GetRewardsHome is the top redeemed rewards (GetTop3Redeemed), GetRewardsHomeCategories a category's products.
+// no file of the project defines; written from its lines, with only the members it uses.
 namespace DALVEREX.Utils
 {
     /// <summary>
@@ -95,23 +92,6 @@ namespace DALVEREX.Utils
             view.GestureRecognizers.Add(tap);
             return view;
         }
-
-        extension(TranslateExtension)
-        {
-            public static string Translator(string key)
-            {
-                return L10n.Localize(key, key) ?? key;
-            }
-        }
-
-        extension(L10n)
-        {
-            public static string SetLocale(CultureInfo culture)
-            {
-                L10n.SetLocale(culture.Name);
-                return culture.Name;
-            }
-        }
     }
 
     /// <summary>
@@ -151,70 +131,6 @@ namespace DALVEREX.Utils
             return response;
         }
     }
-
-    public static class RewardsHomeService
-    {
-        static GenericCategory lastCategoryShown;
-        static BookingPreferences preferencesSorted = new BookingPreferences { Code = "None" };
-
-        extension(IIGSService service)
-        {
-            public string GetCurrency
-            {
-                get { return "Catalogs/Currency"; }
-            }
-
-            public GenericCategory LastCategoryShown
-            {
-                get { return lastCategoryShown; }
-                set { lastCategoryShown = value; }
-            }
-
-            public BookingPreferences PreferencesSorted
-            {
-                get { return preferencesSorted; }
-                set { preferencesSorted = value; }
-            }
-
-            public async Task<MainResponse<List<GenericItemRewards>>> GetRewardsHome(bool useCache)
-            {
-                var items = await service.GetTop3Redeemed();
-                if (items != null)
-                {
-                    items.ForEach(item => item.CategoryCode = "Top10");
-                }
-                return new MainResponse<List<GenericItemRewards>> { IsSuccess = items != null && items.Count > 0, Data = items ?? new List<GenericItemRewards>() };
-            }
-
-            public async Task<MainResponse<RewardsHomeCategory>> GetRewardsHomeCategories(string categoryId, bool useCache, string locale)
-            {
-                var items = await service.GetRewardsProducts(locale, categoryId, null, null);
-                if (items != null)
-                {
-                    items.ForEach(item => item.CategoryCode = categoryId);
-                }
-                return new MainResponse<RewardsHomeCategory> { IsSuccess = items != null, Data = new RewardsHomeCategory { Item = items ?? new List<GenericItemRewards>() } };
-            }
-        }
-
-        extension(List<GenericCategory> categories)
-        {
-            public bool IsSuccess
-            {
-                get { return categories != null; }
-            }
-
-            public List<GenericCategory> Data
-            {
-                get { return categories; }
-            }
-        }
-    }
-
-    public class RewardsHomeCategory
-    {
-        public List<GenericItemRewards> Item { get; set; }
-    }
 }
 
 namespace DALVEREX.Utils.ExchangeRate
@@ -229,24 +145,6 @@ namespace DALVEREX.Utils.ExchangeRate
             var value = decimal.Parse(amount, CultureInfo.InvariantCulture) * (decimal)exchangeRate;
             return includesTax ? value : value * 1.16m;
         }
-    }
-}
-
-namespace DALVEREX.ViewModels
-{
-    public class MainResponse<T>
-    {
-        public bool IsSuccess { get; set; }
-        public T Data { get; set; }
-        public DALVEREXRequest CurrentRequest { get; set; }
-    }
-
-    public class DALVEREXRequest
-    {
-        public string Action { get; set; }
-        public string Body { get; set; }
-        public string Method { get; set; }
-        public string TargetSite { get; set; }
     }
 }
 

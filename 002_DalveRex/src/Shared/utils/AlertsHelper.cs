@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using VelreTo;
@@ -16,42 +14,10 @@ namespace DALVEREX.utils
     {
         const string AlertsCacheKey = "ALERTS_CACHE";
 
-        static readonly ConditionalWeakTable<AlertCache, object> readAlerts = new ConditionalWeakTable<AlertCache, object>();
-
-        /// <summary>
-        /// read: whether the user has seen the alert (kept with the cache entry).
-        /// </summary>
-        extension(AlertCache alertCache)
-        {
-            public bool read
-            {
-                get { return readAlerts.TryGetValue(alertCache, out var value) && (bool)value; }
-                set { readAlerts.AddOrUpdate(alertCache, value); }
-            }
-        }
-
-        class StoredAlert
-        {
-            public int id { get; set; }
-            public DateTime StartDate { get; set; }
-            public DateTime EndDate { get; set; }
-            public bool read { get; set; }
-        }
-
         public static Task<List<AlertCache>> GetAlertsCache()
         {
-            var alertsCache = new List<AlertCache>();
             var stored = DALVEREXAppCore.DALVEREXService.RetrieveData(AlertsCacheKey);
-            if (!string.IsNullOrEmpty(stored))
-            {
-                foreach (var item in JsonConvert.DeserializeObject<List<StoredAlert>>(stored))
-                {
-                    var alertCache = new AlertCache { id = item.id, StartDate = item.StartDate, EndDate = item.EndDate };
-                    alertCache.read = item.read;
-                    alertsCache.Add(alertCache);
-                }
-            }
-            return Task.FromResult(alertsCache);
+            return Task.FromResult(string.IsNullOrEmpty(stored) ? new List<AlertCache>() : JsonConvert.DeserializeObject<List<AlertCache>>(stored));
         }
 
         /// <summary>
@@ -71,8 +37,7 @@ namespace DALVEREX.utils
 
         public static Task NewAlertCache(List<AlertCache> alertsCache)
         {
-            var stored = alertsCache.Select(a => new StoredAlert { id = a.id, StartDate = a.StartDate, EndDate = a.EndDate, read = a.read }).ToList();
-            DALVEREXAppCore.DALVEREXService.StoreData(AlertsCacheKey, JsonConvert.SerializeObject(stored));
+            DALVEREXAppCore.DALVEREXService.StoreData(AlertsCacheKey, JsonConvert.SerializeObject(alertsCache));
             return Task.CompletedTask;
         }
     }

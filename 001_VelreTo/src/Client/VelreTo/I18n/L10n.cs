@@ -32,6 +32,11 @@ namespace VelreTo.I18n {
 			}
 		}
 
+		public static string SetLocale(CultureInfo culture) {
+			SetLocale (culture.Name);
+			return culture.Name;
+		}
+
 		public static string LocalizeTitle(string key, string comment = "") {
 			return "  " + Localize( key, comment);
 		}
@@ -61,6 +66,10 @@ namespace VelreTo.I18n {
 			}
 
 			return L10n.Localize( Text, Text);
+		}
+
+		public static string Translator(string key) {
+			return L10n.Localize (key, key) ?? key;
 		}
 	}
 

@@ -9,6 +9,7 @@ using VelreTo.Source.Models.MyStay;
 using VelreTo.Source.Models.Statement;
 using Exception = System.Exception;
 using VelreTo.Source.Models.Rewards;
+using DALVEREX.ViewModels;
 
 namespace VelreTo.BL
 {
@@ -274,7 +275,7 @@ namespace VelreTo.BL
 		/// </summary>
 		/// <param name="locale">Language code</param>
 		/// <returns>Categories list</returns>
-		public async Task<List<GenericCategory>> GetRewardsCategories(string locale)
+		public async Task<GenericCategoryList> GetRewardsCategories(string locale)
 		{
 			// ---------------------------------------------------------------------------------
 			List<GenericCategory> responseValue = null;
@@ -289,7 +290,7 @@ namespace VelreTo.BL
 			}
 
 
-			return responseValue;
+			return new GenericCategoryList(responseValue);
 		}
 
 		/// <summary>
@@ -326,6 +327,38 @@ namespace VelreTo.BL
 
 			return responseValue;
 
+		}
+
+		/// <summary>
+		/// Get the rewards home: the top redeemed rewards
+		/// </summary>
+		/// <param name="useCache">Use cached data</param>
+		/// <returns>Response with the rewards</returns>
+		public async Task<MainResponse<List<GenericItemRewards>>> GetRewardsHome(bool useCache)
+		{
+			var items = await GetTop3Redeemed();
+			if (items != null)
+			{
+				items.ForEach(item => item.CategoryCode = "Top10");
+			}
+			return new MainResponse<List<GenericItemRewards>> { IsSuccess = items != null && items.Count > 0, Data = items ?? new List<GenericItemRewards>() };
+		}
+
+		/// <summary>
+		/// Get the products of a category of the rewards home
+		/// </summary>
+		/// <param name="categoryId">Category identifier</param>
+		/// <param name="useCache">Use cached data</param>
+		/// <param name="locale">Language code</param>
+		/// <returns>Response with the category's products</returns>
+		public async Task<MainResponse<RewardsHomeCategory>> GetRewardsHomeCategories(string categoryId, bool useCache, string locale)
+		{
+			var items = await GetRewardsProducts(locale, categoryId, null, null);
+			if (items != null)
+			{
+				items.ForEach(item => item.CategoryCode = categoryId);
+			}
+			return new MainResponse<RewardsHomeCategory> { IsSuccess = items != null, Data = new RewardsHomeCategory { Item = items ?? new List<GenericItemRewards>() } };
 		}
 
 		/// <summary>

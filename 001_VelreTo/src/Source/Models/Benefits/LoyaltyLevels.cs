@@ -55,6 +55,7 @@ namespace VelreTo.Source.Models.Benefits
 
         public string Color { get; set; }
 
+        public bool IsDynamic { get; set; }
     }
 
     public class Policy

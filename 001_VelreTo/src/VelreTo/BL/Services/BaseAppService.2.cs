@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
+using System.Linq;
 
 using VelreTo.Source;
 
@@ -57,6 +58,38 @@ namespace VelreTo.BL
 			}
 
 			return appConfig;
+		}
+
+		public async Task<List<Alert>> GetAlertsLogin()
+		{
+			var config = await LoadAppConfig();
+			// the login page shows the alerts only when the API's alert service answered
+			StoreData("HasAPIAlertServicesKey", config?.Alerts != null ? "true" : string.Empty);
+			var now = DateTime.Now;
+			return config?.Alerts?.Where(alert => alert.ShowAlert
+				&& (alert.StartDate == default(DateTime) || alert.StartDate <= now)
+				&& (alert.EndDate == default(DateTime) || now <= alert.EndDate)).ToList() ?? new List<Alert>();
+		}
+
+		/// <summary>
+		/// The login form offers sign-up unless the configuration switches the loyalty (profile) module off.
+		/// </summary>
+		public async Task<SystemForms> GetFormStatus(string groupCode)
+		{
+			var config = await LoadAppConfig();
+			return config?.Modules != null && !config.Modules.Profile ? SystemForms.ViewOnly : SystemForms.SignUp;
+		}
+
+		/// <summary>
+		/// The app configuration, read again after a log-out cleared it (and the token with it).
+		/// </summary>
+		async Task<AppConfig> LoadAppConfig()
+		{
+			if (AppConfig == null && string.IsNullOrEmpty(RetrieveData("token")))
+			{
+				await GetToken();
+			}
+			return AppConfig ?? (AppConfig = await GetAppConfig());
 		}
 		#endregion
 

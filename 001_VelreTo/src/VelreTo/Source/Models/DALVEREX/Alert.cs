@@ -1,5 +1,6 @@
 using System;
 using Newtonsoft.Json;
+using VelreTo.I18n;
 
 namespace VelreTo.Source.Models.DALVEREX
 {
@@ -21,5 +22,10 @@ namespace VelreTo.Source.Models.DALVEREX
 		public DateTime StartDate { get; set; }
 		[JsonProperty("end_date")]
 		public DateTime EndDate { get; set; }
+
+		public string Message
+		{
+			get { return L10n.GetLocale().Contains("es") ? EsMX : EnUS; }
+		}
 	}
 }

@@ -129,6 +129,9 @@ namespace VelreTo.Source.Models.DALVEREX
 		public string ValviNiaTaxesOnly { get; set; }
 		public string MemberRateTaxesOnly { get; set; }
 		public string SantanderTaxesOnly { get; set; }
+		public string FRResortsPayment { get; set; }
+		public string FRResortsPaymentTaxes { get; set; }
+		public string FRResortsTaxesOnly { get; set; }
 
 		// Payment strings
 		public string PointsPaymentDetail {

@@ -29,5 +29,7 @@ namespace VelreTo.Source.Models.MyStay
 
         [JsonProperty("schedules")]
         public List<Schedule> Schedules {get;set;}
+
+        public string Banner { get; set; }
     }
 }

@@ -30,6 +30,21 @@ namespace VelreTo.Source.Models.Rewards
         }
     }
 
+    /// <summary>
+    /// The categories the service read; callers take it as the list or as a response (IsSuccess: the read succeeded).
+    /// </summary>
+    public class GenericCategoryList : List<GenericCategory>
+    {
+        public GenericCategoryList(List<GenericCategory> categories) : base(categories ?? new List<GenericCategory>())
+        {
+            IsSuccess = categories != null;
+        }
+
+        public bool IsSuccess { get; set; }
+
+        public List<GenericCategory> Data { get { return this; } }
+    }
+
     public class CategoryAttributes
     {
         public string Name { get; set; }

@@ -1,4 +1,4 @@
-namespace DALVEREX.utils
+namespace VelreTo.Source.Models.DALVEREX
 {
     /// <summary>
     /// How the login form is offered: with sign-up and social networks, or to view only.
