@@ -115,8 +115,8 @@ namespace DALVEREX.Tests
                 SignIn(device, "ana.lopez@example.com", "Secret123");
                 SearchRooms(device, "Cancun", CheckIn, CheckOut);
                 var screen = device.Screen();
-                Assert.Contains("1. </img/rooms/2x/ocv-main.jpg> | Ocean View Double | $8840.00 / 80000 pts", screen);
-                Assert.Contains("2. </img/rooms/2x/mst-main.jpg> | Master Suite | $13600.00 / 128000 pts", screen);
+                Assert.Contains("1. </img/rooms/2x/ocv-main.jpg> | Ocean View Double | Member rate: MXN $10,519.60 / 80,000 pts", screen);
+                Assert.Contains("2. </img/rooms/2x/mst-main.jpg> | Master Suite | Member rate: MXN $16,184.00 / 128,000 pts", screen);
 
                 device.Tap("SortImage");
                 device.Tap("Price: high to low");
@@ -278,6 +278,13 @@ namespace DALVEREX.Tests
                 device.Type("EntryEmail", "luis.perez@example.com");
                 device.Tap("Terms and conditions");
                 Assert.Equal("TermsBooking", device.CurrentPage.GetType().Name);
+                // the general terms come first, the awards after the member levels, no empty list, a chat button
+                Assert.True(device.WaitFor("Membership in RenvaRex is free and personal."), device.Screen());
+                var terms = device.Screen();
+                Assert.True(terms.IndexOf("These terms are governed") < terms.IndexOf("Rewards are redeemed with points"), terms);
+                Assert.True(terms.IndexOf("Check the full terms of each reward") < terms.IndexOf("Group accounts are held"), terms);
+                Assert.DoesNotContain("list list1", terms);
+                Assert.Contains("(Chat)", terms);
                 device.Back();
                 AcceptTermsAndContinue(device);
 

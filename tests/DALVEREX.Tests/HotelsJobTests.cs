@@ -68,6 +68,7 @@ namespace DALVEREX.Tests
                 Assert.Contains("Infinity pool", screen);
                 Assert.Contains("3,210 reviews", screen);
                 Assert.Contains("#45 of 300 hotels in Cancun", screen);
+                Assert.DoesNotContain("rate_", screen);
 
                 device.Tap("ImageGallery");
                 Assert.Equal("HotelGallery", device.CurrentPage.GetType().Name);
@@ -148,7 +149,8 @@ namespace DALVEREX.Tests
                 device.Tap("Filter");
                 Assert.Equal("HotelsSortBy", device.CurrentPage.GetType().Name);
                 device.Tap("Beach");
-                device.Tap("Show_Clicked");
+                Assert.Contains("(Clear filters)", device.Screen(), StringComparison.OrdinalIgnoreCase);
+                device.Tap("Show results");
                 Assert.True(device.WaitFor("Dalverex Resort Cancun"), device.Screen());
                 Assert.DoesNotContain("Dalverex Grand Reforma", device.Screen());
 

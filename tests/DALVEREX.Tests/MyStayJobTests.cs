@@ -95,6 +95,7 @@ namespace DALVEREX.Tests
             Assert.Contains("Room 301", menu);
             Assert.Contains("<MyStayRoomService.svg> | Room service", menu);
             Assert.Contains("<Minibar.svg> | Minibar", menu);
+            Assert.Contains("<MyStayAccountBalance.svg> | Account balance", menu);
         }
 
         [Fact]
@@ -103,7 +104,7 @@ namespace DALVEREX.Tests
             OpenMyStay(false);
             device.Tap("MyStayRoomService.svg");
             device.Tap("Chilaquiles");
-            device.Tap("QuantityMoreTapped");
+            device.Tap("+");
             device.Tap("ADD 2 TO ORDER - MXN $440.00");
             device.Tap("ic_cart");
             Assert.Equal("Cart", device.CurrentPage.GetType().Name);
@@ -118,7 +119,7 @@ namespace DALVEREX.Tests
             device.Tap("Coffee");
             device.Tap("ButtonAdd");
             device.Tap("ic_cart");
-            device.Tap("Clear_Clicked");
+            device.Tap("Clear");
             var empty = device.Screen();
             Assert.Contains("(SUBMIT ORDER $0.00)", empty);
             Assert.DoesNotContain("Coffee", empty);
@@ -162,7 +163,7 @@ namespace DALVEREX.Tests
             device.Tap("MyStayExperience.svg");
             Assert.Equal("VirtualShopCategoryList", device.CurrentPage.GetType().Name);
             device.Tap("Mug");
-            device.Tap("QuantityMoreTapped");
+            device.Tap("+");
             device.Tap("ButtonAdd");
             device.Answer("Yes");
             Assert.Equal("VirtualShopCategoryList", device.CurrentPage.GetType().Name);
@@ -174,6 +175,7 @@ namespace DALVEREX.Tests
         {
             OpenMyStay(false);
             device.Tap("MyStayGuestServices.svg");
+            Assert.Throws<DeviceException>(() => device.Tap("ButtonRequest"));
             device.Tap("AddMore.svg");
             device.Tap("REQUEST 1 ITEM");
             Assert.Contains("Extra towels requested at", device.Screen());
@@ -189,7 +191,7 @@ namespace DALVEREX.Tests
             if (slot.Date == DateTime.Today)
             {
                 device.Pick("PickerTime", slot.ToString("h:00 tt", System.Globalization.CultureInfo.InvariantCulture));
-                device.Tap("BUTTONCONFIRM");
+                device.Tap("ButtonConfirm");
                 Assert.Equal("MyStayMenu", device.CurrentPage.GetType().Name);
             }
 
@@ -234,13 +236,13 @@ namespace DALVEREX.Tests
         {
             OpenMyStay(false);
             device.Tap("MyStayExpressCheckout.svg");
-            device.Tap("ButtonCheckoutClicked");
+            device.Tap("Check-out");
             Assert.Contains("!! alert: RenvaRex - Your room has no credit", device.Screen());
             device.Answer("OK");
 
             var balance = (double)Folio()["balance_amount"];
             Assert.NotNull(Post("PreCheckIn/PostPayment", "{\"hotelCode\":\"DRCUN\",\"pmsCode\":\"PMS5001\",\"cardNumber\":\"4111111111111111\",\"amount\":" + balance + "}"));
-            device.Tap("ButtonCheckoutClicked");
+            device.Tap("Check-out");
             Assert.DoesNotContain("no credit", device.Screen());
             Assert.Contains("!! alert: RenvaRex", device.Screen());
             device.Answer("Ok");
@@ -255,6 +257,7 @@ namespace DALVEREX.Tests
             device.Tap("MyStayDailyActivities.svg");
             device.Tap("ButtonViewMore");
             Assert.Equal("DailyActivityDetail", device.CurrentPage.GetType().Name);
+            Assert.Contains("Monday, Wednesday, Friday", device.Screen());
             device.Tap("Gallery.svg");
             Assert.Equal("DailyActivitiesGallery", device.CurrentPage.GetType().Name);
             Assert.Contains("</img/act/", device.Screen());

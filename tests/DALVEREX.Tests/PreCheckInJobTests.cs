@@ -57,7 +57,7 @@ namespace DALVEREX.Tests
             device.Select("Predictions_ListView", 1);
             device.Tap("LabelCheckIn");
             device.Pick("SyncfusionCalendar", DateTime.Today.AddDays(arrivalDays).ToString("yyyy-MM-dd"));
-            device.Tap("DoneClicked");
+            device.Tap("Done");
             device.Type("GivenName", givenName);
             device.Type("Surname", surname);
             device.Tap("ButtonAccess_Precheckin");
@@ -141,13 +141,20 @@ namespace DALVEREX.Tests
                 Assert.True(device.WaitFor("ROOM NUMBER 111"), device.Screen());
                 device.Tap("ButtonNextData");
                 Assert.True(device.WaitFor("4 of 4"), device.Screen());
+                // the review shows what the steps filled
+                var review = device.Screen();
+                Assert.Contains("ROOM NUMBER 111", review);
+                Assert.Contains("Garden View King", review);
+                Assert.Contains("2 nights", review);
+                Assert.Contains(DateTime.Today.AddDays(1).ToString("dddd, MMM dd"), review);
+                Assert.Contains("Ana Smith", review);
                 device.Tap("BEGIN YOUR STAY");
 
                 // sent: the pre-check-in is shown with the room the server gave, then as done on the stay
                 Assert.True(device.WaitFor("ROOM NUMBER 111"), device.Screen());
                 Assert.Equal("FinishPreCheckIn", device.CurrentPage.GetType().Name);
                 Assert.Contains("ANA SMITH", device.Screen());
-                device.Tap("FinishClicked");
+                device.Tap("Finish");
                 Assert.True(device.WaitFor("Your pre check-in is complete"), device.Screen());
                 Assert.DoesNotContain("BEGIN PRE CHECK-IN", device.Screen());
 

@@ -194,6 +194,9 @@ namespace DALVEREX.Tests
 
                 device.Tap("TERMS AND CONDITIONS");
                 Assert.True(device.WaitFor("Membership in RenvaRex is free and personal."), device.Screen());
+                var terms = device.Screen();
+                Assert.True(terms.IndexOf("Membership in RenvaRex") < terms.IndexOf("Rewards are redeemed with points"), terms);
+                Assert.True(terms.IndexOf("Physical rewards are shipped") < terms.IndexOf("Electronic rewards are sent"), terms);
             });
         }
 

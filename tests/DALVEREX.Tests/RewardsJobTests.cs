@@ -159,7 +159,7 @@ namespace DALVEREX.Tests
                 device.Tap("BuyPointsTapped");
                 Assert.Equal("BuyPoints", device.CurrentPage.GetType().Name);
                 device.Back();
-                device.Tap("Clear_Clicked");
+                device.Tap("Clear");
                 Assert.Contains("(CONTINUE (MXN $0.00))", device.Screen());
             });
         }

@@ -146,6 +146,9 @@ namespace DALVEREX.Tests
                 FillSignUp(device, "Diego", "Torres", "diego.torres@example.com", "ButtonMale", "Single", "English", "Mexico", "Clave#2024x");
                 device.Tap("Terms and conditions");
                 Assert.True(device.WaitFor("Membership in RenvaRex is free and personal."), device.Screen());
+                var terms = device.Screen();
+                Assert.True(terms.IndexOf("Rewards are redeemed with points") < terms.IndexOf("Electronic rewards are sent"), terms);
+                Assert.True(terms.IndexOf("Membership in RenvaRex") < terms.IndexOf("Rewards are redeemed with points"), terms);
                 device.Back();
                 device.Tap("Privacy policy");
                 Assert.True(device.WaitFor("RenvaRex Hotels is responsible for your personal data."), device.Screen());

@@ -1,20 +1,23 @@
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
 
 namespace DALVEREX.utils
 {
     /// <summary>
-    /// Keeps service answers in memory for a given time, by key.
+    /// Keeps service answers in memory for a given time, by key. Like MonkeyCache's store, it keeps them serialised
+    /// and hands back a copy, so a caller that changes what it got does not change the cached value.
     /// </summary>
     public static class CacheManager
     {
-        static readonly Dictionary<string, KeyValuePair<DateTime, object>> cache = new Dictionary<string, KeyValuePair<DateTime, object>>();
+        static readonly Dictionary<string, KeyValuePair<DateTime, KeyValuePair<Type, string>>> cache = new Dictionary<string, KeyValuePair<DateTime, KeyValuePair<Type, string>>>();
 
         public static void saveData(string key, object data, TimeSpan expireIn)
         {
             lock (cache)
             {
-                cache[key] = new KeyValuePair<DateTime, object>(DateTime.UtcNow.Add(expireIn), data);
+                cache[key] = new KeyValuePair<DateTime, KeyValuePair<Type, string>>(DateTime.UtcNow.Add(expireIn),
+                    new KeyValuePair<Type, string>(data == null ? typeof(object) : data.GetType(), JsonConvert.SerializeObject(data)));
             }
         }
 
@@ -22,7 +25,7 @@ namespace DALVEREX.utils
         {
             lock (cache)
             {
-                KeyValuePair<DateTime, object> entry;
+                KeyValuePair<DateTime, KeyValuePair<Type, string>> entry;
                 if (key == null || !cache.TryGetValue(key, out entry))
                 {
                     return null;
@@ -32,7 +35,7 @@ namespace DALVEREX.utils
                     cache.Remove(key);
                     return null;
                 }
-                return entry.Value;
+                return JsonConvert.DeserializeObject(entry.Value.Value, entry.Value.Key);
             }
         }
 

@@ -25,7 +25,7 @@ namespace DALVEREX.CustomControls
             {
                 roomImage.Source = !string.IsNullOrEmpty(room.Thumbnail) ? room.Thumbnail : null;
                 labelName.Text = room.Name;
-                labelRate.Text = room.Currency + " $" + room.MemberRatePayment + " / " + room.PointsPayment + " pts";
+                labelRate.Text = room.MemberRatePaymentDetail + (string.IsNullOrEmpty(room.PointsPaymentDetail) ? "" : " / " + room.PointsPaymentDetail);
             }
         }
     }

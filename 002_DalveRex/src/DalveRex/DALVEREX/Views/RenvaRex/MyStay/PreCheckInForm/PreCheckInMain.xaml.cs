@@ -365,6 +365,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm
                     Step3.IsVisible = false;
                     stepViews[ActualIndex].IsVisible = true;
                     StackShadowInvisible.IsVisible = false;
+                    if (stepViews[ActualIndex] == Step4) Step4.ShowForm(reservation);
                     
                     if(steps[ActualIndex] == L10n.Localize("ChooseRoom", "") && !requestRooms)
                     {
