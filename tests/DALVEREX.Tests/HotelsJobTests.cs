@@ -70,6 +70,7 @@ namespace DALVEREX.Tests
                 Assert.Contains("#45 of 300 hotels in Cancun", screen);
                 Assert.Contains("</img/hotels/drcun/main.jpg>", screen);
                 Assert.Contains("<subrating45.svg>", screen);
+                Assert.DoesNotContain("rate_", screen);
 
                 device.Tap("ImageGallery");
                 Assert.Equal("HotelGallery", device.CurrentPage.GetType().Name);
@@ -152,7 +153,8 @@ namespace DALVEREX.Tests
                 device.Tap("Filter");
                 Assert.Equal("HotelsSortBy", device.CurrentPage.GetType().Name);
                 device.Tap("Beach");
-                device.Tap("Show_Clicked");
+                Assert.Contains("(Clear filters)", device.Screen(), StringComparison.OrdinalIgnoreCase);
+                device.Tap("Show results");
                 Assert.True(device.WaitFor("Dalverex Resort Cancun"), device.Screen());
                 Assert.DoesNotContain("Dalverex Grand Reforma", device.Screen());
 
