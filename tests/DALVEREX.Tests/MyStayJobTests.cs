@@ -258,6 +258,9 @@ namespace DALVEREX.Tests
             device.Tap("Gallery.svg");
             Assert.Equal("DailyActivitiesGallery", device.CurrentPage.GetType().Name);
             Assert.Contains("</img/act/", device.Screen());
+            device.Back();
+            device.Tap("Gallery.svg");
+            Assert.Equal("DailyActivitiesGallery", device.CurrentPage.GetType().Name);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Text.Json.Nodes;
 using DeviceStandIn;
@@ -38,6 +39,19 @@ namespace DALVEREX.Tests
                 {
                     Assert.True(device.WaitFor("Hello Ana Lopez"), device.Screen());
                     Assert.Equal("HomeTabbedPage", device.UiThread.Invoke(() => Xamarin.Forms.Application.Current.MainPage.GetType().Name));
+                }
+                // a stored session the server no longer knows: after the alert the login page takes another login
+                seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")));
+                seed["members"].AsArray().Remove(seed["members"].AsArray().First(m => (string)m["email"] == "ana.lopez@example.com"));
+                File.WriteAllText(serverData, seed.ToJsonString());
+                Environment.SetEnvironmentVariable("DALVEREX_SERVER_DATA", serverData);
+                using (var device = Launch(data))
+                {
+                    Assert.True(device.WaitFor("!! alert: RenvaRex - We could not sign you in."), device.Screen());
+                    device.Answer("Ok");
+                    Assert.DoesNotContain("(...)", device.Screen());
+                    LogIn(device, "carla.ruiz@example.com", "Secret789");
+                    Assert.True(device.WaitFor("Hello Carla"), device.Screen());
                 }
             }
             finally
@@ -103,6 +117,8 @@ namespace DALVEREX.Tests
                 device.Tap("SIGN OUT");
                 Assert.True(device.WaitFor("[EntryUsername: ]"), device.Screen());
                 Assert.Equal("LoginFR", device.CurrentPage.GetType().Name);
+                device.Tap("SIGN UP");
+                device.Back();
                 LogIn(device, "carla.ruiz@example.com", "Secret789");
                 Assert.True(device.WaitFor("Hello Carla"), device.Screen());
             }
@@ -142,6 +158,8 @@ namespace DALVEREX.Tests
             var data = NewDataDir();
             using (var device = Launch(data))
             {
+                device.Tap("SIGN UP");
+                device.Back();
                 device.Tap("SIGN UP");
                 FillSignUp(device, "Diego", "Torres", "diego.torres@example.com", "ButtonMale", "Single", "English", "Mexico", "Clave#2024x");
                 device.Tap("Terms and conditions");
@@ -198,6 +216,9 @@ namespace DALVEREX.Tests
                 Assert.Contains("[server] password reset mail for ben.smith@example.com", string.Join("\n", device.ServerOutput));
                 device.Tap("OK");
                 Assert.Equal("LoginFR", device.CurrentPage.GetType().Name);
+                device.Tap("Recover password");
+                Assert.Equal("RecoverPasword", device.CurrentPage.GetType().Name);
+                device.Back();
 
                 device.Tap("GUEST");
                 device.Tap("SIGN IN");

@@ -115,7 +115,8 @@ namespace DALVEREX.Tests
             });
         }
 
-        // Job 9: from the sign-in modal a new Twitter user registers, and a Facebook-linked member signs straight in.
+        // Job 9: from the sign-in modal a new Twitter user registers, a new Facebook user reads the terms and the privacy
+        // policy, and a Facebook-linked member signs straight in.
         [Fact]
         public void SocialSignInFromLoginModal()
         {
@@ -134,6 +135,19 @@ namespace DALVEREX.Tests
                 Assert.True(device.WaitFor("Hello Ivo Rios"), device.Screen());
                 var accounts = DALVEREXAppCore.DALVEREXService.GetUserGigya("ivo.rios@example.com").GetAwaiter().GetResult();
                 Assert.Equal(DALVEREXAppCore.DALVEREXService.RetrieveData("FRCODE"), accounts.Results.First().Data.RenvaRexNumber);
+            });
+            Run(device =>
+            {
+                OpenModalProvider(device, "FacebookEdited.png");
+                device.WebSubmit(null, "email=olga.paz@example.com&first_name=Olga&last_name=Paz");
+                Assert.True(device.WaitFor("[EntryEmail: olga.paz@example.com]"), device.Screen());
+                device.Tap("Terms and conditions");
+                Assert.True(device.WaitFor("Membership in RenvaRex is free and personal."), device.Screen());
+                device.Tap("X");
+                device.Tap("Privacy policy");
+                Assert.True(device.WaitFor("RenvaRex Hotels is responsible for your personal data."), device.Screen());
+                device.Tap("X");
+                Assert.Equal("CompleteFacebookRegistrationModal", device.CurrentPage.GetType().Name);
             });
             Run(device =>
             {

@@ -122,14 +122,15 @@ namespace DALVEREX.Views.RenvaRex.Menu
 
                 if (!ValidateSession())
                 {
+                    tapped = false;
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        MainGrid.IsEnabled = true;
+                        Indicator.IsVisible = false;
+                        StackShadow.IsVisible = false;
+                    });
                     if (binding)
                     {
-                        Device.BeginInvokeOnMainThread(() =>
-                        {
-                            MainGrid.IsEnabled = true;
-                            Indicator.IsVisible = false;
-                            StackShadow.IsVisible = false;
-                        });
                         var formStatus = await DALVEREXService.GetFormStatus(DALVEREXService.Current);
                         if (Xamarin.Forms.Application.Current.RequestedTheme == OSAppTheme.Dark && binding == true)
                         {
@@ -191,9 +192,10 @@ namespace DALVEREX.Views.RenvaRex.Menu
                                 }
                                 else
                                 {
-                                    MainGrid.IsEnabled = false;
-                                    Indicator.IsVisible = true;
-                                    StackShadow.IsVisible = true;
+                                    tapped = false;
+                                    MainGrid.IsEnabled = true;
+                                    Indicator.IsVisible = false;
+                                    StackShadow.IsVisible = false;
                                 }
                             }
                         }

@@ -122,6 +122,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                 }
                 VelreTo.Source.Helpers.Tools.Instance().DailyActivityList.Add(bindingDailyActivity);
                 await Navigation.PushAsync(new DailyActivitiesGallery() { BindingContext = bindingDailyActivity }, false);
+                isItemTapped = false;
             }
             catch (Exception)
             {

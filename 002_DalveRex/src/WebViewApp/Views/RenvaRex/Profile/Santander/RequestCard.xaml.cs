@@ -550,8 +550,8 @@ namespace DALVEREX.Views.RenvaRex.Profile.Santander
                     Phone = EntryMobileNumber.Text,
                     Email = EntryEmail.Text,
                     RFC = EntryRFC.Text,
-                    CardType = "FR ORO",
-                    BirthDate = "1993-05-22"
+                    CardType = CustomCardTypesPicker.SelectedItem.ToString(),
+                    BirthDate = EntryYear.Text + "-" + EntryMonth.Text + "-" + EntryDay.Text
                 };
                 await VelreTo.DALVEREXAppCore.DALVEREXService.SantanderRegistry(model);
 

@@ -700,13 +700,13 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Facebook
 		void TapTerms(object sender, EventArgs e)
 		{
 			CustomControls.CustomLabel customDataLabel = (CustomControls.CustomLabel)sender;
-			Navigation.PushAsync(new TermsSignUp());
+			Navigation.PushModalAsync(new TermsModal());
 		}
 
 		void TapPrivacy(object sender, EventArgs e)
 		{
 			CustomControls.CustomLabel customDataLabel = (CustomControls.CustomLabel)sender;
-			Navigation.PushAsync(new PrivacySignUp());
+			Navigation.PushModalAsync(new PrivacyModal());
 		}
 
 		bool IsNumber(string text)
