@@ -275,6 +275,12 @@ namespace DeviceStandIn
                 {
                     text += "^^ notification: " + posted.Title + " - " + posted.Text + Environment.NewLine;
                 }
+                var dateDialog = DateDialog;
+                if (dateDialog != null)
+                {
+                    text += "!! date: " + (new ScreenReader(page).NameOf(dateDialog) ?? "DatePicker") + " v " + dateDialog.Date.ToString("yyyy-MM-dd")
+                        + "  pick it another day (yyyy-MM-dd), or back" + Environment.NewLine;
+                }
                 if (pendingForResult != null && pendingForResult.Component == typeof(Card.IO.CardIOActivity))
                 {
                     text += "!! card scanner open: scan <number> <mm/yyyy> [name], or back" + Environment.NewLine;
@@ -290,7 +296,31 @@ namespace DeviceStandIn
 
         bool DialogOpen
         {
-            get { return PendingDialog.Pending.Count > 0 || Dialog.Showing.Count > 0; }
+            get { return PendingDialog.Pending.Count > 0 || Dialog.Showing.Count > 0 || DateDialog != null; }
+        }
+
+        // Android shows a date picker's dialog while the picker has the focus, also when the app focuses a hidden one.
+        DatePicker DateDialog
+        {
+            get
+            {
+                var page = CurrentPage;
+                return page == null ? null : page.Descendants().OfType<DatePicker>().FirstOrDefault(d => d.IsFocused);
+            }
+        }
+
+        // Android intercepts the touches of a disabled layout: a view takes input only when it and its ancestors are enabled.
+        static bool Enabled(Element element)
+        {
+            for (Element e = element; e != null; e = e.Parent)
+            {
+                var visual = e as VisualElement;
+                if (visual != null && !visual.IsEnabled)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         void EnsureNoDialog()
@@ -370,7 +400,7 @@ namespace DeviceStandIn
         static bool TapElement(Element element)
         {
             var first = element as VisualElement;
-            if (first != null && first.InputTransparent)
+            if ((first != null && first.InputTransparent) || !Enabled(element))
             {
                 return false;
             }
@@ -395,10 +425,6 @@ namespace DeviceStandIn
                 if (view == null)
                 {
                     continue;
-                }
-                if (!view.IsEnabled)
-                {
-                    return false;
                 }
                 var click = view.GetType().GetMethod("SendClicked", System.Type.EmptyTypes);
                 if (click != null)
@@ -427,7 +453,7 @@ namespace DeviceStandIn
                 EnsureNoDialog();
                 var reader = new ScreenReader(CurrentPage);
                 var input = (InputView)Find(reader, name, e => e is InputView);
-                if (!input.IsEnabled || input.IsReadOnly)
+                if (!Enabled(input) || input.IsReadOnly)
                 {
                     throw new DeviceException("\"" + name + "\" does not take text.");
                 }
@@ -444,9 +470,17 @@ namespace DeviceStandIn
             EnsureRunning();
             ui.Invoke(() =>
             {
-                EnsureNoDialog();
-                var reader = new ScreenReader(CurrentPage);
-                var element = Find(reader, name, e => e is Picker || e is DatePicker || e is TimePicker || e is Syncfusion.SfPicker.XForms.SfPicker || e.GetType().GetMethod("SelectDate") != null);
+                // An open date dialog takes the day; else the user taps the picker named.
+                Element element = DateDialog;
+                if (element == null)
+                {
+                    EnsureNoDialog();
+                    element = Find(new ScreenReader(CurrentPage), name, e => e is Picker || e is DatePicker || e is TimePicker || e is Syncfusion.SfPicker.XForms.SfPicker || e.GetType().GetMethod("SelectDate") != null);
+                    if (!Enabled(element))
+                    {
+                        throw new DeviceException("\"" + name + "\" does not react to a tap.");
+                    }
+                }
                 // A Syncfusion picker of several columns ("10:30 PM" = one value per column): the user turns each wheel.
                 var wheels = element as Syncfusion.SfPicker.XForms.SfPicker;
                 if (wheels != null)
@@ -503,6 +537,7 @@ namespace DeviceStandIn
                         throw new DeviceException("\"" + value + "\" is outside the dates \"" + name + "\" offers.");
                     }
                     date.Date = day.Date;
+                    date.Unfocus();
                     return;
                 }
                 TimeSpan time;
@@ -531,6 +566,10 @@ namespace DeviceStandIn
                 if (listView == null)
                 {
                     throw new DeviceException("No list \"" + list + "\" on screen (lists: " + string.Join(", ", lists.Select(reader.ListName)) + ").");
+                }
+                if (!Enabled(listView))
+                {
+                    throw new DeviceException("\"" + list + "\" does not react to a tap.");
                 }
                 if (row < 1 || row > listView.TemplatedItems.Count)
                 {
@@ -776,6 +815,12 @@ namespace DeviceStandIn
                 if (native != null)
                 {
                     native.Dismiss();
+                    return;
+                }
+                var dateDialog = DateDialog;
+                if (dateDialog != null)
+                {
+                    dateDialog.Unfocus();
                     return;
                 }
                 Activity.OnBackPressed();

@@ -1,6 +1,6 @@
 // Stand-in for the Android device: the console program. It launches the app's MainActivity against the server
 // stand-in (started here on a free loopback port unless --server names one), prints the screen, and reads commands:
-//   tap <x:Name or text>[#n] | type <name> <text> | pick <name> <value> | select <list> <row> | answer <button> | back |
+//   tap <x:Name or text>[#n] | type <name> <text> (a name with spaces in quotes) | pick <name> <value> | select <list> <row> | answer <button> | back |
 //   scan <card number> <mm/yyyy> [name] (when the app opened the card scanner) | web [web view] <field=value&...> |
 //   push <message> [url] (a push message arrives) | notification <text> (tap it in the status bar) | leave | return | screen | quit
 using System;
@@ -10,7 +10,7 @@ namespace DeviceStandIn
 {
     public static class Program
     {
-        const string Help = "commands: tap <x:Name or text>[#n for the n-th match] | type <name> <text> | pick <name> <value> | select <list> <row> | answer <button> | back | scan <card number> <mm/yyyy> [name] | web [web view] <field=value&...> | push <message> [url] | notification <text> | leave | return | screen | quit";
+        const string Help = "commands: tap <x:Name or text>[#n for the n-th match] | type <name or \"name with spaces\"> <text> | pick <name> <value> | select <list> <row> | answer <button> | back | scan <card number> <mm/yyyy> [name] | web [web view] <field=value&...> | push <message> [url] | notification <text> | leave | return | screen | quit";
 
         public static int Main(string[] args)
         {
@@ -99,9 +99,17 @@ namespace DeviceStandIn
             return Console.ReadLine();
         }
 
+        // The first word, or a name in quotes ("Adult 1 (optional)"): an entry known only by a placeholder with spaces.
         static string First(ref string line)
         {
             line = line.Trim();
+            int quote = line.StartsWith("\"") ? line.IndexOf('"', 1) : -1;
+            if (quote > 0)
+            {
+                var quoted = line.Substring(1, quote - 1);
+                line = line.Substring(quote + 1).Trim();
+                return quoted;
+            }
             int space = line.IndexOf(' ');
             var first = space < 0 ? line : line.Substring(0, space);
             line = space < 0 ? string.Empty : line.Substring(space + 1).Trim();

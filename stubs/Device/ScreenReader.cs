@@ -1,6 +1,7 @@
 // Stand-in for the Android device: what the screen shows, as text. The page on top (popup, modal page or the
 // navigation page's current page), its title, then each visible element in tree order: label text,
 // [entry name: text], (button text), <image source>, {web: url}, pickers, and list rows numbered; open dialogs last.
+// Not shown (and not tapped): what is invisible, transparent, or in a grid row or column of size 0.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -150,7 +151,27 @@ namespace DeviceStandIn
         static bool Shown(Element element)
         {
             var visual = element as VisualElement;
-            return visual == null || (visual.IsVisible && visual.Opacity > 0);
+            return visual == null || (visual.IsVisible && visual.Opacity > 0 && !InZeroCell(visual));
+        }
+
+        // A grid's child whose rows are all 0 high, or whose columns are all 0 wide, gets no room on the screen.
+        static bool InZeroCell(VisualElement element)
+        {
+            var grid = element.Parent as Grid;
+            if (grid == null)
+            {
+                return false;
+            }
+            int row = Grid.GetRow(element), column = Grid.GetColumn(element);
+            var rows = Enumerable.Range(row, Math.Max(1, Grid.GetRowSpan(element))).ToList();
+            var columns = Enumerable.Range(column, Math.Max(1, Grid.GetColumnSpan(element))).ToList();
+            return rows.All(r => r < grid.RowDefinitions.Count && Zero(grid.RowDefinitions[r].Height))
+                || columns.All(c => c < grid.ColumnDefinitions.Count && Zero(grid.ColumnDefinitions[c].Width));
+        }
+
+        static bool Zero(GridLength length)
+        {
+            return !length.IsAuto && length.Value <= 0;
         }
 
         void Read(Element element, int depth)

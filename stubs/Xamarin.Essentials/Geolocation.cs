@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.Essentials (not served by any registry here): Geolocation.GetLocationAsync. This machine has no
 // GPS: the device's position is DALVEREX_LOCATION ("latitude,longitude", invariant culture) or, if unset, a fixed
-// point in Cancún's hotel zone, where the chain's hotels stand.
+// point in Cancún's hotel zone, where the chain's hotels stand. DALVEREX_LOCATION=off: no position (null), as when no
+// fix can be had.
 using System;
 using System.Globalization;
 using System.Threading.Tasks;
@@ -53,12 +54,16 @@ namespace Xamarin.Essentials
             {
                 return Task.FromResult(new Location(DefaultLatitude, DefaultLongitude));
             }
+            if (string.Equals(setting, "off", StringComparison.OrdinalIgnoreCase))
+            {
+                return Task.FromResult<Location>(null);
+            }
             var parts = setting.Split(',');
             if (parts.Length != 2
                 || !double.TryParse(parts[0].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out var latitude)
                 || !double.TryParse(parts[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out var longitude))
             {
-                throw new FormatException("DALVEREX_LOCATION must be \"latitude,longitude\": " + setting);
+                throw new FormatException("DALVEREX_LOCATION must be \"latitude,longitude\" or \"off\": " + setting);
             }
             return Task.FromResult(new Location(latitude, longitude));
         }

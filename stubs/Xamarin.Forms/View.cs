@@ -292,7 +292,8 @@ namespace Xamarin.Forms
         {
             if (IsFocused)
                 return true;
-            if (!IsEnabled || !IsVisible)
+            // Android's date picker opens its dialog on a focus request even while the picker itself is hidden.
+            if (!IsEnabled || (!IsVisible && !(this is DatePicker)))
                 return false;
             var previous = s_focused;
             if (previous != null && previous != this)

@@ -253,6 +253,10 @@ namespace DALVEREX.Tests
         {
             OpenMyStay(false);
             device.Tap("MyStayDailyActivities.svg");
+            // another day (the next Tuesday) in the date dialog
+            device.Tap("LabelPicker");
+            device.Pick("DatePickerHidden", DateTime.Today.AddDays(7 - ((int)DateTime.Today.DayOfWeek + 5) % 7).ToString("yyyy-MM-dd"));
+            Assert.True(device.WaitFor("Beach volleyball"), device.Screen());
             device.Tap("ButtonViewMore");
             Assert.Equal("DailyActivityDetail", device.CurrentPage.GetType().Name);
             device.Tap("Gallery.svg");

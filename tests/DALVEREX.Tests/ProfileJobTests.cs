@@ -214,7 +214,12 @@ namespace DALVEREX.Tests
                 }
                 device.Back();
 
-                device.Tap("Request your card");
+                // the request row stands 0 high on this page (GridRequest) and no code opens it, so no user reaches it:
+                // the test opens the page as the row's handler (OnRequestTapped) would
+                Assert.DoesNotContain("Request your card", device.Screen());
+                var cardPage = device.CurrentPage;
+                device.UiThread.Invoke(() => cardPage.Navigation.PushAsync(new DALVEREX.Views.RenvaRex.Profile.Santander.RequestCard()));
+                device.Settle();
                 Assert.Equal("RequestCard", device.CurrentPage.GetType().Name);
                 device.Type("EntryFirstName", "Ana Lopez");
                 device.Type("EntryMobileNumber", "5512345678");
