@@ -273,12 +273,19 @@ namespace DALVEREX.Tests
         {
             OpenMyStay(false);
             device.Tap("MyStayDailyActivities.svg");
+            // another day (the next Tuesday) in the date dialog
+            device.Tap("LabelPicker");
+            device.Pick("DatePickerHidden", DateTime.Today.AddDays(7 - ((int)DateTime.Today.DayOfWeek + 5) % 7).ToString("yyyy-MM-dd"));
+            Assert.True(device.WaitFor("Beach volleyball"), device.Screen());
             device.Tap("ButtonViewMore");
             Assert.Equal("DailyActivityDetail", device.CurrentPage.GetType().Name);
             Assert.Contains("Monday, Wednesday, Friday", device.Screen());
             device.Tap("Gallery.svg");
             Assert.Equal("DailyActivitiesGallery", device.CurrentPage.GetType().Name);
             Assert.Contains("</img/act/", device.Screen());
+            device.Back();
+            device.Tap("Gallery.svg");
+            Assert.Equal("DailyActivitiesGallery", device.CurrentPage.GetType().Name);
         }
     }
 }
