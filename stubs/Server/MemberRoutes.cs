@@ -319,7 +319,7 @@ namespace DALVEREX.Server
                 {
                     body["folio"] = "SAN" + State.Next();
                     State.Orders.Add(body);
-                    Console.WriteLine("[server] Santander card request " + body.S("folio") + " for " + body.S("email"));
+                    Console.WriteLine("[server] Santander card request " + body.S("folio") + " for " + body.S("email") + ": " + body.S("card_type") + ", born " + body.S("birth_date"));
                 }
                 return Results.NoContent();
             });

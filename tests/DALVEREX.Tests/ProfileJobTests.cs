@@ -239,7 +239,7 @@ namespace DALVEREX.Tests
                 Assert.Throws<DeviceException>(() => device.Tap("ButtonContinue"));
                 device.Tap("UnselectedImage_Terms");
                 device.Tap("ButtonContinue");
-                Assert.True(SpinUntil(() => device.ServerOutput.Any(l => l.Contains("Santander card request") && l.Contains("ana.lopez@example.com"))),
+                Assert.True(SpinUntil(() => device.ServerOutput.Any(l => l.Contains("Santander card request") && l.Contains("ana.lopez@example.com: Gold, born 1985-04-12"))),
                     string.Join("\n", device.ServerOutput));
             });
         }
