@@ -279,7 +279,7 @@ namespace DALVEREX.Tests
             Assert.True(device.WaitFor("Beach volleyball"), device.Screen());
             device.Tap("ButtonViewMore");
             Assert.Equal("DailyActivityDetail", device.CurrentPage.GetType().Name);
-            Assert.Contains("Monday, Wednesday, Friday", device.Screen());
+            Assert.Contains("Tuesday, Thursday, Saturday, Sunday", device.Screen());
             device.Tap("Gallery.svg");
             Assert.Equal("DailyActivitiesGallery", device.CurrentPage.GetType().Name);
             Assert.Contains("</img/act/", device.Screen());
