@@ -82,7 +82,7 @@ namespace DALVEREX.Tests
             Assert.Contains("Room 301", menu);
             Assert.Contains("Ana Lopez", menu);
 
-            device.Tap("Handle_ReservationTapped");
+            device.Tap("Ana Lopez");
             Assert.Equal("Reservation", device.CurrentPage.GetType().Name);
             Assert.Contains("DX10000100", device.Screen());
             Assert.Contains("Guests\n2\n", device.Screen());

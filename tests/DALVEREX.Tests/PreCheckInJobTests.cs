@@ -81,7 +81,7 @@ namespace DALVEREX.Tests
             device.Pick("customCountryPicker", "Mexico");
             // the postal code offers its places (AutocompletePostalCode): the chosen one fills city, colony and state
             device.Type("EntryPostalcode", "77500");
-            device.Tap("PostKeyReleased");
+            device.Tap("Search");
             Assert.True(device.WaitFor("77500 Centro"), device.Screen());
             device.Select("ZipcodesListView", 1);
         }
@@ -176,7 +176,7 @@ namespace DALVEREX.Tests
                 device.Tap("Continue to payment");
                 Assert.Equal("PaymentTerms", device.CurrentPage.GetType().Name);
                 Assert.Throws<DeviceException>(() => device.Tap("ButtonContinue"));
-                device.Tap("Agree_Privacy");
+                device.Tap("UnselectedImage_Privacy");
                 device.Tap("ButtonContinue");
                 PayByCard(device);
 
@@ -208,7 +208,7 @@ namespace DALVEREX.Tests
                     ["hotelCode"] = "DGCDMX", ["pmsCode"] = "PMS7001", ["amount"] = 1000, ["cardNumber"] = "4111111111111111", ["paymentCode"] = "VISA"
                 });
                 device.Tap("Continue to payment");
-                device.Tap("Agree_Privacy");
+                device.Tap("UnselectedImage_Privacy");
                 device.Tap("ButtonContinue");
                 PayByCard(device);
 

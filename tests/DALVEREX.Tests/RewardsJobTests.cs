@@ -178,7 +178,7 @@ namespace DALVEREX.Tests
                 AddToCartWithPoints(device, "speaker");
                 Assert.Contains("You do not have enough points.", device.Screen());
                 Assert.DoesNotContain("(CONTINUE", device.Screen());
-                device.Tap("BuyPointsTapped");
+                device.Tap("Buy points");
                 Assert.Equal("BuyPoints", device.CurrentPage.GetType().Name);
                 device.Back();
                 device.Tap("Clear");
@@ -194,7 +194,8 @@ namespace DALVEREX.Tests
                 OpenRewards(device);
                 OpenReward(device, "Club Premier", 2);
                 Assert.Equal("RewardsTransferDetail", device.CurrentPage.GetType().Name);
-                device.Tap("Points_Tapped");
+                Assert.Throws<DeviceException>(() => device.Tap("ButtonAdd"));
+                device.Tap("ImagePointsPay");
                 device.Tap("ButtonAdd");
                 Assert.Equal("TransferPointsForm", device.CurrentPage.GetType().Name);
                 device.Pick("accountNumberPicker", "CP900001");
@@ -215,7 +216,8 @@ namespace DALVEREX.Tests
             Run("ana.lopez@example.com", "Secret123", device =>
             {
                 OpenBuyPoints(device);
-                device.Tap("QuantityMoreTapped");
+                Assert.Contains("<SubstractInhabil.svg>\n1,000\n<AddMore.svg>", device.Screen().Replace("\r", ""));
+                device.Tap("QuantityMoreImage");
                 Assert.Contains("$500.00", device.Screen());
                 Assert.Contains("(BUY (2,000 PTS))", device.Screen());
                 device.Tap("ButtonContinue");
@@ -265,7 +267,7 @@ namespace DALVEREX.Tests
                 device.Tap("FinishButton");
                 Assert.True(device.WaitFor("== AAdvantagePayment"), device.Screen());
                 EnterCard(device);
-                device.Tap("TermsAgreementImage");
+                device.Tap("UnselectedImage_Terms");
                 device.Tap("ButtonPay");
                 Assert.True(device.WaitFor("Successful transaction"), device.Screen());
                 Assert.Equal("ConfirmedTransferer", device.CurrentPage.GetType().Name);
