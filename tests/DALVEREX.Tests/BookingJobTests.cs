@@ -276,6 +276,8 @@ namespace DALVEREX.Tests
                 device.Tap("GUEST");
                 Assert.True(device.WaitFor("TabbedBook2x.png"), device.Screen());
                 SearchRooms(device, "Vallarta", CheckIn, CheckOut);
+                Assert.DoesNotContain("Member rate", device.Screen());
+                Assert.DoesNotContain(" pts", device.Screen());
                 device.Select("FullRooms_ListView", 1);
                 Assert.True(device.WaitFor("(JOIN)"), device.Screen());
                 device.Tap("ButtonReserve");

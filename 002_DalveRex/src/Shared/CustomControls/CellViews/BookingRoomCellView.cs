@@ -25,7 +25,10 @@ namespace DALVEREX.CustomControls
             {
                 roomImage.Source = !string.IsNullOrEmpty(room.Thumbnail) ? room.Thumbnail : null;
                 labelName.Text = room.Name;
-                labelRate.Text = room.MemberRatePaymentDetail + (string.IsNullOrEmpty(room.PointsPaymentDetail) ? "" : " / " + room.PointsPaymentDetail);
+                // as RoomDetails shows it: a guest sees the rate without the member label and no points
+                labelRate.Text = VelreTo.DALVEREXAppCore.DALVEREXService.RetrieveData("FRCODE") == "ASGUEST"
+                    ? (room.MemberRatePaymentDetail ?? string.Empty).Replace(VelreTo.I18n.L10n.Localize("FRMemberRate", ""), string.Empty)
+                    : room.MemberRatePaymentDetail + (string.IsNullOrEmpty(room.PointsPaymentDetail) ? "" : " / " + room.PointsPaymentDetail);
             }
         }
     }
