@@ -58,7 +58,7 @@ namespace DALVEREX.Tests
                 OnProfile(device);
                 Assert.Contains("10000001", device.Screen());
                 Assert.Contains("Lopez Garcia", device.Screen());
-                Assert.Contains("50,000 pts Points needed", device.Screen());
+                Assert.Contains("50,000 pts Points needed to reach Platinum", device.Screen());
 
                 device.Tap("GOLD#2");
                 Assert.True(device.WaitFor("Earn 12 points per MXN 100"), device.Screen());
