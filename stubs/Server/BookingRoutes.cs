@@ -102,14 +102,14 @@ namespace DALVEREX.Server
             {
                 error = "NO_AVAILABILITY";
             }
-            else if (error == null)
-            {
-                result["bonus_point"] = (State.Hotel(hotelCode).L("bonus_points_per_night") * (long)(to.Value - from.Value).TotalDays).ToString();
-            }
             if (error != null)
             {
                 result["status"] = "error";
                 result["error"] = new JsonObject { ["code"] = error, ["message"] = error };
+            }
+            else
+            {
+                result["bonus_point"] = (State.Hotel(hotelCode).L("bonus_points_per_night") * (long)(to.Value - from.Value).TotalDays).ToString();
             }
             State.AvailabilityRequests[requestId] = new JsonObject
             {

@@ -357,10 +357,11 @@ namespace DALVEREX.Server
             }).ToList();
             var guest = new JsonObject { ["person_name"] = PersonName(stay), ["primary_indicator"] = true };
             var guests = new JsonArray(guest);
+            // the companions, named when the pre-check-in named them
+            var named = stay["precheckin"]?["guest_list"]?.AsArray().Where(g => g?["primary_indicator"]?.GetValue<bool>() != true).ToList() ?? new List<JsonNode>();
             for (var i = 1; i < stay.L("adults") + stay.L("children"); i++)
             {
-                // the companions, named when the pre-check-in named them
-                var name = stay["precheckin"]?["guest_list"]?.AsArray().Where(g => g?["primary_indicator"]?.GetValue<bool>() != true).ElementAtOrDefault(i - 1)?["person_name"];
+                var name = named.ElementAtOrDefault(i - 1)?["person_name"];
                 guests.Add(new JsonObject { ["person_name"] = name?.DeepClone() ?? new JsonObject { ["surname"] = stay.S("surname"), ["name_type"] = "Companion" }, ["primary_indicator"] = false });
             }
             var closed = stay.S("status") == "Checked out";

@@ -190,12 +190,7 @@ namespace DALVEREX.Tests
                 device.Tap("GUEST");
                 device.Tap("JOIN");
                 FillSignUp(device, "Elena", "Vega", "elena.vega@example.com", "ButtonFemale", "Married", "Spanish", "Canada", "Vega#2024x");
-                device.Tap("Read the terms and conditions");
-                Assert.True(device.WaitFor("Membership in RenvaRex is free and personal."), device.Screen());
-                device.Tap("X");
-                device.Tap("Read the privacy policy");
-                Assert.True(device.WaitFor("RenvaRex Hotels is responsible for your personal data."), device.Screen());
-                device.Tap("X");
+                ReadTermsAndPrivacyModals(device, "Read the terms and conditions", "Read the privacy policy");
                 device.Tap("FRUncheked.svg#1");
                 device.Tap("FRUncheked.svg#1");
                 device.Tap("ButtonCreate");
@@ -262,6 +257,17 @@ namespace DALVEREX.Tests
             var device = new AndroidDevice(new DeviceOptions { DataDir = data });
             device.Launch();
             return device;
+        }
+
+        // A modal sign-up form's terms and privacy links open their pages modally; each closes with its X.
+        internal static void ReadTermsAndPrivacyModals(AndroidDevice device, string termsLink, string privacyLink)
+        {
+            device.Tap(termsLink);
+            Assert.True(device.WaitFor("Membership in RenvaRex is free and personal."), device.Screen());
+            device.Tap("X");
+            device.Tap(privacyLink);
+            Assert.True(device.WaitFor("RenvaRex Hotels is responsible for your personal data."), device.Screen());
+            device.Tap("X");
         }
 
         static void LogIn(AndroidDevice device, string email, string password)

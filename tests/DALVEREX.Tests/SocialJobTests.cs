@@ -141,12 +141,7 @@ namespace DALVEREX.Tests
                 OpenModalProvider(device, "FacebookEdited.png");
                 device.WebSubmit(null, "email=olga.paz@example.com&first_name=Olga&last_name=Paz");
                 Assert.True(device.WaitFor("[EntryEmail: olga.paz@example.com]"), device.Screen());
-                device.Tap("Terms and conditions");
-                Assert.True(device.WaitFor("Membership in RenvaRex is free and personal."), device.Screen());
-                device.Tap("X");
-                device.Tap("Privacy policy");
-                Assert.True(device.WaitFor("RenvaRex Hotels is responsible for your personal data."), device.Screen());
-                device.Tap("X");
+                SessionJobTests.ReadTermsAndPrivacyModals(device, "Terms and conditions", "Privacy policy");
                 Assert.Equal("CompleteFacebookRegistrationModal", device.CurrentPage.GetType().Name);
             });
             Run(device =>
