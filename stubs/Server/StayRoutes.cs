@@ -323,11 +323,13 @@ namespace DALVEREX.Server
 
         public static JsonObject Statement(JsonObject stay)
         {
+            // the totals as the statement writes money: "$28,117.00"
+            Func<string, string> total = kind => Sum(stay, kind).ToString("$#,##0.00", CultureInfo.InvariantCulture);
             return new JsonObject
             {
                 ["arrival"] = stay.S("arrival") + "T15:00:00", ["departure"] = stay.S("departure") + "T12:00:00", ["balance_amount"] = State.Balance(stay),
-                ["room"] = stay.S("room_id"), ["room_cost"] = Web.Money(Sum(stay, "room")), ["food_cost"] = Web.Money(Sum(stay, "food")),
-                ["other_cost"] = Web.Money(Sum(stay, "other")), ["payments"] = Web.Money(Sum(stay, "payment")),
+                ["room"] = stay.S("room_id"), ["room_cost"] = total("room"), ["food_cost"] = total("food"),
+                ["other_cost"] = total("other"), ["payments"] = total("payment"),
                 ["food_transactions"] = Transactions(stay, "food"), ["payment_transactions"] = Transactions(stay, "payment"),
                 ["other_transactions"] = Transactions(stay, "other"), ["room_transactions"] = Transactions(stay, "room")
             };

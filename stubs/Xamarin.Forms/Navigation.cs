@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Forms (not served by any registry here): INavigation as each element sees it (the nearest
-// NavigationPage's stack, the application's modal stack), written from the project's callers.
+// NavigationPage's stack, the application's modal stack; a page outside any shown page, e.g. one that was popped,
+// keeps a stack of its own), written from the project's callers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,6 +30,7 @@ namespace Xamarin.Forms
     public class NavigationProxy : INavigation
     {
         readonly Element _owner;
+        List<Page> _ownStack;
 
         public NavigationProxy(Element owner)
         {
@@ -46,12 +48,26 @@ namespace Xamarin.Forms
             return null;
         }
 
-        NavigationPage RequireNavigationPage(string operation)
+        Element Root
         {
-            var nav = FindNavigationPage();
-            if (nav == null)
+            get
+            {
+                Element e = _owner;
+                while (e.Parent != null)
+                    e = e.Parent;
+                return e;
+            }
+        }
+
+        // Outside a NavigationPage: a shown page (the main page or a modal one) cannot use the stack, as on Android;
+        // any other (popped, removed, not shown yet) uses the stack of its root page's Navigation.
+        List<Page> OwnStack(string operation)
+        {
+            var root = Root;
+            if (root is Application)
                 throw new InvalidOperationException(operation + " is not supported globally on Android, please use a NavigationPage.");
-            return nav;
+            var proxy = (root as NavigableElement)?.Navigation as NavigationProxy ?? this;
+            return proxy._ownStack ?? (proxy._ownStack = new List<Page>());
         }
 
         static Application App
@@ -75,13 +91,20 @@ namespace Xamarin.Forms
             get
             {
                 var nav = FindNavigationPage();
-                return nav != null ? nav.Stack : new List<Page>();
+                return nav != null ? nav.Stack : Root is Application ? new List<Page>() : OwnStack(null).ToList();
             }
         }
 
         public void InsertPageBefore(Page page, Page before)
         {
-            RequireNavigationPage("InsertPageBefore").InsertPageBeforeCore(page, before);
+            var nav = FindNavigationPage();
+            if (nav != null)
+                nav.InsertPageBeforeCore(page, before);
+            else
+            {
+                var stack = OwnStack("InsertPageBefore");
+                stack.Insert(Math.Max(0, stack.IndexOf(before)), page);
+            }
         }
 
         public Task<Page> PopAsync()
@@ -91,7 +114,14 @@ namespace Xamarin.Forms
 
         public Task<Page> PopAsync(bool animated)
         {
-            return RequireNavigationPage("PopAsync").PopAsync(animated);
+            var nav = FindNavigationPage();
+            if (nav != null)
+                return nav.PopAsync(animated);
+            var stack = OwnStack("PopAsync");
+            var page = stack.LastOrDefault();
+            if (page != null)
+                stack.RemoveAt(stack.Count - 1);
+            return Task.FromResult(page);
         }
 
         public Task<Page> PopModalAsync()
@@ -111,7 +141,13 @@ namespace Xamarin.Forms
 
         public Task PopToRootAsync(bool animated)
         {
-            return RequireNavigationPage("PopToRootAsync").PopToRootAsync(animated);
+            var nav = FindNavigationPage();
+            if (nav != null)
+                return nav.PopToRootAsync(animated);
+            var stack = OwnStack("PopToRootAsync");
+            if (stack.Count > 1)
+                stack.RemoveRange(1, stack.Count - 1);
+            return Task.CompletedTask;
         }
 
         public Task PushAsync(Page page)
@@ -121,7 +157,11 @@ namespace Xamarin.Forms
 
         public Task PushAsync(Page page, bool animated)
         {
-            return RequireNavigationPage("PushAsync").PushAsync(page, animated);
+            var nav = FindNavigationPage();
+            if (nav != null)
+                return nav.PushAsync(page, animated);
+            OwnStack("PushAsync").Add(page);
+            return Task.CompletedTask;
         }
 
         public Task PushModalAsync(Page page)
@@ -136,7 +176,11 @@ namespace Xamarin.Forms
 
         public void RemovePage(Page page)
         {
-            RequireNavigationPage("RemovePage").RemovePageCore(page);
+            var nav = FindNavigationPage();
+            if (nav != null)
+                nav.RemovePageCore(page);
+            else
+                OwnStack("RemovePage").Remove(page);
         }
     }
 }

@@ -250,7 +250,12 @@ namespace DALVEREX.Tests
             {
                 ReserveFirstRoomInCancun(device, "ana.lopez@example.com", "Secret123");
                 Assert.True(device.WaitFor("+ 40,000 pts"), device.Screen());
+                // two nights with points offer the free-night certificate; the total shows for points and for points + card
+                device.Tap("80,000 pts");
+                device.Pick("CustomVoucherPicker_Points", "Free night certificate");
+                Assert.True(device.WaitFor("Total\n80,000 pts"), device.Screen());
                 device.Tap("+ 40,000 pts");
+                Assert.True(device.WaitFor("Total\nMXN $5,400.00 + 40,000 pts"), device.Screen());
                 AcceptTermsAndContinue(device);
 
                 Assert.True(device.WaitFor("[EntryCardNumber: ]"), device.Screen());

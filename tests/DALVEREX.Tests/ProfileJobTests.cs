@@ -149,6 +149,22 @@ namespace DALVEREX.Tests
                 Assert.True(device.WaitFor("Date of birth"), device.Screen());
                 device.Tap("LblAddresses");
                 Assert.True(device.WaitFor("[EntryStreetName: Calle Durango]"), device.Screen());
+
+                // in Spanish the saved address keeps its country
+                device.Back();
+                device.Back();
+                device.Tap("LANGUAGE");
+                device.Tap("ButtonSpanish");
+                device.Tap("ButtonDone");
+                Assert.True(device.WaitFor("== RenvaRex (HomePage)"), device.Screen());
+                device.Tap("TabbedProfile2x.png");
+                device.Tap("EDITAR PERFIL");
+                device.Tap("LblAddresses");
+                device.Tap("ButtonDone");
+                Assert.True(device.WaitFor("Fecha de nacimiento"), device.Screen());
+                device.Tap("LblAddresses");
+                Assert.True(device.WaitFor("[EntryStreetName: Calle Durango]"), device.Screen());
+                Assert.Contains("[customCountryPicker v Mexico]", device.Screen());
             });
         }
 

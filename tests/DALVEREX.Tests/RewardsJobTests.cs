@@ -99,6 +99,10 @@ namespace DALVEREX.Tests
                 OpenRewards(device);
                 Assert.True(device.WaitFor("(GIFT CARDS)"), device.Screen());
                 Assert.DoesNotContain("(...)", device.Screen());
+                // a product opened and closed first: the pages left behind do not stop the next taps
+                device.Tap("Headphones");
+                Assert.Equal("RewardsItemDetail", device.CurrentPage.GetType().Name);
+                device.Back();
                 device.Tap("GIFT CARDS");
                 device.Tap("View all#2");
                 Assert.Equal("RewardsItemsList", device.CurrentPage.GetType().Name);

@@ -50,6 +50,12 @@ namespace DALVEREX.Tests
                     Assert.True(device.WaitFor("!! alert: RenvaRex - We could not sign you in."), device.Screen());
                     device.Answer("Ok");
                     Assert.DoesNotContain("(...)", device.Screen());
+                    // the stale member number stays stored: the page is usable again after Sign up and Back
+                    device.Tap("SIGN UP");
+                    device.Back();
+                    device.Tap("SIGN UP");
+                    Assert.Equal("SignupFR", device.CurrentPage.GetType().Name);
+                    device.Back();
                     LogIn(device, "carla.ruiz@example.com", "Secret789");
                     Assert.True(device.WaitFor("Hello Carla"), device.Screen());
                 }

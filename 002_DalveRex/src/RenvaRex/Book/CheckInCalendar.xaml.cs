@@ -47,7 +47,7 @@ namespace DALVEREX.Views.RenvaRex.Book
             {
             }
         }
-        private void Handle_SelectionChanged(object sender, SelectionRange e)
+        private void Handle_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             try
             {

@@ -198,6 +198,13 @@ namespace DALVEREX.Views.RenvaRex.Menu
                                     StackShadow.IsVisible = false;
                                 }
                             }
+                            else
+                            {
+                                tapped = false;
+                                MainGrid.IsEnabled = true;
+                                Indicator.IsVisible = false;
+                                StackShadow.IsVisible = false;
+                            }
                         }
 
                     }

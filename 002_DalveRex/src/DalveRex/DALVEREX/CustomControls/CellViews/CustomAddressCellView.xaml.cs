@@ -297,7 +297,7 @@ namespace DALVEREX.CustomControls
             try
             {
                 //Binding country
-                string country = (customCountryPicker.SelectedItem.Equals(L10n.Localize("Mexico", "")) ? "Mexico" : "United States of America");
+                string country = (customCountryPicker.SelectedItem.Equals(countryList[0]) ? "Mexico" : "United States of America");
 
                 //binding inputs
                 string ZipCode = (!string.IsNullOrEmpty(EntryPostalcode.Text)) ? EntryPostalcode.Text : string.Empty;
