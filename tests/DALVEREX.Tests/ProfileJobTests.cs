@@ -31,6 +31,16 @@ namespace DALVEREX.Tests
             Assert.True(device.WaitFor(guest ? "(SIGN UP)" : "150,000 pts"), device.Screen());
         }
 
+        // From the profile: LANGUAGE, Spanish; the shell is rebuilt on the home page, then the Profile tab opens again.
+        static void ChooseSpanish(AndroidDevice device)
+        {
+            device.Tap("LANGUAGE");
+            device.Tap("ButtonSpanish");
+            device.Tap("ButtonDone");
+            Assert.True(device.WaitFor("== RenvaRex (HomePage)"), device.Screen());
+            device.Tap("TabbedProfile2x.png");
+        }
+
         static void Run(string name, Action<AndroidDevice> job, Action<AndroidDevice> relaunched = null)
         {
             var data = Path.Combine(Path.GetTempPath(), "dalverex-profile-" + name + "-" + Guid.NewGuid().ToString("N"));
@@ -153,11 +163,7 @@ namespace DALVEREX.Tests
                 // in Spanish the saved address keeps its country
                 device.Back();
                 device.Back();
-                device.Tap("LANGUAGE");
-                device.Tap("ButtonSpanish");
-                device.Tap("ButtonDone");
-                Assert.True(device.WaitFor("== RenvaRex (HomePage)"), device.Screen());
-                device.Tap("TabbedProfile2x.png");
+                ChooseSpanish(device);
                 device.Tap("EDITAR PERFIL");
                 device.Tap("LblAddresses");
                 device.Tap("ButtonDone");
@@ -175,11 +181,7 @@ namespace DALVEREX.Tests
             Run("language", device =>
             {
                 OnProfile(device);
-                device.Tap("LANGUAGE");
-                device.Tap("ButtonSpanish");
-                device.Tap("ButtonDone");
-                Assert.True(device.WaitFor("== RenvaRex (HomePage)"), device.Screen());
-                device.Tap("TabbedProfile2x.png");
+                ChooseSpanish(device);
                 Assert.True(device.WaitFor("== Recompensas (MyProfile)"), device.Screen());
                 Assert.Contains("(CONTÁCTANOS)", device.Screen());
 
