@@ -139,6 +139,13 @@ namespace DALVEREX.Tests
                 device.Select("FullRooms_ListView", 2);
                 device.Tap("ButtonSelectRoom");
                 Assert.True(device.WaitFor("ROOM NUMBER 111"), device.Screen());
+                // the chosen room opens again as chosen, another one offers to change to it (issue 34)
+                device.Select("FullRooms_ListView", 2);
+                Assert.True(device.WaitFor("(CONFIRM YOUR REQUEST)"), device.Screen());
+                device.Back();
+                device.Select("FullRooms_ListView", 1);
+                Assert.True(device.WaitFor("(CHANGE ROOM)"), device.Screen());
+                device.Back();
                 device.Tap("ButtonNextData");
                 Assert.True(device.WaitFor("4 of 4"), device.Screen());
                 // the review shows what the steps filled

@@ -25,7 +25,7 @@ namespace DALVEREX
     }
 
     /// <summary>
-    /// What the room step of the pre-check-in works on: the destination, the stay and the room chosen.
+    /// What the room step of the pre-check-in works on: the destination, the stay and the room chosen (the one the rooms step stored).
     /// </summary>
     public class PreCheckInSelection
     {
@@ -33,6 +33,6 @@ namespace DALVEREX
 
         public BookingRsv BookingDetails { get; set; } = new BookingRsv();
 
-        public AvailableRooms SelectedRoom { get; set; }
+        public AvailableRooms SelectedRoom => VelreTo.DALVEREXAppCore.DALVEREXService.PreCheckIn?.SelectedRoom;
     }
 }
