@@ -188,23 +188,13 @@ namespace DALVEREX.Views.RenvaRex.Menu
                                         BarTextColor = Color.White,
                                         BarBackgroundColor = Color.Transparent
                                     };
-
-                                }
-                                else
-                                {
-                                    tapped = false;
-                                    MainGrid.IsEnabled = true;
-                                    Indicator.IsVisible = false;
-                                    StackShadow.IsVisible = false;
+                                    return;
                                 }
                             }
-                            else
-                            {
-                                tapped = false;
-                                MainGrid.IsEnabled = true;
-                                Indicator.IsVisible = false;
-                                StackShadow.IsVisible = false;
-                            }
+                            tapped = false;
+                            MainGrid.IsEnabled = true;
+                            Indicator.IsVisible = false;
+                            StackShadow.IsVisible = false;
                         }
 
                     }
