@@ -89,7 +89,7 @@ namespace VelreTo.Source.Models.Booking
 				{
 					foreach (string item in this.ServicesArray)
 					{
-						if (item.ToUpper().Contains("CAMA") || item.ToUpper().Contains("BED"))
+						if (item.ToUpper().Contains("CAMA") || (item.ToUpper().Contains("BED") && !item.ToUpper().Contains("BEDROOM")))
 						{
 							List<string> textArray = item.Split(' ').ToList();
 							foreach (var number in textArray)
