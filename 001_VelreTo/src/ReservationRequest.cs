@@ -193,7 +193,7 @@ namespace VelreTo.Source.Models.DALVEREX
 		public string GivenNameTitleCase{
 			get{
 				if (!string.IsNullOrEmpty(GivenName)) {
-					string caretakerName = string.Join (" ", GivenName.ToLower ().Split (' ').ToList().Select(x  => x = x.First().ToString().ToUpper() + x.Substring(1) ));
+					string caretakerName = string.Join (" ", GivenName.ToLower ().Split (' ').ToList().Select(x  => x = x.Length == 0 ? x : x.First().ToString().ToUpper() + x.Substring(1) ));
 					return caretakerName;
 				} else {
 					return string.Empty;
@@ -204,7 +204,7 @@ namespace VelreTo.Source.Models.DALVEREX
 		public string LastNameTitleCase{
 			get{
 				if (!string.IsNullOrEmpty (Surname)) {
-					string caretakerName = string.Join (" ", Surname.ToLower ().Split (' ').ToList().Select (x => x = x.First ().ToString ().ToUpper () + x.Substring (1)));
+					string caretakerName = string.Join (" ", Surname.ToLower ().Split (' ').ToList().Select (x => x = x.Length == 0 ? x : x.First ().ToString ().ToUpper () + x.Substring (1)));
 					return caretakerName;
 				} else {
 					return string.Empty;
@@ -216,7 +216,7 @@ namespace VelreTo.Source.Models.DALVEREX
 		public string CityTitleCase{
 			get{
 				if (!string.IsNullOrEmpty (City)) {
-					string caretakerCity = string.Join (" ", City.ToLower ().Split (' ').ToList().Select (x => x = x.First ().ToString ().ToUpper () + x.Substring (1)));
+					string caretakerCity = string.Join (" ", City.ToLower ().Split (' ').ToList().Select (x => x = x.Length == 0 ? x : x.First ().ToString ().ToUpper () + x.Substring (1)));
 					return caretakerCity;
 				} else {
 					return string.Empty;
@@ -406,7 +406,7 @@ namespace VelreTo.Source.Models.DALVEREX
 				if (ServicesArray.Count > 0) {
 
 					foreach (var service in ServicesArray) {
-						if (service.ToUpper().Contains ("CAMA") || service.ToUpper().Contains ("BED")) {
+						if (service.ToUpper().Contains ("CAMA") || (service.ToUpper().Contains ("BED") && !service.ToUpper().Contains ("BEDROOM"))) {
 
 							foreach (var word in service.Split (' ').ToList ()) {
 
@@ -514,7 +514,7 @@ namespace VelreTo.Source.Models.DALVEREX
 
 			reservation_response.guest_list = guest_list;
 			reservation_response.invoice_info = new InvoiceInfo{ 
-				email = reservation.InvoiceInfo.Email,
+				email = reservation.InvoiceInfo != null ? reservation.InvoiceInfo.Email : null,
 			};
 			reservation_response.room_info = new RoomInfo{
 				quantity = 1,
