@@ -255,20 +255,14 @@ namespace VelreTo.BL.WS
                 callTimer.Start();
                 if(serviceMethod == DalverexService.PURCHASEPOINTS || serviceMethod == DalverexService.BOOKINGCOMBINED || serviceMethod == DalverexService.BOOKINGPOINTS || serviceMethod == DalverexService.BOOKINGPUBLICRATE)
                 {
-                    await new HttpClient()
+                    response = await new HttpClient()
                     {
                         Timeout = TimeSpan.FromSeconds(120)
-                    }.SendAsync(request).ContinueWith(taskMessage =>
-                    {
-                        response = taskMessage.Result;
-                    });
+                    }.SendAsync(request);
                 }
                 else
                 {
-                    await RestClient.SendAsync(request).ContinueWith(taskMessage =>
-                    {
-                        response = taskMessage.Result;
-                    });
+                    response = await RestClient.SendAsync(request);
                 }
                 callTimer.Stop();
                 Log("[AsyncRequest][" + method + "][" + serviceMethod + "] Response in seconds:" + callTimer.Elapsed.TotalSeconds);
