@@ -1,6 +1,7 @@
 using VelreTo.I18n;
 using Newtonsoft.Json;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace VelreTo.Source.Models.TripAdvisor
 {
@@ -38,23 +39,23 @@ namespace VelreTo.Source.Models.TripAdvisor
             get
             {
                 var imageRating = string.Empty;
-                if (float.Parse(this.Rating) <= 1)
+                if (float.Parse(this.Rating, CultureInfo.InvariantCulture) <= 1)
                 {
                     imageRating = L10n.Localize("Terrible", string.Empty);
                 }
-                if (float.Parse(this.Rating) > 1)
+                if (float.Parse(this.Rating, CultureInfo.InvariantCulture) > 1)
                 {
                     imageRating = L10n.Localize("Poor", string.Empty);
                 }
-                if (float.Parse(this.Rating) > 2)
+                if (float.Parse(this.Rating, CultureInfo.InvariantCulture) > 2)
                 {
                     imageRating = L10n.Localize("Average", string.Empty);
                 }
-                if (float.Parse(this.Rating) > 3)
+                if (float.Parse(this.Rating, CultureInfo.InvariantCulture) > 3)
                 {
                     imageRating = L10n.Localize("VeryGood", string.Empty);
                 }
-                if (float.Parse(this.Rating) > 4)
+                if (float.Parse(this.Rating, CultureInfo.InvariantCulture) > 4)
                 {
                     imageRating = L10n.Localize("Excellent", string.Empty);
                 }
