@@ -259,7 +259,7 @@ namespace VelreTo.Source.Models
 
 		public string Thumbnail {
 			get {
-				if (this.MediaLinks.Count > 0) {
+				if (this.MediaLinks != null && this.MediaLinks.Count > 0) {
 					if (this.MediaLinks.First().Multimedia.Count > 0) {
 						if (!string.IsNullOrEmpty (this.MediaLinks.First ().Multimedia.First ().URL)) {
 							return (System.Environment.GetEnvironmentVariable("DALVEREX_LIFERAY_URL") ?? "http://203.0.113.10") + this.MediaLinks.First().Multimedia.First().URL;
