@@ -123,7 +123,7 @@ namespace VelreTo.Source.Models
                       {
                           return string.Join(" ", this.Name.ToLower().Split(' ').ToList().Select(
                               x =>
-                              x = x.ToCharArray().First().ToString().ToUpper() + x.Substring(1)));
+                              x = x.Length == 0 ? x : x.ToCharArray().First().ToString().ToUpper() + x.Substring(1)));
                       }
 
                 return string.Empty;
@@ -138,7 +138,7 @@ namespace VelreTo.Source.Models
                 {
                     return string.Join(" ", this.FirstName.ToLower().Split(' ').ToList().Select(
                         x =>
-                        x = x.ToCharArray().First().ToString().ToUpper() + x.Substring(1)));
+                        x = x.Length == 0 ? x : x.ToCharArray().First().ToString().ToUpper() + x.Substring(1)));
                 }
 
                 return string.Empty;
@@ -153,7 +153,7 @@ namespace VelreTo.Source.Models
                 {
                     return string.Join(" ", this.LastName.ToLower().Split(' ').ToList().Select(
                         x =>
-                        x = x.ToCharArray().First().ToString().ToUpper() + x.Substring(1)));
+                        x = x.Length == 0 ? x : x.ToCharArray().First().ToString().ToUpper() + x.Substring(1)));
                 }
 
                 return string.Empty;
