@@ -107,11 +107,13 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                 RequestConfirmation confirmation = new RequestConfirmation();
 
                 int requestCounter = 0;
+                bool allSucceeded = true;
                 foreach (GuestRequest request in bindingGuestRequests)
                 {
                     if (request.Quantity > 0)
                     {
                         confirmation = await VelreTo.DALVEREXAppCore.DALVEREXService.SetGuestServiceItem(hotelCode, brandCode, "POS", request.PMSCode, VelreTo.DALVEREXAppCore.DALVEREXService.CurrentStay.PmsCode, request.Description, "", request.Quantity);
+                        allSucceeded &= confirmation != null && confirmation.Success == true;
 
                         if (confirmation != null)
                         {
@@ -145,7 +147,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                 }       
 
                 // Response toast
-                if (confirmation.Success == true)
+                if (allSucceeded && confirmation.Success == true)
                 {
                     Indicator.IsVisible = false;
                     StackShadow.IsVisible = false;
