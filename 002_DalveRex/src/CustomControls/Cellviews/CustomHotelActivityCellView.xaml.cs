@@ -89,7 +89,7 @@ namespace DALVEREX.CustomControls.CellViews
                 if (venue == null)
                 {
                     FacilityVenue facilityVenue = await DALVEREXAppCore.DALVEREXService.GetVenue(bindingRestaurant.Id);
-                    bindingRestaurant = facilityVenue;
+                    bindingRestaurant = facilityVenue ?? bindingRestaurant;
                     if(facilityVenue != null)
                     CacheManager.saveData("GetVenueData" + bindingRestaurant.Id, facilityVenue, new TimeSpan(24, 0, 0));
                 }
