@@ -12,6 +12,7 @@ namespace DALVEREX.CustomControls.CellViews
     public partial class CustomUpComingStay : ContentView
     {
         private MyStayOptionFilter bindingItem;
+        private RowDefinition removedRow;
         private AppConfig appconfig = VelreTo.DALVEREXAppCore.DALVEREXService.AppConfig;
         public CustomUpComingStay()
         {
@@ -32,6 +33,11 @@ namespace DALVEREX.CustomControls.CellViews
             base.OnBindingContextChanged();
             try
             {
+                if (removedRow != null)
+                {
+                    MainGrid.RowDefinitions.Add(removedRow);
+                    removedRow = null;
+                }
                 bindingItem = (MyStayOptionFilter)BindingContext;
                 CultureInfo ci = new CultureInfo(L10n.Locale, false);
                 var reservationLocationCode = VelreTo.DALVEREXAppCore.DALVEREXService.RetrieveData("FRCODE");
@@ -40,6 +46,7 @@ namespace DALVEREX.CustomControls.CellViews
                 TotalCompanions.Text = bindingItem.TotalCompanions.ToString();
                 if (bindingItem.AdultQuantity > 0)
                 {
+                    AdultsLabel.IsVisible = true;
                     AdultsLabel.Text = $"{bindingItem.AdultQuantity} " + (bindingItem.AdultQuantity > 1 ? L10n.Localize("Adults", "") : L10n.Localize("Adult", ""));
                 }
                 else
@@ -48,6 +55,7 @@ namespace DALVEREX.CustomControls.CellViews
                 }
                 if (bindingItem.ChildrenQuantity > 0)
                 {
+                    JuniorsLabel.IsVisible = true;
                     JuniorsLabel.Text = $"{bindingItem.ChildrenQuantity} " + (bindingItem.ChildrenQuantity > 1 ? L10n.Localize("Juniors", "") : L10n.Localize("Junior", ""));
                 }
                 else
@@ -143,6 +151,7 @@ namespace DALVEREX.CustomControls.CellViews
                     InvalidPreCheckInDate.IsVisible = false;
                     UnablePrecheckInLabel.Text = "";
                     ValidationAction.Height = 0;
+                    removedRow = MainGrid.RowDefinitions[MainGrid.RowDefinitions.Count-1];
                     MainGrid.RowDefinitions.RemoveAt(MainGrid.RowDefinitions.Count-1);
                     Division.IsVisible = false;
                 }
