@@ -31,8 +31,8 @@ namespace DALVEREX.CustomControls
 
             MainStack.RaiseChild(StackEffects);
 
-            MessagingCenter.Unsubscribe<DALVEREXApp, CartItem>(Application.Current as DALVEREXApp, "Handle_CartItemAdded");
-            MessagingCenter.Subscribe<DALVEREXApp, CartItem>(Application.Current as DALVEREXApp, "Handle_CartItemAdded", (sender, tapped) =>
+            MessagingCenter.Unsubscribe<DALVEREXApp, CartItem>(this, "Handle_CartItemAdded");
+            MessagingCenter.Subscribe<DALVEREXApp, CartItem>(this, "Handle_CartItemAdded", (sender, tapped) =>
             {
                 Handle_CartItemAdded(tapped);
             });
