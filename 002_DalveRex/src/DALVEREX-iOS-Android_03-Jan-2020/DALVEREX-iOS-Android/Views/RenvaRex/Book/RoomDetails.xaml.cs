@@ -64,7 +64,7 @@ namespace DALVEREX.Views.RenvaRex.Book
                 ImageGallery.IsVisible = bindingRoomType.Gallery.Count > 0;
                 ImageGallery.Effects.Add(new ViewShadowEffect() { DistanceX = 2, DistanceY = 5, Color = Color.FromHex("#1C1E1F") });
 
-                RoomImage.Source =  bindingRoomType.Gallery.Count > 0 ? bindingRoomType.Gallery.Find(image => image.Type.Contains("Main") && image.Url.Contains("3x")).Url : string.Empty ;
+                RoomImage.Source =  bindingRoomType.Gallery.Count > 0 ? bindingRoomType.Gallery.Find(image => image.Type.Contains("Main") && image.Url.Contains("3x"))?.Url ?? string.Empty : string.Empty ;
 
                 if (DALVEREXAppCore.DALVEREXService.RetrieveData("FRCODE") != "ASGUEST")
                 {
