@@ -141,7 +141,7 @@ namespace DALVEREX.RoomService
         private void OnSearchBarButtonPressed(object sender, EventArgs args)
         {
             SearchBar searchBar = (SearchBar)sender;
-            string text = searchBar.Text;
+            string text = searchBar.Text ?? string.Empty;
 
             if (this.RoomServiceMenu == null || FullRoomServiceItems.Count < 1)
                 return;
@@ -170,7 +170,7 @@ namespace DALVEREX.RoomService
 
             this.RoomServiceMenu.Clear();
 
-            newText = e.NewTextValue;
+            newText = e.NewTextValue ?? string.Empty;
 
             if (newText.Trim() != String.Empty)
             {
