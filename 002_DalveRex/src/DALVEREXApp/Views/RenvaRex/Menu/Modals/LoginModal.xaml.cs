@@ -39,6 +39,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
         bool gotLocation = false;
 
         bool tapped = false;
+        bool tokenRetried;
         #endregion
         #region Constructor
 
@@ -90,7 +91,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
                 if (DALVEREXAppCore.DALVEREXService.AppConfig.SocialNetworks != null)
                  {
                     StackNetworks.Children.Clear();
-                    var shadowEffect = new ViewShadowEffect()
+                    Func<ViewShadowEffect> shadowEffect = () => new ViewShadowEffect()
                     {
                         Radius = (float)0,
                         DistanceX = (float)0.0,
@@ -101,7 +102,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
                     if (DALVEREXAppCore.DALVEREXService.AppConfig.SocialNetworks.Facebook)
                     {
                         SvgCachedImage iconF = new SvgCachedImage() { Source = "FacebookEdited.png", Aspect = Aspect.AspectFill, HeightRequest = 40, WidthRequest = 40 };
-                        iconF.Effects.Add(shadowEffect);
+                        iconF.Effects.Add(shadowEffect());
                         StackLayout MediaFrLayoutF = new StackLayout();
 
                         MediaFrLayoutF.Children.Add(iconF);
@@ -121,7 +122,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
                     if (DALVEREXAppCore.DALVEREXService.AppConfig.SocialNetworks.Twitter)
                     {
                         SvgCachedImage iconT = new SvgCachedImage() { Source = "LoginTwitter.png", Aspect = Aspect.AspectFill, HeightRequest = 40, WidthRequest = 40 };
-                        iconT.Effects.Add(shadowEffect);
+                        iconT.Effects.Add(shadowEffect());
                         StackLayout MediaFrLayoutT = new StackLayout();
 
                         MediaFrLayoutT.Children.Add(iconT);
@@ -141,7 +142,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
                     if (DALVEREXAppCore.DALVEREXService.AppConfig.SocialNetworks.LinkedIn)
                     {
                         SvgCachedImage iconL = new SvgCachedImage() { Source = "LoginLinkedin.png", Aspect = Aspect.AspectFill, HeightRequest = 40, WidthRequest = 40 };
-                        iconL.Effects.Add(shadowEffect);
+                        iconL.Effects.Add(shadowEffect());
                         StackLayout MediaFrLayoutL = new StackLayout();
 
                         MediaFrLayoutL.Children.Add(iconL);
@@ -203,6 +204,10 @@ namespace DALVEREX.Views.RenvaRex.Menu
 
         async void Login(object sender, EventArgs args)
         {
+            if (sender != null)
+            {
+                tokenRetried = false;
+            }
             bool error = false;
             string errorCode = string.Empty;
             try
@@ -284,8 +289,20 @@ namespace DALVEREX.Views.RenvaRex.Menu
                                     await Navigation.PopModalAsync();
                                     MessagingCenter.Send((DALVEREXApp)Application.Current, "LoginPopModal");
                                 }
+                                else
+                                {
+                                    error = true;
+                                }
                             }
                         }
+                        else
+                        {
+                            error = true;
+                        }
+                    }
+                    else
+                    {
+                        error = true;
                     }
                 }
             }
@@ -307,13 +324,21 @@ namespace DALVEREX.Views.RenvaRex.Menu
             {
                 errorCode = ex.Message.Trim();
                 error = true;
-                if (ex.Message.Contains("Unauthorized"))
+                if (ex.Message.Contains("Unauthorized") && !tokenRetried)
                 {
-                    DALVEREXAppCore.DALVEREXService.StoreData("token", null);
-                    var respTkn = await DALVEREXAppCore.DALVEREXService.GetToken();
-                    DALVEREXAppCore.DALVEREXService.StoreData("token", respTkn.AccessToken);
-                    Login(null, null);
-                    return;
+                    tokenRetried = true;
+                    try
+                    {
+                        DALVEREXAppCore.DALVEREXService.StoreData("token", null);
+                        var respTkn = await DALVEREXAppCore.DALVEREXService.GetToken();
+                        DALVEREXAppCore.DALVEREXService.StoreData("token", respTkn.AccessToken);
+                        Login(null, null);
+                        return;
+                    }
+                    catch (Exception tokenEx)
+                    {
+                        Console.WriteLine("[Login]: Exception:" + tokenEx.Message);
+                    }
                 }
 
                 MainGrid.IsEnabled = true;
@@ -326,6 +351,9 @@ namespace DALVEREX.Views.RenvaRex.Menu
 
             if (error)
             {
+                MainGrid.IsEnabled = true;
+                Indicator.IsVisible = false;
+                StackShadow.IsVisible = false;
                 if (errorCode.ToUpper().Contains("FORBIDDEN"))
                 {
                     await DisplayAlert("RenvaRex", L10n.Localize("WrongCredentials", "Invalid Credentials"), "Ok");
@@ -362,7 +390,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
                     InvalidEmail_Label.IsVisible = true;
                     InvalidLabel_Row.Height = new GridLength(15);
                 }
-                var regexemail = new System.Text.RegularExpressions.Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,4})(\.([a-zA-Z]{2,4}))?$");
+                var regexemail = new System.Text.RegularExpressions.Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)(\.([a-zA-Z0-9_\-]+))*\.([a-zA-Z]{2,})$");
                 if (regexemail.IsMatch(EntryUsername.Text))
                 {
                     InvalidLabel_Row.Height = new GridLength(0);
@@ -637,7 +665,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
                 respGigya = await DALVEREXAppCore.DALVEREXService.GetUserGigya(account.Email);
                 if (respGigya.Results.Count>0)
                 {
-                    var response = respGigya.Results.Find(u => { return u.Profile.Email.Equals(account.Email) && u.Data != null; }).Data.RenvaRexNumber;
+                    var response = respGigya.Results.Find(u => { return u.Profile.Email.Equals(account.Email) && u.Data != null; })?.Data.RenvaRexNumber;
                     if (!string.IsNullOrEmpty(response))
                     {
                         DALVEREXAppCore.DALVEREXService.StoreData("FRCODE", response);
@@ -713,6 +741,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
         {
             if (!string.IsNullOrEmpty(EntryPassword.Text))
             {
+                tokenRetried = false;
                 Login(null, null);
             }
         }
