@@ -687,6 +687,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm
       }
       catch (Exception ex)
       {
+        this.enableClicked = true;
       }
     }
 
