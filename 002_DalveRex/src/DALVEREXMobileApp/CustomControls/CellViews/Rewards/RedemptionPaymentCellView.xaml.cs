@@ -33,10 +33,10 @@ namespace DALVEREX.CustomControls
 
 
         private static Regex visaRegex = new Regex("^4[0-9]{6,}$");
-        private static Regex masterRegex = new Regex("^5[1-5][0-9]{5,}|222[1-9][0-9]{3,}|22[3-9][0-9]{4,}|2[3-6][0-9]{5,}|27[01][0-9]{4,}|2720[0-9]{3,}$");
+        private static Regex masterRegex = new Regex("^(?:5[1-5][0-9]{5,}|222[1-9][0-9]{3,}|22[3-9][0-9]{4,}|2[3-6][0-9]{5,}|27[01][0-9]{4,}|2720[0-9]{3,})$");
 
         private static Regex visaRegexShort = new Regex("^4[0-9]{5,}$");
-        private static Regex masterRegexShort = new Regex("^5[1-5][0-9]{4,}|222[1-9][0-9]{3,}|22[3-9][0-9]{4,}|2[3-6][0-9]{5,}|27[01][0-9]{4,}|2720[0-9]{3,}$");
+        private static Regex masterRegexShort = new Regex("^(?:5[1-5][0-9]{4,}|222[1-9][0-9]{2,}|22[3-9][0-9]{3,}|2[3-6][0-9]{4,}|27[01][0-9]{3,}|2720[0-9]{2,})$");
 
         private static Regex dinnersRegex = new Regex("^3(?:0[0-5]|[68][0-9])[0-9]{4,}$");
         private static Regex discoverRegex = new Regex("^6(?:011|5[0-9]{2})[0-9]{3,}$");
@@ -656,7 +656,7 @@ namespace DALVEREX.CustomControls
 					DALVEREXAppCore.DALVEREXService.CartItemsRewards.BankData.CvvNumber = EntryCVVRegular.Text.Trim();
 					DALVEREXAppCore.DALVEREXService.CartItemsRewards.BankData.UseType = tmpCardType;
 
-					DALVEREXAppCore.DALVEREXService.CartItemsRewards.BankData.CardNumber = !String.IsNullOrEmpty(tmpCard) ? tmpCard.Replace(" ", string.Empty) : string.Empty;
+					DALVEREXAppCore.DALVEREXService.CartItemsRewards.BankData.CardNumber = ((FromUnfocuse || FromScanner ? tmpCard : EntryCardNumber.Text) ?? string.Empty).Replace(" ", string.Empty);
 
 
 					IsValidPayment = true;
