@@ -17,18 +17,6 @@ namespace DALVEREX.Views.RenvaRex.Book
             InitializeComponent();
             try
             {
-                //Message to watch indicator loading
-                MessagingCenter.Subscribe<DALVEREXApp, bool>(Xamarin.Forms.Application.Current, "Loading", (sender, data) =>
-                {
-
-                });
-                //Message to pop page
-                MessagingCenter.Subscribe<DALVEREXApp, string>(Xamarin.Forms.Application.Current, "CardToken", async (sender, data) =>
-                {
-                    MessagingCenter.Send<DALVEREXApp, string>((DALVEREXApp)Xamarin.Forms.Application.Current, "CardTokenData", data);
-                    await Navigation.PopAsync();
-                });
-
                 var builder = new UriBuilder(DALVEREXService.AppConfig.TokenizerEndpoint);
                 var query = HttpUtility.ParseQueryString(builder.Query);
                 query["lang"] = L10n.GetLocale() == "en-US" ? "en" : "es";
@@ -44,12 +32,31 @@ namespace DALVEREX.Views.RenvaRex.Book
             base.OnAppearing();
             try
             {
+                MessagingCenter.Unsubscribe<DALVEREXApp, bool>(this, "Loading");
+                MessagingCenter.Unsubscribe<DALVEREXApp, string>(this, "CardToken");
+                //Message to watch indicator loading
+                MessagingCenter.Subscribe<DALVEREXApp, bool>(this, "Loading", (sender, data) =>
+                {
+
+                });
+                //Message to pop page
+                MessagingCenter.Subscribe<DALVEREXApp, string>(this, "CardToken", async (sender, data) =>
+                {
+                    MessagingCenter.Send<DALVEREXApp, string>((DALVEREXApp)Xamarin.Forms.Application.Current, "CardTokenData", data);
+                    await Navigation.PopAsync();
+                });
                 MessagingCenter.Send<DALVEREXApp, string>((DALVEREXApp)Xamarin.Forms.Application.Current, "PushedPage", "Tokenizador");
                 Tokenizer_Navigated(null, null);
             }
             catch (Exception)
             {
             }
+        }
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<DALVEREXApp, bool>(this, "Loading");
+            MessagingCenter.Unsubscribe<DALVEREXApp, string>(this, "CardToken");
         }
         private async void Tokenizer_Navigated(object sender, WebNavigatedEventArgs e)
         {
@@ -64,6 +71,8 @@ namespace DALVEREX.Views.RenvaRex.Book
             }
             catch (Exception)
             {
+                StackShadow.IsVisible = false;
+                Indicator.IsVisible = false;
             }
         }
     }
