@@ -36,6 +36,8 @@ namespace DALVEREX.Views.RenvaRex.Menu
 
         bool nearbyActive;
         public static bool hotelTapped;
+        bool customerTokenRetried;
+        bool hotelsTokenRetried;
 
         public HomePage()
         {
@@ -58,7 +60,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
                 MessagingCenter.Subscribe<DALVEREXApp>((DALVEREXApp)Application.Current, "LoginPopModal", (sender) =>
                 {
                     if (Device.RuntimePlatform.Equals("Android"))
-                        base.OnAppearing();
+                        OnAppearing();
                 });
 
                 MessagingCenter.Subscribe<DALVEREXApp>((DALVEREXApp)Application.Current, "ResumeHomePage", async (sender) =>
@@ -82,7 +84,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
                 ImageBG.Source = (DALVEREXService.AppConfig == null ? "HomeBG.png" : (string.IsNullOrEmpty(DALVEREXService.AppConfig.HomeImage) ? "HomeBG.png" : DALVEREXService.AppConfig.HomeImage));
 
                 var radiusShadow = Device.RuntimePlatform.Equals("Android") ? 85 : 30;
-                ViewShadowEffect viewShadowEffect = new ViewShadowEffect
+                Func<ViewShadowEffect> viewShadowEffect = () => new ViewShadowEffect
                 {
                     Color = Color.FromHex("#1C1E1F"),
                     Radius = radiusShadow,
@@ -90,8 +92,8 @@ namespace DALVEREX.Views.RenvaRex.Menu
                     DistanceY = 5.0f,
                     IsStackLayout = true
                 };
-                SearchStack_iOS.Effects.Add(viewShadowEffect);
-                SearchStack_Android.Effects.Add(viewShadowEffect);
+                SearchStack_iOS.Effects.Add(viewShadowEffect());
+                SearchStack_Android.Effects.Add(viewShadowEffect());
 
                 if (DALVEREXService.RetrieveData("FRCODE") != "ASGUEST")
                 {
@@ -181,18 +183,24 @@ namespace DALVEREX.Views.RenvaRex.Menu
 
                 PointsIndicator.IsVisible = false;
                 StackPointsIndicator.IsVisible = false;
+                customerTokenRetried = false;
             }
             catch (Exception e)
             {
-                if (e.Message.Contains("Unauthorized"))
+                if (e.Message.Contains("Unauthorized") && !customerTokenRetried)
                 {
+                    customerTokenRetried = true;
                     DALVEREXService.StoreData("token", null);
                     var result = await DALVEREXService.GetToken();
 
-                    DALVEREXService.StoreData("token", result.AccessToken);
-                    RetrieveCustomerData(false);
-                    return;
+                    if (result != null)
+                    {
+                        DALVEREXService.StoreData("token", result.AccessToken);
+                        RetrieveCustomerData(false);
+                        return;
+                    }
                 }
+                customerTokenRetried = false;
 
                 PointsIndicator.IsVisible = false;
                 StackPointsIndicator.IsVisible = false;
@@ -259,17 +267,22 @@ namespace DALVEREX.Views.RenvaRex.Menu
             }
             catch (Exception e)
             {
-                if (e.Message.Contains("Unauthorized"))
+                if (e.Message.Contains("Unauthorized") && !hotelsTokenRetried)
                 {
+                    hotelsTokenRetried = true;
                     DALVEREXService.StoreData("token", null);
                     var result = await DALVEREXService.GetToken();
 
-                    DALVEREXService.StoreData("token", result.AccessToken);
-                    RetrieveHotels();
-                    return;
+                    if (result != null)
+                    {
+                        DALVEREXService.StoreData("token", result.AccessToken);
+                        RetrieveHotels();
+                        return;
+                    }
                 }
             }
 
+            hotelsTokenRetried = false;
             ChangeHotels(false);
         }
 
@@ -336,7 +349,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
                 LabelNearby.IsVisible = false;
 
                 nearbyActive = true;
-                base.OnAppearing();
+                OnAppearing();
             }
             catch (Exception) { }
         }
@@ -406,6 +419,9 @@ namespace DALVEREX.Views.RenvaRex.Menu
                         Indicator.IsRunning = false;
                     }
                 }
+                Scroll.IsVisible = true;
+                StackIndicator.IsVisible = false;
+                Indicator.IsRunning = false;
             }
             catch (Exception) { }
         }
