@@ -59,6 +59,9 @@ namespace DALVEREX.Views.RenvaRex.Book
 
                 if (bindingRoom.Gallery.Count > 0)
                 {
+                    foreach (var OldCell in StackGallery.Children.OfType<CustomMultimediaCellView>().ToList())
+                        StackGallery.Children.Remove(OldCell);
+
                     foreach (var Gallery in bindingRoom.Gallery)
                     {
                         //Get only the Gallery Images
