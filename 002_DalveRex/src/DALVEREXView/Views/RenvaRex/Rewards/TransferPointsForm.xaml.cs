@@ -499,7 +499,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
             {
                 var entry = (CustomEntry)sender;
                 var frame = entry.Parent as ExtendedFrame;
-                var regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,4})(\.([a-zA-Z]{2,4}))?$");
+                var regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)(\.([a-zA-Z0-9_\-]+))*\.([a-zA-Z]{2,})$");
                 if (!string.IsNullOrWhiteSpace(entry.Text))
                 {
                     if (regex.IsMatch(entry.Text))
@@ -644,13 +644,13 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                             PartnerMemberNumber = accountNumberPicker.SelectedItem.ToString(),
                             CurrentTier = inquiry.CustomerData.Tier,
                             AlliancePoints = Convert.ToInt32(LabelPoint.Text.Trim()),
-                            CurrencyCode = bindingItem.PaymentTypeList[0].CurrencyCode,
+                            CurrencyCode = bindingItem.PaymentTypeList.First(pay => !pay.PaymentID.Contains("+")).CurrencyCode,
                             PartnerName = bindingItem.Brand,
                             Points = Convert.ToInt32(EntryQuantity.Text.Trim()),
                             ProductId = bindingItem.Id,
                             StartDate = startDate,
                             Amount = "0",
-                            PaymentTypeCode = bindingItem.PaymentTypeList[0].PaymentID
+                            PaymentTypeCode = bindingItem.PaymentTypeList.First(pay => !pay.PaymentID.Contains("+")).PaymentID
                         };
                         confirmation = new ConfirmationRewards();
                         confirmation = await DALVEREXService.Aadvantage(transferPoints, inquiry.CustomerData.MemberId, inquiry.CustomerData.MemberNumber);
@@ -711,6 +711,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
             {
                 StackShadow.IsVisible = false;
                 Indicator.IsVisible = false;
+                await DisplayAlert("RenvaRex", L10n.Localize("ErrorRedemption"), "OK");
             }
         }
 
