@@ -174,6 +174,16 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.LinkedIn
 									BindingContext = gigya
 								});
 							}
+							else
+							{
+								await DisplayAlert("RenvaRex", L10n.Localize("ERR_Login", ""), L10n.Localize("OK", ""));
+								await Navigation.PopToRootAsync();
+							}
+						}
+						else
+						{
+							await DisplayAlert("RenvaRex", L10n.Localize("ERR_Login", ""), L10n.Localize("OK", ""));
+							await Navigation.PopToRootAsync();
 						}
 					}
 				}
