@@ -142,6 +142,16 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Facebook
                             {
                                 await Navigation.PushModalAsync(new LinkSocialToMediaModal() { BindingContext = gigyaResult });
                             }
+                            else
+                            {
+                                await DisplayAlert("RenvaRex", L10n.Localize("ERR_Login", ""), L10n.Localize("OK", ""));
+                                await Navigation.PopModalAsync();
+                            }
+                        }
+                        else
+                        {
+                            await DisplayAlert("RenvaRex", L10n.Localize("ERR_Login", ""), L10n.Localize("OK", ""));
+                            await Navigation.PopModalAsync();
                         }
                     }
                 }
