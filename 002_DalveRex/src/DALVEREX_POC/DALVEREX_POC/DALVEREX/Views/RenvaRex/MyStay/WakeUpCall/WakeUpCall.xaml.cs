@@ -58,7 +58,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                 //hidden date picker selector
                 LabelPicker.Text = DatePickerHidden.Date.ToString("MMMM dd, yyyy", culture);
                 
-                if (DateTime.ParseExact(DALVEREXAppCore.DALVEREXService.CurrentStay.StayDateRange.DepartureDate, "yyyy-MM-dd", null) < DateTime.Now)
+                if (DateTime.ParseExact(DALVEREXAppCore.DALVEREXService.CurrentStay.StayDateRange.DepartureDate, "yyyy-MM-dd", null) < DateTime.Today)
                 {
                     RowMessage.Height = 60;
                     StackMessageError.IsVisible = true;
@@ -126,6 +126,8 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                     {
                         string time = date.ToString("yyyy-MM-dd", info) + "T" + PickerTime.Time.ToString();
                         response = await DALVEREXAppCore.DALVEREXService.SetWakeupCall("POS", brandCode, hotelCode, DALVEREXAppCore.DALVEREXService.CurrentStay.PmsCode, time);
+                        if (response.Success != true)
+                            break;
                         date = date.AddDays(1);
                     }
                 }
@@ -183,7 +185,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                     ImageActivate.Source = "Unselected.svg";
                     GridMessageAllStay.IsVisible = false;
 
-                    if (DateTime.ParseExact(DALVEREXAppCore.DALVEREXService.CurrentStay.StayDateRange.DepartureDate, "yyyy-MM-dd", null) < DateTime.Now)
+                    if (DateTime.ParseExact(DALVEREXAppCore.DALVEREXService.CurrentStay.StayDateRange.DepartureDate, "yyyy-MM-dd", null) < DateTime.Today)
                     {
                         RowMessage.Height = 60;
                         StackMessageError.IsVisible = true;
@@ -223,7 +225,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                     ImageActivate.Source = "ActiveRadioButton.svg";
                     GridMessageAllStay.IsVisible = true;
 
-                    if (DateTime.ParseExact(DALVEREXAppCore.DALVEREXService.CurrentStay.StayDateRange.DepartureDate, "yyyy-MM-dd", null) < DateTime.Now)
+                    if (DateTime.ParseExact(DALVEREXAppCore.DALVEREXService.CurrentStay.StayDateRange.DepartureDate, "yyyy-MM-dd", null) < DateTime.Today)
                     {
                         RowMessage.Height = 60;
                         StackMessageError.IsVisible = true;
@@ -249,7 +251,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
         {
             try
             {
-                if (DateTime.ParseExact(DALVEREXAppCore.DALVEREXService.CurrentStay.StayDateRange.DepartureDate, "yyyy-MM-dd", null) < DateTime.Now)
+                if (DateTime.ParseExact(DALVEREXAppCore.DALVEREXService.CurrentStay.StayDateRange.DepartureDate, "yyyy-MM-dd", null) < DateTime.Today)
                 {
                     RowMessage.Height = 60;
                     StackMessageError.IsVisible = true;
@@ -304,7 +306,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                 string realizationDate = DatePickerHidden.Date.ToString("MMMM dd, yyyy", culture);
                 LabelPicker.Text = realizationDate;
 
-                if (DateTime.ParseExact(DALVEREXAppCore.DALVEREXService.CurrentStay.StayDateRange.DepartureDate, "yyyy-MM-dd", null) < DateTime.Now)
+                if (DateTime.ParseExact(DALVEREXAppCore.DALVEREXService.CurrentStay.StayDateRange.DepartureDate, "yyyy-MM-dd", null) < DateTime.Today)
                 {
                     RowMessage.Height = 60;
                     StackMessageError.IsVisible = true;
