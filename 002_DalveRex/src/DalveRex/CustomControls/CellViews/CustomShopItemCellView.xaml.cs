@@ -56,6 +56,7 @@ namespace DALVEREX.CustomControls.CellViews
             }
             catch(Exception)
             {
+                isItemTapped = false;
                 
             }
         }
