@@ -399,7 +399,8 @@ namespace DALVEREX.CustomControls
 
         private void feh(System.Object sender, System.EventArgs e)
         {
-            this.SaveButtonClicked(null, null);
+            if (ButtonDone.IsEnabled)
+                this.SaveButtonClicked(null, null);
         }
 
         #endregion
