@@ -104,6 +104,7 @@ namespace DALVEREX
 				//Verifica si ya hay sesión
 				if (DALVEREXAppCore.DALVEREXService.CurrentReservation == null)
 				{
+					mLoading.Hide();
 					await this.Navigation.PushAsync(new DALVEREX.Stay.Login(TargetPageType), true);
 					return;
 				}
@@ -112,6 +113,7 @@ namespace DALVEREX
 				if (TargetPageType == typeof(DALVEREX.AllInclusive.AllInclusive) &&
 					DALVEREXAppCore.DALVEREXService.CurrentFeaturesMyStay?.AllInclusive != true)
 				{
+					mLoading.Hide();
 					await DisplayAlert("Grand Resort", L10n.Localize("DisabledFeatureMsg", string.Empty),
 						L10n.Localize("OK", string.Empty));
 
