@@ -320,7 +320,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
             {
                 var entry = (CustomEntry)sender;
                 var parent = entry.Parent as ExtendedFrame;
-                var emailValidator = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,4})(\.([a-zA-Z]{2,4}))?$");
+                var emailValidator = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)(\.([a-zA-Z0-9_\-]+))*\.([a-zA-Z]{2,})$");
 
                 if (!string.IsNullOrWhiteSpace(entry.Text))
                 {
@@ -528,9 +528,9 @@ namespace DALVEREX.Views.RenvaRex.Menu
                 else
                 {
                     DependencyService.Get<utils.IFacebookEvents>().AppEvents("Register", 1, eventProperties);
-                    var answer = await DisplayAlert("RenvaRex", L10n.Localize("ErrorSignUp", "") + contact.Phone, L10n.Localize("Call", ""), L10n.Localize("Cancel", ""));
+                    var answer = await DisplayAlert("RenvaRex", L10n.Localize("ErrorSignUp", "") + contact?.Phone, L10n.Localize("Call", ""), L10n.Localize("Cancel", ""));
 
-                    if (answer)
+                    if (answer && contact != null)
                         NativeService.MakePhoneCall(contact.Phone);
 
                     StackShadow.IsVisible = false;
@@ -539,18 +539,24 @@ namespace DALVEREX.Views.RenvaRex.Menu
             }
             catch (Exception err)
             {
-                if (err.Message.Contains("Unauthorized"))
+                if (err.Message.Contains("Unauthorized") && sender != null)
                 {
-                    DALVEREXService.StoreData("token", null);
-                    var newToken = await DALVEREXService.GetToken();
-                    DALVEREXService.StoreData("token", newToken.AccessToken);
-                    CreateAccountClicked(null, null);
-                    return;
+                    try
+                    {
+                        DALVEREXService.StoreData("token", null);
+                        var newToken = await DALVEREXService.GetToken();
+                        DALVEREXService.StoreData("token", newToken.AccessToken);
+                        CreateAccountClicked(null, null);
+                        return;
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
 
-                var answer = await DisplayAlert("RenvaRex", L10n.Localize("ErrorSignUp", "") + contact.Phone, L10n.Localize("Call", ""), L10n.Localize("Cancel", ""));
+                var answer = await DisplayAlert("RenvaRex", L10n.Localize("ErrorSignUp", "") + contact?.Phone, L10n.Localize("Call", ""), L10n.Localize("Cancel", ""));
 
-                if (answer)
+                if (answer && contact != null)
                     NativeService.MakePhoneCall(contact.Phone);
 
                 StackShadow.IsVisible = false;
