@@ -36,7 +36,9 @@ namespace DALVEREX.Views.RenvaRex.MyStay.Minibar
                 StackShadow.IsVisible = true;
                 Indicator.IsVisible = true;
                 var result = await DALVEREXAppCore.DALVEREXService.GetMinibarItems(DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_HOTEL_CODE"), DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_BRAND_CODE"),"POS",bindingCategory.Id.ToString(),null,"2.3");
-                    bindingCategory.MinibarItems.Last().IsLast = true;
+                    var lastItem = result?.LastOrDefault();
+                    if (lastItem != null)
+                        lastItem.IsLast = true;
                     Items_ListView.BindingContext = null;
                     Items_ListView.BindingContext = result;
                     int totalItemsInBadge = 0;
