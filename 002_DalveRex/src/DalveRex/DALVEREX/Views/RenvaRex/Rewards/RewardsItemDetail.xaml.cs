@@ -68,7 +68,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
             try
             {
                 appconfig = await VelreTo.DALVEREXAppCore.DALVEREXService.GetAppConfig();
-                if ((appconfig != null && appconfig.DisableCreditCardPayment) || string.IsNullOrEmpty(appconfig.TokenizerEndpoint))
+                if ((appconfig != null && appconfig.DisableCreditCardPayment) || string.IsNullOrEmpty(appconfig?.TokenizerEndpoint))
                 {
                     CombinedStack.IsEnabled = false;
                     ImageCombinedPay.Source = "DisableRadioButton.svg";
@@ -95,7 +95,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
             ImagePointsPay.Source = "Unselected.svg";
             ImageCombinedPay.Source = "Unselected.svg";
             MessagingCenter.Subscribe<DALVEREXApp>(
-                (DALVEREXApp)Application.Current, "LoginPopModal", (sender) =>
+                this, "LoginPopModal", (sender) =>
                 {
                     if (Device.RuntimePlatform.Equals("Android"))
                     {
@@ -103,6 +103,18 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                     }
                 });
             retrieveAppConfig();
+        }
+
+        /// <summary>
+        /// Releases the login subscription when the page leaves the navigation tree.
+        /// </summary>
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            if (Parent == null)
+            {
+                MessagingCenter.Unsubscribe<DALVEREXApp>(this, "LoginPopModal");
+            }
         }
 
         /// <summary>
@@ -123,7 +135,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                 {
                     if (payment.PaymentID.Contains("+"))
                     {
-                        showCombinedPay = Convert.ToInt32(payment.PayAmount);
+                        showCombinedPay = Convert.ToDouble(payment.PayAmount, CultureInfo.InvariantCulture);
                         showCombinedPoints = Convert.ToInt32(payment.PointsAmount);
                     }
                     else
@@ -136,7 +148,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                     FlexGrid.IsVisible = true;
                     ProductGrid.IsVisible = false;
                     LabelPointsPay_Flex.Text = bindingItem.PointsPayment;
-                    if ((appconfig != null && appconfig.DisableCreditCardPayment) || string.IsNullOrEmpty(appconfig.TokenizerEndpoint))
+                    if ((appconfig != null && appconfig.DisableCreditCardPayment) || string.IsNullOrEmpty(appconfig?.TokenizerEndpoint))
                     {
                         CombinedStack.IsEnabled = false;
                         LabelPayCombined.Text = bindingItem.PointsCombinedPayment + " "  + VelreTo.I18n.L10n.Localize("Unavailable", "");
@@ -333,7 +345,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                     ["groupCode"] = "POS"
                 };
                 Analytics.TrackEvent("DALVEREX-FR", events);
-                if ((appconfig != null && appconfig.DisableCreditCardPayment) || string.IsNullOrEmpty(appconfig.TokenizerEndpoint))
+                if ((appconfig != null && appconfig.DisableCreditCardPayment) || string.IsNullOrEmpty(appconfig?.TokenizerEndpoint))
                 {
                     CombinedStack.IsEnabled = false;
                     ImageCombinedPay.Source = "DisableRadioButton.svg";
@@ -355,7 +367,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
             try
             {
                 ImagePointsPay.Source = "ActiveRadioButton.svg";
-                if ((appconfig != null && appconfig.DisableCreditCardPayment) || string.IsNullOrEmpty(appconfig.TokenizerEndpoint))
+                if ((appconfig != null && appconfig.DisableCreditCardPayment) || string.IsNullOrEmpty(appconfig?.TokenizerEndpoint))
                 {
                     CombinedStack.IsEnabled = false;
                     ImageCombinedPay.Source = "DisableRadioButton.svg";
@@ -488,7 +500,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                 {
                     RewardsPayment payment = CombinedPay ? bindingItem.PaymentTypeList.FirstOrDefault(pay => pay.PaymentID.Contains("+")) : bindingItem.PaymentTypeList.FirstOrDefault(pay => !pay.PaymentID.Contains("+"));
                     var currencyCode = CombinedPay ? bindingItem.PaymentTypeList.FirstOrDefault(pay => pay.PaymentID.Contains("+")).CurrencyCode : string.Empty;
-                    double payAmount = !string.IsNullOrEmpty(payment.PayAmount) ? Convert.ToInt32(payment.PayAmount) * quantity : 0;
+                    double payAmount = !string.IsNullOrEmpty(payment.PayAmount) ? Convert.ToDouble(payment.PayAmount, CultureInfo.InvariantCulture) * quantity : 0;
                     double pointsAmount = Convert.ToInt32(payment.PointsAmount) * quantity;
                     RewardsItem item = new RewardsItem
                     {
@@ -630,7 +642,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                 var combinedPay = quantity * showCombinedPay;
                 var currencyCode = (!string.IsNullOrEmpty(bindingItem.PointsCombinedPayment) && bindingItem.PointsCombinedPayment.Contains("USD")) ? "USD" : "MXN";
                 LabelPointsPay.Text = points.ToString("N0") + " pts";
-                if ((appconfig != null && appconfig.DisableCreditCardPayment) || string.IsNullOrEmpty(appconfig.TokenizerEndpoint))
+                if ((appconfig != null && appconfig.DisableCreditCardPayment) || string.IsNullOrEmpty(appconfig?.TokenizerEndpoint))
                 {
                     CombinedStack.IsEnabled = false;
                     LabelPayCombined.Text = combinedPoints.ToString("N0") + " pts + " + currencyCode + " $" + combinedPay.ToString("N", decimals) + " " + VelreTo.I18n.L10n.Localize("Unavailable", "");
@@ -695,7 +707,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                 var combinedPay = quantity * showCombinedPay;
                 var currencyCode = (!string.IsNullOrEmpty(bindingItem.PointsCombinedPayment) && bindingItem.PointsCombinedPayment.Contains("USD")) ? "USD" : "MXN";
                 LabelPointsPay.Text = points.ToString("N0") + " pts";
-                if ((appconfig != null && appconfig.DisableCreditCardPayment) || string.IsNullOrEmpty(appconfig.TokenizerEndpoint))
+                if ((appconfig != null && appconfig.DisableCreditCardPayment) || string.IsNullOrEmpty(appconfig?.TokenizerEndpoint))
                 {
                     CombinedStack.IsEnabled = false;
                     LabelPayCombined.Text = combinedPoints.ToString("N0") + " pts + " + currencyCode + " $" + combinedPay.ToString("N", decimals) + " " + VelreTo.I18n.L10n.Localize("Unavailable", "");
