@@ -141,6 +141,8 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm {
                     this.enableClicked = true;
                 }
             } catch (Exception) {
+                this.enableClicked = true;
+                MessagingCenter.Send(((DALVEREXApp)Application.Current), "InvisibleLoading", false);
             }
         }
 
