@@ -51,6 +51,7 @@ namespace DalveRex
 							if (message.Message == 10603) {
 								StartTime = DateAndTime.Now;
 								ushort messageSender = message.SenderID;
+								Invoke((MethodInvoker)delegate {
 								switch (messageSender) {
 									case ushort _ when messageSender == Conversions.ToUShort(tbIPS_IDUsername.Text):
                                         tbIPS_Username.Text = IPSVariablen.ReadVariableString(messageSender);
@@ -86,6 +87,7 @@ namespace DalveRex
 										cbIPS_SetRecFile.Checked = IPSVariablen.ReadVariableBoolean(messageSender);
 										break;
 								}
+								});
 							}
 						}
 					}
