@@ -80,22 +80,22 @@ namespace DALVEREX.Views.RenvaRex.Book
                                 case "PriceLow":
                                     if (isOpen)
                                     {
-                                        availabilityList = availabilityList.ToList().OrderBy(av => Convert.ToInt32(float.Parse(av.MemberRatePayment))).ToList();
+                                        availabilityList = availabilityList.ToList().OrderBy(av => ParsePrice(av.MemberRatePayment)).ToList();
                                     }
                                     else
                                     {
-                                        availabilityList = availabilityList.ToList().OrderBy(av => Convert.ToInt32(float.Parse(av.PointsPayment))).ToList();
+                                        availabilityList = availabilityList.ToList().OrderBy(av => ParsePrice(av.PointsPayment)).ToList();
                                     }
                                     break;
 
                                 case "PriceHigh":
                                     if (isOpen)
                                     {
-                                        availabilityList = availabilityList.ToList().OrderByDescending(av => Convert.ToInt32(float.Parse(av.MemberRatePayment))).ToList();
+                                        availabilityList = availabilityList.ToList().OrderByDescending(av => ParsePrice(av.MemberRatePayment)).ToList();
                                     }
                                     else
                                     {
-                                        availabilityList = availabilityList.ToList().OrderByDescending(av => Convert.ToInt32(float.Parse(av.PointsPayment))).ToList();
+                                        availabilityList = availabilityList.ToList().OrderByDescending(av => ParsePrice(av.PointsPayment)).ToList();
                                     }
                                     break;
 
@@ -119,6 +119,12 @@ namespace DALVEREX.Views.RenvaRex.Book
                             StackShadow.IsVisible = false;
 
                             sorted = true;
+                        }
+                        else
+                        {
+                            Indicator.IsVisible = false;
+                            StackShadow.IsVisible = false;
+                            StackNoContent.IsVisible = true;
                         }
                     }
                 }
@@ -169,7 +175,7 @@ namespace DALVEREX.Views.RenvaRex.Book
                     StackNoContent.IsVisible = false;
                     info = new CultureInfo(L10n.GetLocale());
                     float shadowRadius = Device.RuntimePlatform.Equals("Android") ? 10 : 5;
-                    ViewShadowEffect shadowEffect = new ViewShadowEffect()
+                    Func<ViewShadowEffect> shadowEffect = () => new ViewShadowEffect()
                     {
                         Color = Color.FromHex("#1C1E1F"),
                         DistanceX = 0,
@@ -177,8 +183,8 @@ namespace DALVEREX.Views.RenvaRex.Book
                         Radius = shadowRadius,
                         IsStackLayout = true
                     };
-                    StackSearch.Effects.Add(shadowEffect);
-                    TitleStack.Effects.Add(shadowEffect);
+                    StackSearch.Effects.Add(shadowEffect());
+                    TitleStack.Effects.Add(shadowEffect());
                     ViewShadowEffect borderedShadowEffect = new ViewShadowEffect()
                     {
                         Color = Color.FromHex("#1C1E1F"),
@@ -581,6 +587,10 @@ namespace DALVEREX.Views.RenvaRex.Book
             {
                 return string.Empty;
             }
+        }
+        private static int? ParsePrice(string price)
+        {
+            return string.IsNullOrEmpty(price) ? (int?)null : Convert.ToInt32(float.Parse(price));
         }
         private async void Sortby_Tapped(object sender, EventArgs e)
         {
