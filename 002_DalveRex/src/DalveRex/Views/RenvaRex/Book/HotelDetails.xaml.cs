@@ -37,7 +37,7 @@ namespace DALVEREX.Views.RenvaRex.Book
 			
             hotelFacilities = new List<FacilityVenue>();
 			
-			MessagingCenter.Subscribe<DALVEREXApp, FacilityVenue>((DALVEREXApp)Application.Current, "OnRestaurantTapped", (sender, tapped) =>
+			MessagingCenter.Subscribe<DALVEREXApp, FacilityVenue>(this, "OnRestaurantTapped", (sender, tapped) =>
             {
                 Handle_RestaurantTapped(tapped);
             });
@@ -60,6 +60,8 @@ namespace DALVEREX.Views.RenvaRex.Book
 		protected async override void OnAppearing()
         {
             base.OnAppearing();
+            MessagingCenter.Unsubscribe<DALVEREXApp, FacilityVenue>(this, "OnRestaurantTapped");
+            MessagingCenter.Subscribe<DALVEREXApp, FacilityVenue>(this, "OnRestaurantTapped", (sender, tapped) => Handle_RestaurantTapped(tapped));
 
             try
             {
@@ -609,8 +611,16 @@ namespace DALVEREX.Views.RenvaRex.Book
             {
                 StackShadow.IsVisible = false;
                 Indicator.IsVisible = false;
+                MainScroll.IsVisible = true;
+                MainShimmer.IsVisible = false;
             }
         }     
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<DALVEREXApp, FacilityVenue>(this, "OnRestaurantTapped");
+        }
         
         private async void Handle_LocationTapped(object sender, EventArgs e)
         {
@@ -669,6 +679,7 @@ namespace DALVEREX.Views.RenvaRex.Book
         
         void Handle_ReadMoreClicked(object sender, EventArgs e)
         {
+            if (hotelDetails == null || hotelDetails.Languages.Count == 0) return;
             LabelDescription.Text = hotelDetails.Languages[0].Description;
             ButtonReadmore.IsVisible = false;
             ButtonReadLess.IsVisible = true;
