@@ -209,7 +209,12 @@ namespace DALVEREX.Views.RenvaRex.Home
             }
             catch (Exception ex)
             {
-
+                loadingContainer.IsVisible = false;
+                if (fullHotelList == null || fullHotelList.Count == 0)
+                {
+                    StackHotelsList.IsVisible = false;
+                    StackNoContent.IsVisible = true;
+                }
             }
         }
 
