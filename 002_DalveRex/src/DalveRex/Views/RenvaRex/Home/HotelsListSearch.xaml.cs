@@ -44,6 +44,7 @@ namespace DALVEREX.Views.RenvaRex.Home
                 }
                 else
                 {
+                    searchFilters = filters;
                     FullHotels_ListView.BindingContext = fullHotelList;
                 }
             });
@@ -81,7 +82,9 @@ namespace DALVEREX.Views.RenvaRex.Home
 
                 if (fullHotelList.Count == 0)
                     fullHotelList.AddRange(await DALVEREXAppCore.DALVEREXService.GetHotels("POS"));
-                FullHotels_ListView.BindingContext = fullHotelList;
+                FullHotels_ListView.BindingContext = searchFilters.Count > 0
+                    ? fullHotelList.Where(x => !string.IsNullOrEmpty(x.Keywords) && searchFilters.Any(b => x.Keywords.ToLower().Contains(b.Code.ToLower()))).ToList()
+                    : fullHotelList;
                 brandSelected = "All";
 
                 FullHotels_ListView.IsVisible = true;
