@@ -6,6 +6,7 @@ using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using Xamarin.Forms.Xaml;
@@ -37,7 +38,7 @@ namespace DALVEREX.Views.RenvaRex.Book
                         var status = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Location);
                         if (status != PermissionStatus.Granted)
                         {
-                            if (await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Permission.Location))
+                            if (await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Permission.Location) || status != PermissionStatus.Granted)
                             {
                                 var results = await CrossPermissions.Current.RequestPermissionsAsync(Permission.Location);
                                 //Best practice to always check that the key exists
@@ -51,7 +52,7 @@ namespace DALVEREX.Views.RenvaRex.Book
                     }
                 }
                 CloseImage.Source = "WhiteClose.svg";
-                var hotelMap = new Position(double.Parse(bindingHotel.Latitude), double.Parse(bindingHotel.Longitude));
+                var hotelMap = new Position(double.Parse(bindingHotel.Latitude, CultureInfo.InvariantCulture), double.Parse(bindingHotel.Longitude, CultureInfo.InvariantCulture));
                 var pin = new CustomPin()
                 {
                     Id = "CustomPin",
@@ -70,7 +71,7 @@ namespace DALVEREX.Views.RenvaRex.Book
                 };
                 HotelMap.Children.Add(map);
                 map.MoveToRegion(MapSpan.FromCenterAndRadius(
-                new Position(double.Parse(bindingHotel.Latitude), double.Parse(bindingHotel.Longitude)), Distance.FromMiles(2)));
+                hotelMap, Distance.FromMiles(2)));
 
                 map.Pins.Add(pin);
                 LabelAddress1.Text = bindingHotel.Address1;
