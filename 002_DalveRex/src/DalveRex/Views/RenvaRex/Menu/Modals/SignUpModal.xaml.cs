@@ -325,7 +325,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals
                 CustomEntry anotherEntry = (CustomEntry)sender;
 
                 ExtendedFrame borderFrame = anotherEntry.Parent as ExtendedFrame;
-                Regex regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,4})(\.([a-zA-Z]{2,4}))?$");
+                Regex regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)(\.([a-zA-Z0-9_\-]+))*\.([a-zA-Z]{2,})$");
 
                 if (!string.IsNullOrWhiteSpace(anotherEntry.Text))
                 {
@@ -577,7 +577,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals
             catch (Exception ex)
             {
                 ex.ToString();
-                if (await DisplayAlert("RenvaRex", L10n.Localize("ErrorSignUp", "") + contact.Phone, L10n.Localize("Call", ""), L10n.Localize("Cancel", "")))
+                if (await DisplayAlert("RenvaRex", L10n.Localize("ErrorSignUp", "") + contact?.Phone, L10n.Localize("Call", ""), L10n.Localize("Cancel", "")) && contact != null)
                 {
                     DALVEREXAppCore.NativeService.MakePhoneCall(contact.Phone);
                 }
