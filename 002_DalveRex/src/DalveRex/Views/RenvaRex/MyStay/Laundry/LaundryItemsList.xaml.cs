@@ -56,7 +56,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.Laundry
                 Indicator.IsVisible = true;
 
                 List<LaundryItem> items = await VelreTo.DALVEREXAppCore.DALVEREXService.GetLaundryItems(VelreTo.DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_HOTEL_CODE"), VelreTo.DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_BRAND_CODE"), "POS", bindingCategory.Id.ToString(), null, "2.3");
-                bindingCategory.LaundryItems.Last().IsLast = true;
+                if (items != null && items.Count > 0) items.Last().IsLast = true;
                 Items_ListView.BindingContext = null;
                 Items_ListView.BindingContext = items;
 
