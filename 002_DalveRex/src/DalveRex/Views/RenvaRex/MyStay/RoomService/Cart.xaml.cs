@@ -141,7 +141,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.RoomService
                             for (int i = 0; i < item.Quantity; i++)
                             {
                                 cartQuantity++;
-                                posValues.Append(item.Code + @"/1/" + item.Name + @"/" + item.SpecialInstructions + ";");
+                                posValues.Append(item.Code + @"/1/" + item.Name + @"/" + item.SpecialInstructions?.Replace(";", " ").Replace("/", " ") + ";");
                             }
                         }
                         confirmationResponse = await DALVEREXAppCore.DALVEREXService.SetRoomServiceRequest(hotelCode, brandCode, "POS",
