@@ -58,9 +58,11 @@ namespace DALVEREX.Views.RenvaRex.Rewards
 				{
 					await Task.Delay(3500);
 					var response = await VelreTo.DALVEREXAppCore.DALVEREXService.Inquiry(VelreTo.DALVEREXAppCore.DALVEREXService.RetrieveData("FRCODE"));
-					VelreTo.DALVEREXAppCore.DALVEREXService.CurrentReservation = response;
 					if (response != null)
+					{
+						VelreTo.DALVEREXAppCore.DALVEREXService.CurrentReservation = response;
 						utils.CacheManager.saveData("RetrieveDataPointsFRCODE", response, TimeSpan.FromMinutes(10));
+					}
 					var cus = await VelreTo.DALVEREXAppCore.DALVEREXService.SearchCustomer(VelreTo.DALVEREXAppCore.DALVEREXService.RetrieveData("FRCODE"));
 					if (cus != null)
 						utils.CacheManager.saveData("SearchCustomerFRCODE", cus, TimeSpan.FromMinutes(10));
