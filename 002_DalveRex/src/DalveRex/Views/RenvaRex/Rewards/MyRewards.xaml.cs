@@ -976,6 +976,8 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                 EntrySearch_Android.Text = null;
             }
 
+            lstProductsByCategory = new List<MyRewards_GenericModel>();
+
             foreach (RewardsItemResults product in listItems)
             {
                 if (product.items[0].name.ToLower().Replace("á", "a").Replace("é", "e").Replace("í", "i").Replace("ó", "o").Replace("ú", "u").Replace("ü", "u")
@@ -1061,6 +1063,8 @@ namespace DALVEREX.Views.RenvaRex.Rewards
             MyRewards_GenericModel KO = lstProductsCategory[number];
 
             this.idCategory = KO.id;
+
+            lstProductsByCategory.Clear();
 
             foreach (var product in lstProduct)
             {

@@ -1337,7 +1337,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
             }
             catch (Exception)
             {
-
+                isItemTapped = false;
             }
         }
 
