@@ -177,6 +177,11 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Twitter
                                 return;
                             }
                         }
+
+                        await DisplayAlert("RenvaRex", L10n.Localize("ERR_Login", ""), L10n.Localize("OK", ""));
+                        DALVEREXAppCore.NativeService.ClearCookies();
+                        await Navigation.PopModalAsync();
+                        return;
                     }
                 }
             }
