@@ -334,6 +334,12 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                     }, true);
 
                 }
+                else
+                {
+                    StackShadow.IsVisible = false;
+                    Indicator.IsVisible = false;
+                    await DisplayAlert("RenvaRex", L10n.Localize("NoPrecheckinFound"), "Ok");
+                }
             }
             catch (BLException ex)
             {
