@@ -41,7 +41,7 @@ namespace DALVEREX.Views.RenvaRex.Profile
 
                 ContactUsListView.BindingContext = socialMediaList;
                 ContactUsListView.HeightRequest = socialMediaList.Count * ContactUsListView.RowHeight;
-                ScrollMaster.HeightRequest = ContactUsListView.Height + 140;
+                ScrollMaster.HeightRequest = ContactUsListView.HeightRequest + 140;
 
                 VersionLabel.Text = "v" + DALVEREXAppCore.NativeService.GetVersion();
             }
