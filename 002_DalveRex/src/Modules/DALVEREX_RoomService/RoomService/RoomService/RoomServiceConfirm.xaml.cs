@@ -29,6 +29,7 @@ namespace DALVEREX.RoomService
 			base.OnAppearing ();
 			var platillos = new ObservableCollection<Platillo> ();
 			sb= new StringBuilder ();
+			total = 0.00;
 			foreach (BasicRoomServiceItem item in Orden) {
 				for(int i=0;i<item.Qty;i++){
 					var platillo = new Platillo ();
