@@ -46,7 +46,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PrecheckInPayment
         private static Regex jcbRegex = new Regex("^(?:2131|1800|35[0-9]{3})[0-9]{3,}$");
         private static Regex amexRegex = new Regex("^3[47][0-9]{5,}$");
         private static Regex visaRegexShort = new Regex("^4[0-9]{5,}$");
-        private static Regex masterRegexShort = new Regex("^5[1-5][0-9]{4,}|222[1-9][0-9]{3,}|22[3-9][0-9]{4,}|2[3-6][0-9]{5,}|27[01][0-9]{4,}|2720[0-9]{3,}$");
+        private static Regex masterRegexShort = new Regex("^(?:5[1-5][0-9]{4,}|222[1-9][0-9]{2,}|22[3-9][0-9]{3,}|2[3-6][0-9]{4,}|27[01][0-9]{3,}|2720[0-9]{2,})$");
         private static Regex amexRegexShort = new Regex("^3[47][0-9]{4,}$");
         protected override void OnDisappearing()
         {
@@ -436,7 +436,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PrecheckInPayment
                 {
                 }
 
-                DALVEREXAppCore.DALVEREXService.PaymentPrecheckIn.CardNumber = EntryCardNumber.Text;
+                DALVEREXAppCore.DALVEREXService.PaymentPrecheckIn.CardNumber = FromUnfocuse ? tmpCard : EntryCardNumber.Text;
                 DALVEREXAppCore.DALVEREXService.PaymentPrecheckIn.CardHolderName = RemoveDiacritics(EntryCardHolderName.Text);
                 DALVEREXAppCore.DALVEREXService.PaymentPrecheckIn.CVV = EntryCVVRegular.Text;
                 DALVEREXAppCore.DALVEREXService.PaymentPrecheckIn.ReferenceId = DALVEREXAppCore.DALVEREXService.CurrentPreCheckIn.ReferenceId;
