@@ -30,8 +30,8 @@ namespace DALVEREX.CustomControls.CellViews
             { Color = Color.FromHex("#000000"), DistanceX = 0f, DistanceY = 0f, Radius = shadowRadius, IsStackLayout = true });
             MainStack.RaiseChild(StackEffects);
 
-            MessagingCenter.Unsubscribe<DALVEREXApp, VelreTo.Source.Models.MyStay.CartItem>((DALVEREXApp)Application.Current, "Handle_CartMinibarItemAdded");
-            MessagingCenter.Subscribe<DALVEREXApp, VelreTo.Source.Models.MyStay.CartItem>((DALVEREXApp)Application.Current, "Handle_CartMinibarItemAdded", (sender, tapped) =>
+            MessagingCenter.Unsubscribe<DALVEREXApp, VelreTo.Source.Models.MyStay.CartItem>(this, "Handle_CartMinibarItemAdded");
+            MessagingCenter.Subscribe<DALVEREXApp, VelreTo.Source.Models.MyStay.CartItem>(this, "Handle_CartMinibarItemAdded", (sender, tapped) =>
             {
                 Handle_CartItemAdded(tapped);
             });
