@@ -31,14 +31,6 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInGuest
             DALVEREXService.MakeASearchPreCheckIn = false;
             DALVEREXService.CurrentSearchPreCheckIn.CrsCode = reservation.CrsCode;
 
-            MessagingCenter.Subscribe<DALVEREXApp>(Application.Current, "OpenPaymentForm", async sender =>
-             {
-                 try
-                 {
-                     await Navigation.PushAsync(new PaymentForms());
-                 }
-                 catch (Exception ex) { }
-             });
             VelreTo.DALVEREXAppCore.DALVEREXService.PaymentPrecheckIn = new PaymentPrecheckIn();
             DALVEREXService.CurrentPreCheckIn = null;
         }
@@ -51,6 +43,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInGuest
             MessagingCenter.Unsubscribe<DALVEREXApp, MyStayOptionFilter>(Application.Current, "OnCheckData");
             MessagingCenter.Unsubscribe<DALVEREXApp, bool>(Application.Current, "ConfirmationPreCheckIn");
             MessagingCenter.Unsubscribe<DALVEREXApp, bool>(Application.Current, "FinishPreCheckIn");
+            MessagingCenter.Unsubscribe<DALVEREXApp>(Application.Current, "OpenPaymentForm");
         }
 
         protected override async void OnAppearing()
@@ -59,6 +52,14 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInGuest
             try
             {
                 MessagingCenter.Send(Application.Current as DALVEREXApp, "PushedPage", "PreCheckInSearchResults");
+                MessagingCenter.Subscribe<DALVEREXApp>(Application.Current, "OpenPaymentForm", async sender =>
+                {
+                    try
+                    {
+                        await Navigation.PushAsync(new PaymentForms());
+                    }
+                    catch (Exception ex) { }
+                });
                 MessagingCenter.Subscribe<DALVEREXApp, MyStayOptionFilter>(Application.Current, "OnMakePaymentTapped", async (sender, tappedItem) =>
                 {
                     try
