@@ -139,6 +139,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                 if (response.IsSuccess)
                 {
                     var widthCategories = 5;
+                    categoryList = new List<GenericCategory>();
                     foreach (var element in response.Data)
                     {
                         GenericCategory category = new GenericCategory() { Name = element.CategoryCode, Code = element.CategoryCode };
@@ -450,7 +451,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
 
                                     foreach (var category in categoryList)
                                     {
-                                        if (category.Code.Equals(responseInner.Data.FirstOrDefault().CategoryCode))
+                                        if (category.Code.Equals(responseInner.Data.FirstOrDefault()?.CategoryCode))
                                         {
                                             CustomRewardCategory customCategory = new CustomRewardCategory(items.Take(10).ToList(), items.Count, category);
                                             categoriesRewards.Add(customCategory);
@@ -1249,7 +1250,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                 StackShadow.IsVisible = true;
                 CustomButton button = (CustomButton)sender;
                 GenericCategory category = (GenericCategory)button.BindingContext;
-                if (category.Code.Equals(DALVEREXService.LastCategorySelected.Code))
+                if (DALVEREXService.LastCategorySelected != null && category.Code.Equals(DALVEREXService.LastCategorySelected.Code))
                 {
                     Indicator.IsVisible = false;
                     StackShadow.IsVisible = false;
@@ -1361,6 +1362,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
             }
             catch (Exception)
             {
+                isItemTapped = false;
 
             }
         }
