@@ -34,8 +34,8 @@ namespace DALVEREX.Search
 			double latitude;
 			try
 			{
-				longitude = double.Parse(hotelInformation.Address.Longitude);
-				latitude = double.Parse(hotelInformation.Address.Latitude);
+				longitude = double.Parse(hotelInformation.Address.Longitude, System.Globalization.CultureInfo.InvariantCulture);
+				latitude = double.Parse(hotelInformation.Address.Latitude, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			catch (Exception ex)
 			{
