@@ -29,6 +29,9 @@ namespace DALVEREX.Views.RenvaRex.MyStay.Laundry
 
             TitleLabel.Text = L10n.Localize("Laundry", "");
 
+            MessagingCenter.Unsubscribe<DALVEREXApp, CustomCategory>(Application.Current, "Handle_ViewAllCategoryLaundry");
+            MessagingCenter.Unsubscribe<DALVEREXApp, string>(Application.Current, "OnRoomServiceConfirmationTapped");
+
             MessagingCenter.Subscribe<DALVEREXApp, CustomCategory>(Application.Current, "Handle_ViewAllCategoryLaundry", (sender, tapped) =>
             {
                 Handle_ViewAllCategory(tapped);
