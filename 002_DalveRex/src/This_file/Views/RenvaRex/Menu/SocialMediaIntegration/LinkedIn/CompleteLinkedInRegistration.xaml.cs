@@ -185,7 +185,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.LinkedIn
             {
                 CustomEntry entry = (CustomEntry)sender;
                 ExtendedFrame frame = entry.Parent as ExtendedFrame;
-                Regex regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,4})(\.([a-zA-Z]{2,4}))?$");
+                Regex regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)(\.([a-zA-Z0-9_\-]+))*\.([a-zA-Z]{2,})$");
 
                 if (!string.IsNullOrWhiteSpace(entry.Text))
                 {
@@ -204,8 +204,9 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.LinkedIn
                 {
                     ValidEmail = false;
                     frame.BorderColor = Color.FromHex("#E64A19");
-                    ButtonCreateValidation();
                 }
+
+                ButtonCreateValidation();
             }
             catch (Exception ex)
             {
@@ -257,6 +258,16 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.LinkedIn
                 var year = string.IsNullOrEmpty(EntryYear.Text) ? "1910" : EntryYear.Text;
                 var month = string.IsNullOrEmpty(EntryMonth.Text) ? "1" : EntryMonth.Text;
                 var day = string.IsNullOrEmpty(EntryDay.Text) ? "1" : EntryDay.Text;
+
+                if (Convert.ToInt32(day) > DateTime.DaysInMonth(Convert.ToInt32(year), Convert.ToInt32(month)))
+                {
+                    ValidDay = false;
+                    (EntryDay.Parent as ExtendedFrame).BorderColor = Color.FromHex("#E64A19");
+                    StackShadow.IsVisible = false;
+                    Indicator.IsVisible = false;
+                    ButtonCreateValidation();
+                    return;
+                }
 
                 DateTime dateFormat = new DateTime(Convert.ToInt32(year), Convert.ToInt32(month), Convert.ToInt32(day));
 
