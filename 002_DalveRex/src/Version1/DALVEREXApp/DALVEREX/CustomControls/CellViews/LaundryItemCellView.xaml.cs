@@ -38,8 +38,8 @@ namespace DALVEREX.CustomControls.CellViews
             });
             MainStack.RaiseChild(StackEffects);
 
-            MessagingCenter.Unsubscribe<DALVEREXApp, CartItem>(Application.Current, "Handle_CartLaundryItemAdded");
-            MessagingCenter.Subscribe<DALVEREXApp, CartItem>(Application.Current, "Handle_CartLaundryItemAdded", (sender, tapped) =>
+            MessagingCenter.Unsubscribe<DALVEREXApp, CartItem>(this, "Handle_CartLaundryItemAdded");
+            MessagingCenter.Subscribe<DALVEREXApp, CartItem>(this, "Handle_CartLaundryItemAdded", (sender, tapped) =>
             {
                 Handle_CartItemAdded(tapped);
             });
