@@ -738,7 +738,7 @@ namespace DALVEREX.Views.RenvaRex.Book
             {
                 CustomEntry entry = (CustomEntry)sender;
                 ExtendedFrame frame = ((CustomEntry)sender).Parent as ExtendedFrame;
-                Regex regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,4})(\.([a-zA-Z]{2,4}))?$");
+                Regex regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)(\.([a-zA-Z0-9_\-]+))*\.([a-zA-Z]{2,})$");
                 if (!string.IsNullOrWhiteSpace(entry.Text))
                 {
                     if (regex.IsMatch(entry.Text))
@@ -1236,6 +1236,10 @@ namespace DALVEREX.Views.RenvaRex.Book
                                     {
                                         BindingContext = bookRS
                                     });
+                                }
+                                else
+                                {
+                                    throw new Exception();
                                 }
                             }
                             else
