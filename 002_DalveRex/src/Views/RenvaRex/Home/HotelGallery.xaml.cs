@@ -37,6 +37,7 @@ namespace DALVEREX.Views.RenvaRex.Book
 
                 if (bindingHotel.Images.Count > 0)
                 {
+                    StackGallery.Children.Clear();
                     foreach (HotelImage item in bindingHotel.Images)
                     {
                         if (item.ImageType.Contains("Gallery"))
