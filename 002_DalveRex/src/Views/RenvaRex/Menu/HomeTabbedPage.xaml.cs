@@ -105,8 +105,12 @@ namespace DALVEREX.Views.RenvaRex.Menu
 
             MessagingCenter.Subscribe<DALVEREXApp>(Application.Current, "LoginPopModal", (sender) =>
             {
-                Children.RemoveAt(Children.Count - 1);
-                Children.RemoveAt(Children.Count - 1);
+                for (int i = Children.Count - 1; i >= 0; i--)
+                {
+                    var root = (Children[i] as NavigationPage)?.RootPage;
+                    if (root == stayPage || root == myStayPage || root == profilePage)
+                        Children.RemoveAt(i);
+                }
 
                 if (VelreTo.DALVEREXAppCore.DALVEREXService.AppConfig.Modules.MyStay)
                 {
