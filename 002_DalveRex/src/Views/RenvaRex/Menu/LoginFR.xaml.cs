@@ -287,9 +287,16 @@ namespace DALVEREX.Views.RenvaRex.Menu
                             BarTextColor = Color.White,
                             BarBackgroundColor = Color.Transparent
                         };
+                        return;
                     }
                 }
-                return;
+                MainGrid.IsEnabled = true;
+                Indicator.IsVisible = false;
+                StackShadow.IsVisible = false;
+                ButtonLogin.BackgroundColor = Color.White;
+                ButtonLogin.BorderColor = Color.FromHex("A68C5C");
+                ButtonLogin.TextColor = Color.FromHex("A68C5C");
+                error = true;
             }
             catch (BLException bEx)
             {
@@ -309,14 +316,21 @@ namespace DALVEREX.Views.RenvaRex.Menu
                 Console.WriteLine("[Login]: Exception:" + ex.Message);
                 errorCode = ex.Message.Trim();
                 error = true;
-                if (ex.Message.Contains("Unauthorized"))
+                if (ex.Message.Contains("Unauthorized") && sender != null)
                 {
-                    DALVEREXAppCore.DALVEREXService.StoreData("token", null);
-                    var token = await DALVEREXAppCore.DALVEREXService.GetToken();
-                    DALVEREXAppCore.DALVEREXService.StoreData("token", token.AccessToken);
+                    try
+                    {
+                        DALVEREXAppCore.DALVEREXService.StoreData("token", null);
+                        var token = await DALVEREXAppCore.DALVEREXService.GetToken();
+                        DALVEREXAppCore.DALVEREXService.StoreData("token", token.AccessToken);
 
-                    Login(null, null);
-                    return;
+                        Login(null, null);
+                        return;
+                    }
+                    catch (Exception tokenEx)
+                    {
+                        Console.WriteLine("[Login]: Exception:" + tokenEx.Message);
+                    }
                 }
                 var strings = new Dictionary<string, object> { { "LoginWithEmailAndPassword", true }, { "Success", false } };
 
@@ -374,7 +388,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
                     InvalidEmail_Label.IsVisible = true;
                     InvalidLabel_Row.Height = 15;
                 }
-                var regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,4})(\.([a-zA-Z]{2,4}))?$");
+                var regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)(\.([a-zA-Z0-9_\-]+))*\.([a-zA-Z]{2,})$");
                 if (regex.IsMatch(EntryUsername.Text))
                 {
                     InvalidLabel_Row.Height = 0;
@@ -490,10 +504,18 @@ namespace DALVEREX.Views.RenvaRex.Menu
                 Console.WriteLine(ex.Message);
                 if (ex.Message.Contains("Unauthorized"))
                 {
-                    DALVEREXAppCore.DALVEREXService.StoreData("token", null);
-                    await TryLogin();
+                    try
+                    {
+                        DALVEREXAppCore.DALVEREXService.StoreData("token", null);
+                        var token = await DALVEREXAppCore.DALVEREXService.GetToken();
+                        DALVEREXAppCore.DALVEREXService.StoreData("token", token.AccessToken);
 
-                    return false;
+                        return await DALVEREXAppCore.DALVEREXService.Inquiry(DALVEREXAppCore.DALVEREXService.RetrieveData("FRCODE")) != null;
+                    }
+                    catch (Exception retryEx)
+                    {
+                        Console.WriteLine(retryEx.Message);
+                    }
                 }
                 errorCode = ex.Message.Trim();
                 error = true;
