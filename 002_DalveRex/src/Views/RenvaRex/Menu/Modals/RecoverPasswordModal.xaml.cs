@@ -80,7 +80,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals
             try
             {
                 EntryEmail.Text = RemoveAllWhiteSpaces(EntryEmail.Text);
-                var emailAddressRegex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,4})(\.([a-zA-Z]{2,4}))?$");
+                var emailAddressRegex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)(\.([a-zA-Z0-9_\-]+))*\.([a-zA-Z]{2,})$");
 
                 var proposedEmail = EntryEmail.Text;
 
