@@ -75,7 +75,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
             {
                 EntryEmail.Text = RemoveAllWhiteSpaces(EntryEmail.Text);
 
-                var regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,4})(\.([a-zA-Z]{2,4}))?$");
+                var regex = new Regex(@"^([a-zA-Z0-9_\-\.\+]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,})(\.([a-zA-Z]{2,}))?$");
                 var email = EntryEmail.Text;
 
                 validEmail = regex.IsMatch(email);
