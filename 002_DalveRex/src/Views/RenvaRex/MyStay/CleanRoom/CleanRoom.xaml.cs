@@ -47,19 +47,18 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                 // Compare selected time with current time
                 if (TimeSpan.Compare(selectedTime, DateTime.Now.AddHours(1).TimeOfDay) <= 0 || !IsValid(selectedTime))
                 {
+                    StackMessageError.IsVisible = true;
+                    ButtonConfirm.IsVisible = false;
                     ButtonConfirm.BackgroundColor = Color.FromHex("E6E6E6");
                     ButtonConfirm.IsEnabled = false;
                 }
                 else
                 {
+                    StackMessageError.IsVisible = false;
+                    ButtonConfirm.IsVisible = true;
                     ButtonConfirm.BackgroundColor = Color.FromHex("004B87");
                     ButtonConfirm.IsEnabled = true;
                 }
-
-                StackMessageError.IsVisible = true;
-                ButtonConfirm.IsVisible = false;
-                ButtonConfirm.BackgroundColor = Color.FromHex("E6E6E6");
-                ButtonConfirm.IsEnabled = false;
 
 
 
