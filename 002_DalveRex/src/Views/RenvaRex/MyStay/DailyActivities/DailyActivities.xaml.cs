@@ -29,16 +29,22 @@ namespace DALVEREX.Views.RenvaRex.MyStay
             DatePickerHidden.Date = DateTime.Now;
             LabelDateSelected.Text = DatePickerHidden.Date.ToString("MMMM dd, yyyy", culture);
             LabelPicker.Text = DatePickerHidden.Date.ToString("MMMM dd, yyyy", culture);
+        }
 
-            MessagingCenter.Subscribe<DALVEREXApp, DailyActivity>(Application.Current, "OnDailyActivityTapped", (sender, tapped) =>
-            {
-                Handle_DailyActivityTapped(tapped);
-            });
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<DALVEREXApp, DailyActivity>(this, "OnDailyActivityTapped");
         }
 
         protected async override void OnAppearing()
         {
             base.OnAppearing();
+            MessagingCenter.Unsubscribe<DALVEREXApp, DailyActivity>(this, "OnDailyActivityTapped");
+            MessagingCenter.Subscribe<DALVEREXApp, DailyActivity>(this, "OnDailyActivityTapped", (sender, tapped) =>
+            {
+                Handle_DailyActivityTapped(tapped);
+            });
             try
             {
                 MessagingCenter.Send(Application.Current as DALVEREXApp, "PushedPage", "DailyActivities");
