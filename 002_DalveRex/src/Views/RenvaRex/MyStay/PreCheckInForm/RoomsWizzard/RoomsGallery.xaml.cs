@@ -37,6 +37,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm.RoomsWizzard
 
                 if (bindingRoom.Images.Count > 0)
                 {
+                    StackGallery.Children.Clear();
                     foreach (VelreTo.Source.Models.DALVEREX.Image image in bindingRoom.Images)
                         if (image.ImageType.Contains("Gallery"))
                             StackGallery.Children.Add(new CustomMultimediaCellView { BindingContext = image.Url });
