@@ -27,6 +27,8 @@ namespace DALVEREX.Views.RenvaRex.MyStay.RoomService
         {
             InitializeComponent();
             TitleLabel.Text = "Room Service";
+            MessagingCenter.Unsubscribe<DALVEREXApp, CustomCategory>((DALVEREXApp)Xamarin.Forms.Application.Current, "Handle_ViewAllCategory");
+            MessagingCenter.Unsubscribe<DALVEREXApp, String>((DALVEREXApp)Xamarin.Forms.Application.Current, "OnRoomServiceConfirmationTapped");
             MessagingCenter.Subscribe<DALVEREXApp, CustomCategory>((DALVEREXApp)Xamarin.Forms.Application.Current, "Handle_ViewAllCategory", (DALVEREXApp sender, CustomCategory tapped) =>
             {
                 Handle_ViewAllCategory(tapped);
