@@ -298,7 +298,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                                         DateTime checkOutDate = DateTime.MinValue;
                                         option.HotelName = hotelInformation.HotelName;
                                         checkInDate = DateTime.ParseExact(reservation.ArrivalDate, "yyyy-MM-dd", null);
-                                        if (checkInDate >= DateTime.Now)
+                                        if (checkInDate.Date >= DateTime.Now.Date)
                                         {
                                             checkOutDate = DateTime.ParseExact(reservation.DepartureDate, "yyyy-MM-dd", null);
                                             option.StayDate = checkInDate.ToString("ddd dd MMM yyyy")
@@ -826,6 +826,14 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                     DALVEREXService.CurrentStay = currentStay;
                     UpdateNotificationDeviceToken();
                     await Navigation.PushAsync(new MyStayMenu(false) { BindingContext = myStayServices });
+                }
+                else
+                {
+                    StackShadow.IsVisible = false;
+                    Indicator.IsVisible = false;
+                    StackShadowSearch.IsVisible = false;
+                    IndicatorSearch.IsVisible = false;
+                    await DisplayAlert("RenvaRex", L10n.Localize("WrongCredentials", ""), "Ok");
                 }
             }
             catch (BLException ex)
