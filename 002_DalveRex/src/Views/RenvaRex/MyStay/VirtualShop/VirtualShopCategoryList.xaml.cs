@@ -28,11 +28,13 @@ namespace DALVEREX.Views.RenvaRex.MyStay
             TitleLabel.Text = VelreTo.I18n.L10n.Localize("VirtualShopTitle", "");
 
             //Mostrar todos los productos de una categoria
+            MessagingCenter.Unsubscribe<DALVEREXApp, CustomCategory>(Application.Current, "Handle_ViewAllShopCategory");
             MessagingCenter.Subscribe<DALVEREXApp, CustomCategory>(Application.Current, "Handle_ViewAllShopCategory", (sender, tapped) =>
             {
                 Handle_ViewAllShopCategory(tapped);
             });
 
+            MessagingCenter.Unsubscribe<DALVEREXApp, string>(Application.Current, "OnVirtualStoreConfirmationTapped");
             MessagingCenter.Subscribe<DALVEREXApp, string>(Application.Current, "OnVirtualStoreConfirmationTapped", (sender, message) =>
             {
                 Handle_RequestTapped(message);
