@@ -70,7 +70,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                 totalPts = 0;
                 foreach (var item in rewardsItems)
                 {
-                    totalAmount += Convert.ToInt32(item.PayAmount);
+                    totalAmount += Convert.ToDouble(item.PayAmount, CultureInfo.InvariantCulture);
                     totalPts += Convert.ToInt32(item.PointsAmount);
                     ItemsStack.Children.Add(new RewardsCartCellView
                     {
@@ -140,7 +140,11 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                 this.StackShadow.IsVisible = false;
                 this.Indicator.IsVisible = false;
             }
-            catch { }
+            catch
+            {
+                this.StackShadow.IsVisible = false;
+                this.Indicator.IsVisible = false;
+            }
         }
 
         async void Handle_CloseTapped(object sender, EventArgs e)
@@ -200,14 +204,22 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                 }
                 totalAmount = 0;
                 totalPts = 0;
+                bool disablePayment = false;
                 foreach (var _item in rewardsItems)
                 {
-                    totalAmount += Convert.ToInt32(_item.PayAmount);
+                    totalAmount += Convert.ToDouble(_item.PayAmount, CultureInfo.InvariantCulture);
                     totalPts += Convert.ToInt32(_item.PointsAmount);
                     ItemsStack.Children.Add(new RewardsCartCellView
                     {
                         BindingContext = _item
                     });
+                    if ((_item.PayAmount != "0") && (appconfig != null))
+                    {
+                        if ((appconfig.DisableCreditCardPayment) || (String.IsNullOrEmpty(appconfig.TokenizerEndpoint)))
+                        {
+                            disablePayment = true;
+                        }
+                    }
                 }
 
                 NumberFormatInfo myFormat = new NumberFormatInfo();
@@ -248,6 +260,17 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                     RowMessage.Height = 40;
                     StackMessageError.IsVisible = false;
                     StackButtonSubmit.IsVisible = true;
+                }
+
+                if (disablePayment)
+                {
+                    StackMessageError.IsVisible = false;
+                    StackDisablePayment.IsVisible = true;
+                    StackButtonSubmit.IsVisible = false;
+                }
+                else
+                {
+                    StackDisablePayment.IsVisible = false;
                 }
 
                 this.ButtonSubmit.Text = L10n.Localize("Continue","") + " (" + LabelTotalPrice.Text + ")";
