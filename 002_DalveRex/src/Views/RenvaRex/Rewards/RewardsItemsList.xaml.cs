@@ -72,7 +72,9 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                     itemsResult.RemoveAll(product => !string.IsNullOrEmpty(product.Tier) && !VelreTo.DALVEREXAppCore.DALVEREXService.CurrentReservation.CustomerData.Tier.ToUpper().Contains(product.Tier.ToUpper()) || string.IsNullOrEmpty(product.Brand) || (product.Brand.ToUpper().Contains("AIRLINES") && string.IsNullOrEmpty(product.Tier)));
                     VelreTo.DALVEREXAppCore.DALVEREXService.CurrentTransferList = itemsResult;
                 }
-                bindingCategory.Rewards.Last().IsLast = true;
+                var lastItem = itemsResult?.LastOrDefault();
+                if (lastItem != null)
+                    lastItem.IsLast = true;
                 Items_ListView.BindingContext = itemsResult;
                 int totalQuantity = 0;
                 foreach (RewardsItem item in DALVEREXService.CartItemsRewards.ItemsList)
@@ -149,7 +151,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                     isItemListTapped = false;
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { isItemListTapped = false; }
         }
 
         private async void Cart_Tapped(object sender, EventArgs e)
