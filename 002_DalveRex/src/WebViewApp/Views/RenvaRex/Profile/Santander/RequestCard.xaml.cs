@@ -201,7 +201,7 @@ namespace DALVEREX.Views.RenvaRex.Profile.Santander
             {
                 var entry = (CustomEntry)sender;
                 ExtendedFrame parentFrame = entry.Parent as ExtendedFrame;
-                var regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,4})(\.([a-zA-Z]{2,4}))?$");
+                var regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)(\.([a-zA-Z0-9_\-]+))*\.([a-zA-Z]{2,})$");
 
                 if (!string.IsNullOrWhiteSpace(entry.Text))
                 {
@@ -562,6 +562,7 @@ namespace DALVEREX.Views.RenvaRex.Profile.Santander
             {
                 StackShadow.IsVisible = false;
                 Indicator.IsVisible = false;
+                await DisplayAlert("RenvaRex", VelreTo.I18n.L10n.Localize("ErrorRequest", ""), "Ok");
             }
         }
 
