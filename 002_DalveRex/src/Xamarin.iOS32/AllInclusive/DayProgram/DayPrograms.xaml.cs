@@ -40,6 +40,7 @@ namespace DALVEREX.AllInclusive.DayProgram
 				var dailyPrograms = (await DALVEREXAppCore.DALVEREXService.GetDailyActivities("POS", DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_BRAND_CODE"), DALVEREXAppCore.DALVEREXService.HotelCode, dp_Date.Date.ToString("yyyy-MM-dd"))).Select(a => new BasicDayProgram { Name = a.Name, Description = a.Description, Place = a.Place, Images = a.Images.Select(i => new ImageURL { LargeURL = i.Url, ThumbnailURL = i.Url }).ToList(), Schedules = a.Schedules.Select(t => new ActivitySchedule { StartTime = dp_Date.Date + TimeSpan.Parse(t.StartTime), EndTime = dp_Date.Date + TimeSpan.Parse(t.EndTime) }).ToList() }).ToList();
 				if (dailyPrograms == null || dailyPrograms.Count < 1) {
 					DALVEREXAppCore.DialogService.HideLoading();
+					dayProgramList.EndRefresh();
 					return;
 				}
 				NoInformation.IsVisible = false;
