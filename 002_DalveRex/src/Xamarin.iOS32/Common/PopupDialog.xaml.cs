@@ -69,7 +69,7 @@ public class PopupLayout : ContentView
 		public void ShowPopup( View popupView, Constraint xConstraint, Constraint yConstraint, Constraint widthConstraint= null, Constraint heightConstraint = null){
 			DismissPopup ();
 			popup = popupView;
-			layout.InputTransparent = true; 
+			layout.InputTransparent = false; 
 			content.InputTransparent = true;
 			layout.Children.Add (popup, xConstraint: xConstraint, yConstraint: yConstraint, widthConstraint: widthConstraint, heightConstraint: heightConstraint);
 			layout.ForceLayout ();
