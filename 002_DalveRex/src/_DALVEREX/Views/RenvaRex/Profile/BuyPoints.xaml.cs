@@ -27,6 +27,7 @@ namespace DALVEREX.Views.RenvaRex.Profile
         PointsRQ pointsRQ;
         bool fromDetailScreen = false;
         bool fromRewards = false;
+        bool tokenRefreshed = false;
         public BuyPoints(bool fromDetailScreen, bool fromRewards = false)
         {
             InitializeComponent();
@@ -62,8 +63,8 @@ namespace DALVEREX.Views.RenvaRex.Profile
                     EntryPoints.IsVisible = false;
                     LabelPoints.IsVisible = true;
                     await RetrieveCustomerData();
-                    StackShadow.IsVisible = Indicator.IsVisible = false;
                 }
+                StackShadow.IsVisible = Indicator.IsVisible = false;
             }
             catch (Exception ex)
             {
@@ -110,12 +111,20 @@ namespace DALVEREX.Views.RenvaRex.Profile
             }
             catch (Exception e)
             {
-                if (e.Message.Contains("Unauthorized"))
+                if (e.Message.Contains("Unauthorized") && !tokenRefreshed)
                 {
-                    DALVEREXAppCore.DALVEREXService.StoreData("token", null);
-                    var tokenCallback = await DALVEREXAppCore.DALVEREXService.GetToken();
-                    DALVEREXAppCore.DALVEREXService.StoreData("token", tokenCallback.AccessToken);
-                    RetrieveCustomerData();
+                    tokenRefreshed = true;
+                    try
+                    {
+                        DALVEREXAppCore.DALVEREXService.StoreData("token", null);
+                        var tokenCallback = await DALVEREXAppCore.DALVEREXService.GetToken();
+                        DALVEREXAppCore.DALVEREXService.StoreData("token", tokenCallback.AccessToken);
+                        await RetrieveCustomerData();
+                    }
+                    finally
+                    {
+                        tokenRefreshed = false;
+                    }
                 }
                 else
                 {
