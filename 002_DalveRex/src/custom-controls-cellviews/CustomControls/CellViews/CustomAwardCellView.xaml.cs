@@ -18,7 +18,7 @@ namespace DALVEREX.CustomControls.CellViews
 
             bindingAward = (TripAdvisorAward)BindingContext;
 
-            AwardImage.Source = bindingAward.Images.LargeImage;
+            AwardImage.Source = bindingAward?.Images?.LargeImage;
         }
 
     }
