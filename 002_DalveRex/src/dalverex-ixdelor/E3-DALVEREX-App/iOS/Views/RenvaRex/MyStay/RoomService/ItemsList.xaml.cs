@@ -40,7 +40,8 @@ namespace DALVEREX.Views.RenvaRex.MyStay.RoomService
                 StackShadow.IsVisible = true;
                 Indicator.IsVisible = true;
                 List<Dish> pulledDishes = await DALVEREXAppCore.DALVEREXService.GetRoomServiceItems(DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_HOTEL_CODE"), DALVEREXAppCore.DALVEREXService.RetrieveData("MYSTAY_BRAND_CODE"), "POS", bindingCategory.Id.ToString(), null, "2.3");
-                bindingCategory.Dishes.Last().IsLast = true;
+                if (pulledDishes.Count > 0)
+                    pulledDishes.Last().IsLast = true;
 
                 Items_ListView.BindingContext = null;
                 Items_ListView.BindingContext = pulledDishes;
