@@ -169,6 +169,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm.RoomsWizzard
               Images = images
             };
             rooms = new List<AvailableRooms>() { DALVEREXService.PreCheckIn.SelectedRoom};
+            availabilityList.Clear();
 
             FullRooms_ListView.BindingContext = null;
             foreach (var r in rooms)
@@ -188,6 +189,11 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm.RoomsWizzard
 
             await Navigation.PushPopupAsync(new PrecheckInRoom(L10n.Localize("RoomPreAssigned", ""), true));
 
+          }
+          else
+          {
+            this.Indicator.IsVisible = false;
+            this.StackShadow.IsVisible = false;
           }
         }
         else
@@ -357,6 +363,8 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm.RoomsWizzard
       }
       catch (Exception ex)
       {
+        this.enableClicked = true;
+        MessagingCenter.Send((DALVEREXApp)Xamarin.Forms.Application.Current, "InvisibleLoading", false);
       }
     }
 
