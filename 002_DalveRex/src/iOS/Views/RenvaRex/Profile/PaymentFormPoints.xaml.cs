@@ -24,10 +24,10 @@ namespace DALVEREX.Views.RenvaRex.Profile
     {
 
         static Regex visaRegex = new Regex(@"^4[0-9]{6,}$");
-        static Regex masterRegex = new Regex(@"^5[1-5][0-9]{5,}|222[1-9][0-9]{3,}|22[3-9][0-9]{4,}|2[3-6][0-9]{5,}|27[01][0-9]{4,}|2720[0-9]{3,}$");
+        static Regex masterRegex = new Regex(@"^(?:5[1-5][0-9]{5,}|222[1-9][0-9]{3,}|22[3-9][0-9]{4,}|2[3-6][0-9]{5,}|27[01][0-9]{4,}|2720[0-9]{3,})$");
         static Regex amexRegex = new Regex(@"^3[47][0-9]{5,}$");
         static Regex visaRegexShort = new Regex(@"^4[0-9]{5,}$");
-        static Regex masterRegexShort = new Regex(@"^5[1-5][0-9]{4,}|222[1-9][0-9]{3,}|22[3-9][0-9]{4,}|2[3-6][0-9]{5,}|27[01][0-9]{4,}|2720[0-9]{3,}$");
+        static Regex masterRegexShort = new Regex(@"^(?:5[1-5][0-9]{4,}|222[1-9][0-9]{2,}|22[3-9][0-9]{3,}|2[3-6][0-9]{4,}|27[01][0-9]{3,}|2720[0-9]{2,})$");
         static Regex amexRegexShort = new Regex(@"^3[47][0-9]{4,}$");
         bool ValidCard = false, ValidExpiry = false, ValidCVV = false, FromScanner = false, ValidCardholder, FromUnfocuse = false, isAmex = false;
         string CardType;
