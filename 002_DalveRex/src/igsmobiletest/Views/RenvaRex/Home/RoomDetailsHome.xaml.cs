@@ -45,7 +45,7 @@ namespace DALVEREX.Views.RenvaRex.Home
                 ImageGallery.IsVisible = bindingRoom.Gallery.Count > 0;
                 ImageGallery.Effects.Add(new ViewShadowEffect() { DistanceX = 2, DistanceY = 5, Color = Color.FromHex("#1C1E1F") });
                 var standardUrl = bindingRoom.ServicesArray;
-                RoomImage.Source = bindingRoom.Gallery.Count > 0 ? bindingRoom.Gallery.Find(image => image.Type.Contains("Main") && image.Url.Contains("2x")).Url : string.Empty;
+                RoomImage.Source = bindingRoom.Gallery.Count > 0 ? bindingRoom.Gallery.Find(image => image.Type.Contains("Main") && image.Url.Contains("2x"))?.Url ?? string.Empty : string.Empty;
 
                 foreach (string url in standardUrl)
                 {
