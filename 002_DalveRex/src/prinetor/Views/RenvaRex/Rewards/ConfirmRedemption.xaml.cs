@@ -90,7 +90,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                 rewardsItems = bindingCart.ItemsList;
                 foreach (var item in rewardsItems)
                 {
-                    totalAmount = totalAmount + Convert.ToInt32(item.PayAmount);
+                    totalAmount = totalAmount + Convert.ToDouble(item.PayAmount, CultureInfo.InvariantCulture);
                     totalPts = totalPts + Convert.ToInt32(item.PointsAmount);
                     if (!string.IsNullOrEmpty(item.PayAmount) && !item.PayAmount.Equals("0"))
                     {
