@@ -26,7 +26,7 @@ namespace DALVEREX.Droid.AppleSignIn
         {
             var result = new TaskCompletionSource<AppleAccount>();
             var webView = new WebView { Source = AppleUrl + "/auth/authorize?response_type=code&scope=name%20email&client_id=com.milenia.dalverex.fr" };
-            var page = new ContentPage { Title = "Sign in with Apple", Content = webView };
+            var page = new ApplePage { Title = "Sign in with Apple", Content = webView };
             bool finished = false;
 
             webView.Navigating += async (sender, e) =>
@@ -54,8 +54,29 @@ namespace DALVEREX.Droid.AppleSignIn
                 }
             };
 
+            page.BackPressed = () =>
+            {
+                if (!finished)
+                {
+                    finished = true;
+                    result.TrySetException(new OperationCanceledException("Sign in with Apple was cancelled."));
+                }
+            };
+
             Application.Current.MainPage.Navigation.PushModalAsync(page);
             return result.Task;
+        }
+
+        // the sign-in page: going back from it cancels the sign-in
+        sealed class ApplePage : ContentPage
+        {
+            public Action BackPressed;
+
+            protected override bool OnBackButtonPressed()
+            {
+                BackPressed?.Invoke();
+                return base.OnBackButtonPressed();
+            }
         }
 
         static async Task<AppleAccount> Exchange(string code)
