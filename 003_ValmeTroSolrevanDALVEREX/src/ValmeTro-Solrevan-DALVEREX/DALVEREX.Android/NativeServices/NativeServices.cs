@@ -58,7 +58,7 @@ namespace DALVEREX.Droid.NativeServices
                 var calId = cursor.GetInt(cursor.GetColumnIndex(projection[0]));
 
                 var eventValues = new ContentValues();
-                eventValues.Put("calendar_id", 3);
+                eventValues.Put("calendar_id", calId);
                 eventValues.Put(CalendarContract.Events.InterfaceConsts.Title, "Reserve at: " + booking.Hotel);
                 eventValues.Put(CalendarContract.Events.InterfaceConsts.Description, "Reservation Code: " + booking.ReservationID + " - Booking made through Solrevan Rewards App");
                 eventValues.Put(CalendarContract.Events.InterfaceConsts.Dtstart, GetDateTimeMS(DateTime.Parse(booking.StartDate).Year, DateTime.Parse(booking.StartDate).Month, DateTime.Parse(booking.StartDate).Day, DateTime.Parse(booking.StartDate).Hour, (DateTime.Parse(booking.StartDate).Minute)));
