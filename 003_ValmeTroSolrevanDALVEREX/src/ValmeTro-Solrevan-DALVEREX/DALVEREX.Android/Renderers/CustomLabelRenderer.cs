@@ -32,10 +32,13 @@ namespace DALVEREX.Droid.Renderers
             TextView textView = Control;
 
             string fontExtension = element.FontExtension ?? ".ttf";
-            var font = Typeface.CreateFromAsset(Context.Assets, element.FontFamily + fontExtension);
-            textView.Typeface = font;
+            if (!string.IsNullOrEmpty(element.FontFamily))
+            {
+                var font = Typeface.CreateFromAsset(Context.Assets, element.FontFamily + fontExtension);
+                textView.Typeface = font;
+            }
             textView.LetterSpacing = element.LetterSpacing;
-            textView.Text = (element.UpperCase) ? element.Text.ToUpper() : element.Text;
+            textView.Text = (element.UpperCase) ? element.Text?.ToUpper() : element.Text;
             if(element.Underlined)
             {
                 Control.PaintFlags = PaintFlags.UnderlineText;
