@@ -179,7 +179,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Apple
 			{
 				var entry = (CustomEntry)sender;
 				var parent = ((ExtendedFrame)entry.Parent);
-				var regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,4})(\.([a-zA-Z]{2,4}))?$");
+				var regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)(\.([a-zA-Z0-9_\-]+))*\.([a-zA-Z]{2,})$");
 
 				if (!string.IsNullOrWhiteSpace(entry.Text))
 				{
