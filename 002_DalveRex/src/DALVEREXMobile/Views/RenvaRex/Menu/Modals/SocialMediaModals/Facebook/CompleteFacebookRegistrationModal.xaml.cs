@@ -175,7 +175,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Facebook
 			{
 				CustomControls.CustomEntry customEntry = (CustomControls.CustomEntry)sender;
 				CustomControls.ExtendedFrame extendedFrame = customEntry.Parent as CustomControls.ExtendedFrame;
-				Regex emailRegex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,4})(\.([a-zA-Z]{2,4}))?$");
+				Regex emailRegex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)(\.([a-zA-Z0-9_\-]+))*\.([a-zA-Z]{2,})$");
 
 				if (!string.IsNullOrWhiteSpace(customEntry.Text))
 				{
@@ -194,9 +194,9 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Facebook
 				{
 					ValidEmail = false;
 					extendedFrame.BorderColor = Color.FromHex("#E64A19");
-
-					ButtonCreateValidation();
 				}
+
+				ButtonCreateValidation();
 			}
 			catch (Exception ex)
 			{
@@ -246,6 +246,15 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Facebook
 				string yearText = string.IsNullOrEmpty(EntryYear.Text) ? "1910" : EntryYear.Text;
 				string monthText = string.IsNullOrEmpty(EntryMonth.Text) ? "1" : EntryMonth.Text;
 				string dayText = string.IsNullOrEmpty(EntryDay.Text) ? "1" : EntryDay.Text;
+				if (Convert.ToInt32(dayText) > DateTime.DaysInMonth(Convert.ToInt32(yearText), Convert.ToInt32(monthText)))
+				{
+					ValidDay = false;
+					(EntryDay.Parent as CustomControls.ExtendedFrame).BorderColor = Color.FromHex("#E64A19");
+					StackShadow.IsVisible = false;
+					Indicator.IsVisible = false;
+					ButtonCreateValidation();
+					return;
+				}
 				DateTime birthday = new DateTime(Convert.ToInt32(yearText), Convert.ToInt32(monthText), Convert.ToInt32(dayText));
 
 				string maritalRs = customStatusPicker.SelectedItem != null ? customStatusPicker.SelectedItem.ToString() : "Undefined";
