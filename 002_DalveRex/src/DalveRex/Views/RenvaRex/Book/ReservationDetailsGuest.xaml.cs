@@ -291,7 +291,7 @@ namespace DALVEREX.Views.RenvaRex.Book
                 CustomEntry entry = (CustomEntry)sender;
                 ExtendedFrame entryFrame = (ExtendedFrame)entry.Parent as ExtendedFrame;
 
-                Regex regexConfirmation = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,4})(\.([a-zA-Z]{2,4}))?$");
+                Regex regexConfirmation = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)(\.([a-zA-Z0-9_\-]+))*\.([a-zA-Z]{2,})$");
                 if (!string.IsNullOrWhiteSpace(entry.Text))
                 {
                     if (regexConfirmation.IsMatch(entry.Text))
