@@ -183,7 +183,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Twitter
             {
                 var entry = (CustomEntry)sender;
                 var parent = entry.Parent as ExtendedFrame;
-                Regex emailRegex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,4})(\.([a-zA-Z]{2,4}))?$");
+                Regex emailRegex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)(\.([a-zA-Z0-9_\-]+))*\.([a-zA-Z]{2,})$");
 
                 if (!string.IsNullOrWhiteSpace(entry.Text))
                 {
@@ -202,9 +202,9 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Twitter
                 {
                     ValidEmail = false;
                     parent.BorderColor = Color.FromHex("#E64A19");
-
-                    ButtonCreateValidation();
                 }
+
+                ButtonCreateValidation();
             }
             catch (Exception)
             {
@@ -252,6 +252,16 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Twitter
                 string Year = string.IsNullOrEmpty(EntryYear.Text) ? "1910" : EntryYear.Text;
                 string Month = string.IsNullOrEmpty(EntryMonth.Text) ? "1" : EntryMonth.Text;
                 string Day = string.IsNullOrEmpty(EntryDay.Text) ? "1" : EntryDay.Text;
+
+                if (Convert.ToInt32(Day) > DateTime.DaysInMonth(Convert.ToInt32(Year), Convert.ToInt32(Month)))
+                {
+                    ValidDay = false;
+                    (EntryDay.Parent as ExtendedFrame).BorderColor = Color.FromHex("#E64A19");
+                    StackShadow.IsVisible = false;
+                    Indicator.IsVisible = false;
+                    ButtonCreateValidation();
+                    return;
+                }
 
                 DateTime selectedDate = new DateTime(Convert.ToInt32(Year), Convert.ToInt32(Month), Convert.ToInt32(Day));
 
