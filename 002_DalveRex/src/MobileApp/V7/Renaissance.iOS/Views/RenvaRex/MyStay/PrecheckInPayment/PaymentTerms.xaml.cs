@@ -104,7 +104,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PrecheckInPayment
                 var border = entry.Parent as ExtendedFrame;
 
                 // regex for a valid email address
-                Regex regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,4})(\.([a-zA-Z]{2,4}))?$");
+                Regex regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)(\.([a-zA-Z0-9_\-]+))*\.([a-zA-Z]{2,})$");
 
                 //if not empty
                 if (!string.IsNullOrWhiteSpace(entry.Text))
