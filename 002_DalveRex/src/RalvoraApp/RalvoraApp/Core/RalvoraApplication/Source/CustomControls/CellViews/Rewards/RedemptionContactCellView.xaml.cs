@@ -207,7 +207,7 @@ namespace DALVEREX.CustomControls
             {
                 var customEntry = (CustomEntry)sender;
                 var frame = customEntry.Parent as ExtendedFrame;
-                var emailReg = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,4})(\.([a-zA-Z]{2,4}))?$");
+                var emailReg = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)(\.([a-zA-Z0-9_\-]+))*\.([a-zA-Z]{2,})$");
                 if (!string.IsNullOrWhiteSpace(customEntry.Text))
                 {
                     if (emailReg.IsMatch(customEntry.Text))
