@@ -212,7 +212,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.Apple
 				var entry = (CustomEntry)sender;
 				var frame = (ExtendedFrame)entry.Parent;
 
-                Regex regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)\.([a-zA-Z]{2,4})(\.([a-zA-Z]{2,4}))?$");
+                Regex regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@([a-zA-Z0-9_\-]+)(\.([a-zA-Z0-9_\-]+))*\.([a-zA-Z]{2,})$");
 
 				if (!string.IsNullOrWhiteSpace(entry.Text))
 				{
@@ -283,6 +283,16 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.Apple
 				var year = string.IsNullOrEmpty(EntryYear.Text) ? "1910" : EntryYear.Text;
 				var month = string.IsNullOrEmpty(EntryMonth.Text) ? "1" : EntryMonth.Text;
 				var day = string.IsNullOrEmpty(EntryDay.Text) ? "1" : EntryDay.Text;
+
+				if (Convert.ToInt32(day) > DateTime.DaysInMonth(Convert.ToInt32(year), Convert.ToInt32(month)))
+				{
+					ValidDay = false;
+					((ExtendedFrame)EntryDay.Parent).BorderColor = Color.FromHex("#E64A19");
+					StackShadow.IsVisible = false;
+					Indicator.IsVisible = false;
+					ButtonCreateValidation();
+					return;
+				}
 
 				var date = new DateTime(Convert.ToInt32(year), Convert.ToInt32(month), Convert.ToInt32(day)).ToString("yyyy-MM-dd");
 				var name = EntryFirstName.Text;
