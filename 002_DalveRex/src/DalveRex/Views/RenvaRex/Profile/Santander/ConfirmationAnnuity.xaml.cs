@@ -76,7 +76,7 @@ namespace DALVEREX.Views.RenvaRex.Profile.Santander
                 rewardsItems = VelreTo.DALVEREXAppCore.DALVEREXService.CartItemsRewards.ItemsList;
                 foreach (RewardsItem item in rewardsItems)
                 {
-                    totalAmount += Convert.ToInt32(item.PayAmount) * item.Quantity;
+                    totalAmount += Convert.ToDouble(item.PayAmount, System.Globalization.CultureInfo.InvariantCulture) * item.Quantity;
                     totalPts += Convert.ToInt32(item.PointsAmount) * item.Quantity;
                 }
 
