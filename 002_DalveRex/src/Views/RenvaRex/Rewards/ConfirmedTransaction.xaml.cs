@@ -55,7 +55,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                         rewardsItems = DALVEREXService.CartItemsRewards.ItemsList;
                         foreach (RewardsItem r in rewardsItems)
                         {
-                            totalAmount += Convert.ToInt32(r.PayAmount) * r.Quantity;
+                            totalAmount += Convert.ToDouble(r.PayAmount, System.Globalization.CultureInfo.InvariantCulture) * r.Quantity;
                             totalPts += Convert.ToInt32(r.PointsAmount) * r.Quantity;
                         }
                         LabelId.Text = bindingRewards.TrackingId;
@@ -82,9 +82,9 @@ namespace DALVEREX.Views.RenvaRex.Rewards
                 {
                     await Task.Delay(3500);
                     Inquiry response = await DALVEREXService.Inquiry(DALVEREXService.RetrieveData("FRCODE"));
-                    DALVEREXService.CurrentReservation = response;
                     if (response != null)
                     {
+                        DALVEREXService.CurrentReservation = response;
                         CacheManager.saveData("RetrieveDataPointsFRCODE", response, TimeSpan.FromMinutes(10));
                     }
                     FRCustomer customer = await DALVEREXService.SearchCustomer(DALVEREXService.RetrieveData("FRCODE"));
