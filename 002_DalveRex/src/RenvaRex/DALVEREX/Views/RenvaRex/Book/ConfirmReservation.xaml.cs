@@ -116,10 +116,9 @@ namespace DALVEREX.Views.RenvaRex.Book
 
                         Inquiry response = await DALVEREXAppCore.DALVEREXService.Inquiry(DALVEREXAppCore.DALVEREXService.RetrieveData("FRCODE"));
 
-                        VelreTo.DALVEREXAppCore.DALVEREXService.CurrentReservation = response;
-
                         if (response != null)
                         {
+                            VelreTo.DALVEREXAppCore.DALVEREXService.CurrentReservation = response;
                             CacheManager.saveData("RetrieveDataPointsFRCODE", response, TimeSpan.FromMinutes(10));
                         }
 
