@@ -28,7 +28,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
             ImageCombinedPay.Source = "Unselected.svg";
             ImagePointsPay.Source = "Unselected.svg";
 
-            MessagingCenter.Subscribe(Xamarin.Forms.Application.Current, "LoginPopModal", (DALVEREXApp sender) =>
+            MessagingCenter.Subscribe(this, "LoginPopModal", (DALVEREXApp sender) =>
             {
                 StackShadow.IsVisible = true;
                 Indicator.IsVisible = true;
@@ -42,6 +42,18 @@ namespace DALVEREX.Views.RenvaRex.Rewards
             });
 
             retrieveAppConfig();
+        }
+
+        /// <summary>
+        /// Releases the login subscription when the page leaves the navigation tree.
+        /// </summary>
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            if (Parent == null)
+            {
+                MessagingCenter.Unsubscribe<DALVEREXApp>(this, "LoginPopModal");
+            }
         }
 
         async void retrieveAppConfig()
