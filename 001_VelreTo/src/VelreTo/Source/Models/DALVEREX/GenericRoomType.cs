@@ -94,7 +94,7 @@ namespace VelreTo.Source.Models.DALVEREX
 				{
 					foreach (string text in ServicesArray)
 					{
-						if (text.ToUpper().Contains("CAMA") || text.ToUpper().Contains("BED"))
+						if (text.ToUpper().Contains("CAMA") || (text.ToUpper().Contains("BED") && !text.ToUpper().Contains("BEDROOM")))
 						{
 							foreach (string option in text.Split(' ').ToList())
 							{
