@@ -70,7 +70,7 @@ namespace VelreTo.Source.Models
                         fullName = string.Join(
                             " ",
                             this.Name.ToLower().Split(' ').ToList().Select(
-                                x => x = x.ToCharArray().First().ToString().ToUpper() + x.Substring(1)));
+                                x => x = x.Length == 0 ? x : x.ToCharArray().First().ToString().ToUpper() + x.Substring(1)));
                     }
                     else
                     {
@@ -85,7 +85,7 @@ namespace VelreTo.Source.Models
                                                      .Select(
                                                          x =>
                                                          x =
-                                                         x.ToCharArray().First().ToString().ToUpper() + x.Substring(1))));
+                                                         x.Length == 0 ? x : x.ToCharArray().First().ToString().ToUpper() + x.Substring(1))));
 
                             sb.Append(" ");
                         }
@@ -100,7 +100,7 @@ namespace VelreTo.Source.Models
                                                       .Select(
                                                           x =>
                                                           x =
-                                                          x.ToCharArray().First().ToString().ToUpper()
+                                                          x.Length == 0 ? x : x.ToCharArray().First().ToString().ToUpper()
                                                           + x.Substring(1))));
 
                             sb.Append(" ");
@@ -116,7 +116,7 @@ namespace VelreTo.Source.Models
                                                      .Select(
                                                          x =>
                                                          x =
-                                                         x.ToCharArray().First().ToString().ToUpper() + x.Substring(1))));
+                                                         x.Length == 0 ? x : x.ToCharArray().First().ToString().ToUpper() + x.Substring(1))));
 
                             sb.Append(" ");
                         }
@@ -130,7 +130,7 @@ namespace VelreTo.Source.Models
                                                       .Select(
                                                           x =>
                                                           x =
-                                                          x.ToCharArray().First().ToString().ToUpper()
+                                                          x.Length == 0 ? x : x.ToCharArray().First().ToString().ToUpper()
                                                           + x.Substring(1))));
                         }
 
