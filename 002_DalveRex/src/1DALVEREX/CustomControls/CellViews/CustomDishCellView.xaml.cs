@@ -54,6 +54,7 @@ namespace DALVEREX.CustomControls.CellViews
             }
             catch (Exception)
             {
+                isItemTapped = false;
             }
         }
     }
