@@ -45,7 +45,7 @@ namespace DALVEREX.CustomControls.CellViews
             }
             catch (Exception)
             {
-
+                isItemTapped = false;
             }
         }
         
