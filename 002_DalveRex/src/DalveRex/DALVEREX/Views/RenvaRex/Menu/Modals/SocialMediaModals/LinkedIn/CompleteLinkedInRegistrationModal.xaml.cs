@@ -202,8 +202,8 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.LinkedIn
                 {
                     ValidEmail = false;
                     parent.BorderColor = Color.FromHex("#E64A19");
-                    ButtonCreateValidation();
                 }
+                ButtonCreateValidation();
             }
             catch (Exception)
             {
@@ -246,6 +246,15 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.LinkedIn
                 var year = string.IsNullOrEmpty(EntryYear.Text) ? "1910" : EntryYear.Text;
                 var month = string.IsNullOrEmpty(EntryMonth.Text) ? "1" : EntryMonth.Text;
                 var day = string.IsNullOrEmpty(EntryDay.Text) ? "1" : EntryDay.Text;
+                if (Convert.ToInt32(day) > DateTime.DaysInMonth(Convert.ToInt32(year), Convert.ToInt32(month)))
+                {
+                    ValidDay = false;
+                    (EntryDay.Parent as ExtendedFrame).BorderColor = Color.FromHex("#E64A19");
+                    StackShadow.IsVisible = false;
+                    Indicator.IsVisible = false;
+                    ButtonCreateValidation();
+                    return;
+                }
                 var date = new DateTime(Convert.ToInt32(year), Convert.ToInt32(month), Convert.ToInt32(day));
                 var marital = customStatusPicker.SelectedItem != null ? customStatusPicker.SelectedItem.ToString() : "Undefined";
                 var maritalStatus = marital.Equals(VelreTo.I18n.L10n.Localize("SingleFR", "")) ? "Single" : marital.Equals(VelreTo.I18n.L10n.Localize("MarriedFR", "")) ? "Married" : "Undefined";
