@@ -290,9 +290,9 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.Facebook {
                     {
                         this.ValidEmail = false;
                         field_i.BorderColor = Color.FromHex("#E64A19");
-                        ButtonCreateValidation();
                     }
 
+                    ButtonCreateValidation();
                 }
             }
             catch (Exception)
@@ -341,6 +341,16 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.Facebook {
                 var year = string.IsNullOrEmpty(EntryYear.Text) ? "1910" : EntryYear.Text;
                 var month = string.IsNullOrEmpty(EntryMonth.Text) ? "1" : EntryMonth.Text;
                 var day = string.IsNullOrEmpty(EntryDay.Text) ? "1" : EntryDay.Text;
+
+                if (Convert.ToInt32(day) > DateTime.DaysInMonth(Convert.ToInt32(year), Convert.ToInt32(month)))
+                {
+                    this.ValidDay = false;
+                    (this.EntryDay.Parent as ExtendedFrame).BorderColor = Color.FromHex("#E64A19");
+                    this.StackShadow.IsVisible = false;
+                    this.Indicator.IsVisible = false;
+                    ButtonCreateValidation();
+                    return;
+                }
 
                 DateTime fullDate = new DateTime(Convert.ToInt32(year), Convert.ToInt32(month), Convert.ToInt32(day));
 
