@@ -215,8 +215,9 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.Twitter
                 {
                     ValidEmail = false;
                     frame.BorderColor = Color.FromHex("#E64A19");
-                    ButtonCreateValidation();
                 }
+
+                ButtonCreateValidation();
             }
             catch (Exception ex)
             {
@@ -266,6 +267,16 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.Twitter
                 string year = string.IsNullOrEmpty(EntryYear.Text) ? "1910" : EntryYear.Text;
                 string month = string.IsNullOrEmpty(EntryMonth.Text) ? "1" : EntryMonth.Text;
                 string day = string.IsNullOrEmpty(EntryDay.Text) ? "1" : EntryDay.Text;
+
+                if (Convert.ToInt32(day) > DateTime.DaysInMonth(Convert.ToInt32(year), Convert.ToInt32(month)))
+                {
+                    ValidDay = false;
+                    ((ExtendedFrame)EntryDay.Parent).BorderColor = Color.FromHex("#E64A19");
+                    StackShadow.IsVisible = false;
+                    Indicator.IsVisible = false;
+                    ButtonCreateValidation();
+                    return;
+                }
 
                 var Birthdate = new DateTime(Convert.ToInt32(year), Convert.ToInt32(month), Convert.ToInt32(day));
                 var maritalStatus = customStatusPicker.SelectedItem != null ? customStatusPicker.SelectedItem.ToString() : "Undefined";
