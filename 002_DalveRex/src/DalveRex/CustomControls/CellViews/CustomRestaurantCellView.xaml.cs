@@ -76,8 +76,8 @@ namespace DALVEREX.CustomControls
                 else
                 {
                     var restaurant = await DALVEREXService.GetVenue(bindingRestaurant.Id);
-                    bindingRestaurant = restaurant;
-                    if (bindingRestaurant != null)
+                    bindingRestaurant = restaurant ?? bindingRestaurant;
+                    if (restaurant != null)
                         CacheManager.saveData("GetVenueData" + bindingRestaurant.Id, restaurant, TimeSpan.FromDays(1));
 
                 }
