@@ -15,6 +15,7 @@ namespace DALVEREX.CustomControls.CellViews
 	public partial class CustomUpComingStayMember : ContentView
     {
         MyStayOptionFilter bindingItem;
+        RowDefinition removedRow;
         AppConfig appconfig = DALVEREXAppCore.DALVEREXService.AppConfig;
 
         public CustomUpComingStayMember()
@@ -31,6 +32,11 @@ namespace DALVEREX.CustomControls.CellViews
         {
             base.OnBindingContextChanged();
             try {
+                if (removedRow != null)
+                {
+                    MainGrid.RowDefinitions.Add(removedRow);
+                    removedRow = null;
+                }
                 bindingItem = (MyStayOptionFilter)BindingContext;
 
                 PreCheckInMessage.IsVisible = bindingItem.MessageTime != "";
@@ -46,12 +52,14 @@ namespace DALVEREX.CustomControls.CellViews
                 TotalCompanions.Text = bindingItem.TotalCompanions.ToString();
 
                 if (bindingItem.AdultQuantity > 0) {
+                    AdultsLabel.IsVisible = true;
                     AdultsLabel.Text = $"{bindingItem.AdultQuantity} " + ((bindingItem.AdultQuantity > 1) ? I18n.L10n.Localize("Adults", "") : I18n.L10n.Localize("Adult", "")); 
                 } else {
                     AdultsLabel.IsVisible = false;
                 }
 
                 if (bindingItem.ChildrenQuantity > 0) {
+                    JuniorsLabel.IsVisible = true;
                     JuniorsLabel.Text = $"{bindingItem.ChildrenQuantity} " + ((bindingItem.ChildrenQuantity > 1) ? I18n.L10n.Localize("Juniors", "") : I18n.L10n.Localize("Junior", ""));
                 } else {
                     JuniorsLabel.IsVisible = false;
@@ -146,12 +154,13 @@ namespace DALVEREX.CustomControls.CellViews
                     InvalidPreCheckInDate.IsVisible = false;
                     UnablePrecheckInLabel.Text = "";
                     ValidationAction.Height = 0;
+                    removedRow = MainGrid.RowDefinitions[MainGrid.RowDefinitions.Count - 1];
                     MainGrid.RowDefinitions.RemoveAt(MainGrid.RowDefinitions.Count - 1);
                     Division.IsVisible = false;
                 }
 
 
-                if (appconfig != null && appconfig.DisableCreditCardPayment == true || String.IsNullOrEmpty(appconfig.TokenizerEndpoint))
+                if (appconfig != null && appconfig.DisableCreditCardPayment == true || String.IsNullOrEmpty(appconfig?.TokenizerEndpoint))
                 {
                     PreCheckIComplete.IsVisible = false;
                     PaymentPending.IsVisible = false;
