@@ -47,6 +47,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
 
         if (bindingDailyActivity.Images.Count > 0)
         {
+          StackGallery.Children.Clear();
           foreach (VelreTo.Source.Models.DALVEREX.ActivityImage img in bindingDailyActivity.Images)
           {
             CustomControls.CustomMultimediaCellView custonView = new CustomControls.CustomMultimediaCellView
