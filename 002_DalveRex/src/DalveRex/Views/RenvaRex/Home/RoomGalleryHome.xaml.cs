@@ -36,6 +36,7 @@ namespace DALVEREX.Views.RenvaRex.Home
 
                 if (bindingRoom.Gallery.Count > 0)
                 {
+                    StackGallery.Children.Clear();
                     foreach (var i in bindingRoom.Gallery)
                     {
                         if (i.Type.Contains("Gallery") && i.Url.Contains("R3x"))
