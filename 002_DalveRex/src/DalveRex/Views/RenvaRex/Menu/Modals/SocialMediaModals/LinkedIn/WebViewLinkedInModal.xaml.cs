@@ -127,6 +127,9 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.LinkedIn
                                                     else {
                                                         if (gigyaData.StatusCode == 303) {
                                                             await this.Navigation.PushModalAsync (new LinkSocialToMediaModal () { BindingContext = gigyaData });
+                                                        } else {
+                                                            await this.DisplayAlert ("RenvaRex", L10n.Localize ("ERR_Login", ""), L10n.Localize ("OK", ""));
+                                                            await this.Navigation.PopModalAsync ();
                                                         }
                                                     }
                                                 }
@@ -134,6 +137,9 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.LinkedIn
                                         }
                                     }
                                 }
+                            } else {
+                                await this.DisplayAlert ("RenvaRex", L10n.Localize ("ERR_Login", ""), L10n.Localize ("OK", ""));
+                                await this.Navigation.PopModalAsync ();
                             }
                         }
                     }
