@@ -157,7 +157,17 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.Twitter
                                 {
                                     await Navigation.PushAsync(new LinkSocialToSite { BindingContext = result });
                                 }
+                                else
+                                {
+                                    await DisplayAlert("RenvaRex", L10n.Localize("ERR_Login", ""), L10n.Localize("OK", ""));
+                                    await Navigation.PopToRootAsync();
+                                }
                             }
+                        }
+                        else
+                        {
+                            await DisplayAlert("RenvaRex", L10n.Localize("ERR_Login", ""), L10n.Localize("OK", ""));
+                            await Navigation.PopToRootAsync();
                         }
                     }
                 } 
