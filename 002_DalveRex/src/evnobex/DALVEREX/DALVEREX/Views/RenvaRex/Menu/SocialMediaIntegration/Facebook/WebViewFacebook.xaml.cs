@@ -134,6 +134,16 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.Facebook
                             {
                                 await Navigation.PushAsync(new LinkSocialToSite() { BindingContext = gigyaResult });
                             }
+                            else
+                            {
+                                await DisplayAlert("RenvaRex", I18n.L10n.Localize("ERR_Login"), I18n.L10n.Localize("OK"));
+                                await Navigation.PopToRootAsync();
+                            }
+                        }
+                        else
+                        {
+                            await DisplayAlert("RenvaRex", I18n.L10n.Localize("ERR_Login"), I18n.L10n.Localize("OK"));
+                            await Navigation.PopToRootAsync();
                         }
                     }
 
