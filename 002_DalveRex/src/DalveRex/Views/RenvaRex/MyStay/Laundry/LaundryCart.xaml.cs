@@ -139,7 +139,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.Laundry
                     for (int i = 0; i < cartItem.Quantity; i++)
                     {
                         quantity++;
-                        sbPrice.Append($@"{cartItem.Code}/1/{cartItem.Name}/{cartItem.SpecialInstructions};");
+                        sbPrice.Append($@"{cartItem.Code}/1/{cartItem.Name}/{cartItem.SpecialInstructions?.Replace(";", " ").Replace("/", " ")};");
                     }
                 }
 
