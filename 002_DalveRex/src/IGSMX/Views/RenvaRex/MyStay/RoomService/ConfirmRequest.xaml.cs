@@ -174,7 +174,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.RoomService
                     {
                         cartQuantity++;
 
-                        itemsCodes.Append(item.Code + "/1/" + item.Name + "/" + item.SpecialInstructions + ";");
+                        itemsCodes.Append(item.Code + "/1/" + item.Name + "/" + item.SpecialInstructions?.Replace(";", " ").Replace("/", " ") + ";");
                     }
                 }
                 requestRoomService = await DALVEREXService.SetRoomServiceRequest(hotelCode, myStayBrandCode, "POS" ,
