@@ -137,7 +137,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay.Minibar
                         for (int i = 0; i < cartItem.Quantity; i++)
                         {
                             quantity++;
-                            sb.Append(cartItem.Code + "/" + 1 + "/" + cartItem.Name + "/" + cartItem.SpecialInstructions + ";");
+                            sb.Append(cartItem.Code + "/" + 1 + "/" + cartItem.Name + "/" + cartItem.SpecialInstructions?.Replace(";", " ").Replace("/", " ") + ";");
                         }
                     }
 
