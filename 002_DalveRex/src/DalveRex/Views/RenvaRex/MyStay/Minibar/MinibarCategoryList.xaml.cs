@@ -38,6 +38,9 @@ namespace DALVEREX.Views.RenvaRex.MyStay.Minibar
             InitializeComponent();
             TitleLabel.Text = L10n.Localize("Minibar", "");
 
+            MessagingCenter.Unsubscribe<DALVEREXApp, CustomCategory>(Application.Current, "Handle_ViewAllCategoryMinibar");
+            MessagingCenter.Unsubscribe<DALVEREXApp, string>(Application.Current, "OnRoomServiceConfirmationTapped");
+
             MessagingCenter.Subscribe<DALVEREXApp, CustomCategory>(Application.Current, "Handle_ViewAllCategoryMinibar", (sender, tapped) =>
             {
                 Handle_ViewAllCategory(tapped);
