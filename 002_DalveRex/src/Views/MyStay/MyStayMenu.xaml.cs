@@ -145,7 +145,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                     StackOptions.Height = MyStayItems.Count > 9 ? 680 : 550;
 
                 GridFlow.HeightRequest = StayFlowListView.RowHeight * MyStayItems.Count / 3;
-                GridMaster.HeightRequest = GridFlow.Height + 180;
+                GridMaster.HeightRequest = GridFlow.HeightRequest + 180;
 
                 StackShadow.IsVisible = false;
                 Indicator.IsVisible = false;
