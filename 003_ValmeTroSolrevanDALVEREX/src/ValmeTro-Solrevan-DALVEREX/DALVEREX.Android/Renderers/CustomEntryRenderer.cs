@@ -31,8 +31,11 @@ namespace DALVEREX.Droid.Renderers
             DrawBorder(view);
             SetPlaceholderTextColor(Element as CustomEntry);
             string fontExtension = ((CustomEntry)Element).FontExtension ?? ".ttf";
-            var font = Typeface.CreateFromAsset(Context.Assets, view.FontFamily + fontExtension);
-            Control.SetTypeface(font, Android.Graphics.TypefaceStyle.Normal);
+            if (!string.IsNullOrEmpty(view.FontFamily))
+            {
+                var font = Typeface.CreateFromAsset(Context.Assets, view.FontFamily + fontExtension);
+                Control.SetTypeface(font, Android.Graphics.TypefaceStyle.Normal);
+            }
             Control.SetTextSize(Android.Util.ComplexUnitType.Dip, Convert.ToInt32(((CustomEntry)Element).FontSize));
             Control.SetPadding(0, Control.PaddingTop, Control.PaddingRight, (int)10);
 
