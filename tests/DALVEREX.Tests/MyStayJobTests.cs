@@ -133,13 +133,14 @@ namespace DALVEREX.Tests
             OpenMyStay(false);
             device.Tap("Laundry.svg");
             device.Tap("Shirt");
+            device.Type("EditorInstructions", "Starch/no fold");
             device.Tap("ButtonAdd");
             device.Tap("ic_cart");
             Assert.Equal("LaundryCart", device.CurrentPage.GetType().Name);
             device.Tap("ButtonSubmit");
             Assert.Equal("LaundryCategoryList", device.CurrentPage.GetType().Name);
             Assert.Contains("Your order will arrive at", device.Screen());
-            Assert.Contains("Laundry: 1 x Shirt", Folio().ToJsonString());
+            Assert.Contains("Laundry: 1 x Shirt (Starch no fold)", Folio().ToJsonString());
         }
 
         [Fact]

@@ -220,6 +220,12 @@ namespace DALVEREX.Tests
                 Assert.Contains("[server] password reset mail for ben.smith@example.com", string.Join("\n", device.ServerOutput));
                 device.Tap("OK");
                 Assert.Equal("LoginFR", device.CurrentPage.GetType().Name);
+                // an address whose domain has more labels and a longer ending
+                device.Tap("Recover password");
+                device.Type("EntryEmail", "luis.martin@correo.example.travel");
+                device.Tap("ButtonSubmit");
+                Assert.True(device.WaitFor("Email sent"), device.Screen());
+                device.Tap("OK");
                 device.Tap("Recover password");
                 Assert.Equal("RecoverPasword", device.CurrentPage.GetType().Name);
                 device.Back();
