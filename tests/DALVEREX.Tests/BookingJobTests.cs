@@ -6,7 +6,7 @@ using Xunit;
 
 namespace DALVEREX.Tests
 {
-    // Booking jobs 17-21 (issue 11): search, availability and room choice, booking with points, by card, as a guest.
+    // Booking jobs 17-21: search, availability and room choice, booking with points, by card, as a guest.
     [Collection("Device")]
     public class BookingJobTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DALVEREX.Tests
 {
-    // Home and hotels jobs 12-16 (issue 10): dashboard, hotel search and filter, hotel details, a venue, the room catalogue.
+    // Home and hotels jobs 12-16: dashboard, hotel search and filter, hotel details, a venue, the room catalogue.
     [Collection("Device")]
     public class HotelsJobTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace DALVEREX.Tests
 {
-    // My Stay (issue 14): the in-house stay DRCUN (PIN 482915, room 301, LOPEZ, PMS5001) found as a member or a guest,
+    // My Stay: the in-house stay DRCUN (PIN 482915, room 301, LOPEZ, PMS5001) found as a member or a guest,
     // then each service of MyStayMenu against the server stand-in; what the guest asks for lands on the stay's folio.
     [Collection("Device")]
     public class MyStayJobTests : IDisposable

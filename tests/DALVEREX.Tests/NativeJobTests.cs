@@ -9,7 +9,7 @@ using Xunit;
 
 namespace DALVEREX.Tests
 {
-    // Jobs 47-48 and the Android head's native services (issue 16): live chat, update prompt, push messages, from
+    // Jobs 47-48 and the Android head's native services: live chat, update prompt, push messages, from
     // MainActivity's start on the device against the server stand-in.
     [Collection("Device")]
     public class NativeJobTests : IDisposable

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace DALVEREX.Tests
 {
-    // Pre-check-in (issue 15, jobs 44-46 of screens.md section 3): each test starts at MainActivity. The seed stay is
+    // Pre-check-in (jobs 44-46): each test starts at MainActivity. The seed stay is
     // Ben Smith's DX10000200 at Dalverex Resort Puerto Vallarta, arriving tomorrow with no room yet (2 adults, 1 junior).
     [Collection("Device")]
     public class PreCheckInJobTests
@@ -139,7 +139,7 @@ namespace DALVEREX.Tests
                 device.Select("FullRooms_ListView", 2);
                 device.Tap("ButtonSelectRoom");
                 Assert.True(device.WaitFor("ROOM NUMBER 111"), device.Screen());
-                // the chosen room opens again as chosen, another one offers to change to it (issue 34)
+                // the chosen room opens again as chosen, another one offers to change to it
                 device.Select("FullRooms_ListView", 2);
                 Assert.True(device.WaitFor("(CONFIRM YOUR REQUEST)"), device.Screen());
                 device.Back();

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace DALVEREX.Tests
 {
-    // Profile (issue 13, jobs 26-32 of screens.md section 3): each test starts at MainActivity, signs in as the seed
+    // Profile (jobs 26-32): each test starts at MainActivity, signs in as the seed
     // member Ana (10000001, Gold, 150000 points, Santander Gold card) and opens the Profile tab.
     [Collection("Device")]
     public class ProfileJobTests

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace DALVEREX.Tests
 {
-    // Jobs 1-6 and 11 (issue 8): start and session, from MainActivity's start on the device against the server stand-in.
+    // Jobs 1-6 and 11: start and session, from MainActivity's start on the device against the server stand-in.
     [Collection("Device")]
     public class SessionJobTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace DALVEREX.Tests
 {
-    // Social sign-in (issue 9; jobs 7-10 of screens.md section 3): the provider pages and Gigya are the server stand-in's.
+    // Social sign-in (jobs 7-10): the provider pages and Gigya are the server stand-in's.
     [Collection("Device")]
     public class SocialJobTests
     {

@@ -11,7 +11,7 @@ namespace DALVEREX.Tests
     {
     }
 
-    // The start (issue 5): the device launches MainActivity against the server stand-in and LoginFR comes up.
+    // The start: the device launches MainActivity against the server stand-in and LoginFR comes up.
     [Collection("Device")]
     public class StartTests
     {
