@@ -2333,28 +2333,28 @@ namespace DALVEREX.Views.RenvaRex.Book
             }
         }
 
-        void esb(System.Object sender, System.EventArgs e)
+        void NameCompleted(System.Object sender, System.EventArgs e)
         {
             #pragma warning disable CS0618 // Type or member is obsolete
             EntryLastName.Focus();
             #pragma warning restore CS0618 // Type or member is obsolete
         }
 
-        void esc(System.Object sender, System.EventArgs e)
+        void LastNameCompleted(System.Object sender, System.EventArgs e)
         {
             #pragma warning disable CS0618 // Type or member is obsolete
             EntryMobileNumber.Focus();
             #pragma warning restore CS0618 // Type or member is obsolete
         }
 
-        void esd(System.Object sender, System.EventArgs e)
+        void MobileNumberCompleted(System.Object sender, System.EventArgs e)
         {
             #pragma warning disable CS0618 // Type or member is obsolete
             EntryEmail.Focus();
             #pragma warning restore CS0618 // Type or member is obsolete
         }
 
-        void ese(System.Object sender, System.EventArgs e)
+        void EmailCompleted(System.Object sender, System.EventArgs e)
         {
             #pragma warning disable CS0618 // Type or member is obsolete
             EntryEmail.Unfocus();

@@ -135,7 +135,7 @@ namespace DALVEREX.Views.RenvaRex.Menu
             }
         }
 
-        private void dmr(object sender, EventArgs e)
+        private void EmailCompleted(object sender, EventArgs e)
         {
             SubmitClicked(null, null);
         }

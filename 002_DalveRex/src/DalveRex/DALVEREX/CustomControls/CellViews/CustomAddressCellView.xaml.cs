@@ -367,37 +367,37 @@ namespace DALVEREX.CustomControls
 
         #region -Control Events-
 
-        private void feb(System.Object sender, System.EventArgs e)
+        private void PostalcodeCompleted(System.Object sender, System.EventArgs e)
         {
             this.EntryState.Focus();
         }
 
-        private void fec(System.Object sender, System.EventArgs e)
+        private void StateCompleted(System.Object sender, System.EventArgs e)
         {
             this.EntryCity.Focus();
         }
 
-        private void fed(System.Object sender, System.EventArgs e)
+        private void CityCompleted(System.Object sender, System.EventArgs e)
         {
             this.EntryDistrict.Focus();
         }
 
-        private void fee(System.Object sender, System.EventArgs e)
+        private void DistrictCompleted(System.Object sender, System.EventArgs e)
         {
             this.EntryStreetName.Focus();
         }
 
-        private void fef(System.Object sender, System.EventArgs e)
+        private void StreetNameCompleted(System.Object sender, System.EventArgs e)
         {
             this.EntryExternalNumber.Focus();
         }
 
-        private void feg(System.Object sender, System.EventArgs e)
+        private void ExternalNumberCompleted(System.Object sender, System.EventArgs e)
         {
             this.EntryInternalNumber.Focus();
         }
 
-        private void feh(System.Object sender, System.EventArgs e)
+        private void InternalNumberCompleted(System.Object sender, System.EventArgs e)
         {
             if (ButtonDone.IsEnabled)
                 this.SaveButtonClicked(null, null);

@@ -171,7 +171,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals
             }
         }
 
-        private void dvi(object sender, EventArgs e)
+        private void EmailCompleted(object sender, EventArgs e)
         {
             this.SubmitClicked(null,null);
         }

@@ -296,7 +296,7 @@ namespace DALVEREX.Views.RenvaRex.Rewards
             }
         }
 
-        void arr(DALVEREXApp sender)
+        void HandleLoginPopModal(DALVEREXApp sender)
         {
             StackShadow.IsVisible = true;
             Indicator.IsVisible = true;

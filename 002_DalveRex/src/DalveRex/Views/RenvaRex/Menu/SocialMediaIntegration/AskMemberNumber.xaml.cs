@@ -221,7 +221,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration
             }
         }
 
-        void dox(object sender, EventArgs e)
+        void MemberNumberCompleted(object sender, EventArgs e)
         {
             CreateAccountClicked(null, null);
         }

@@ -176,7 +176,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration
 			}
 		}
 
-		void dpk(object sender, EventArgs e)
+		void PasswordCompleted(object sender, EventArgs e)
 		{
 			CreateAccountClicked(null, null);
 		}

@@ -260,7 +260,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals
             }
         }
 
-        private void dyf(object sender, System.EventArgs e)
+        private void PasswordCompleted(object sender, System.EventArgs e)
         {
             CreateAccountClicked(null, null);
         }

@@ -909,27 +909,27 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.Facebook {
             }
         }
 
-        private void dsj(object sender, EventArgs e)
+        private void FirstNameCompleted(object sender, EventArgs e)
         {
             this.EntrySurname.Focus();
         }
 
-        private void dsk(object sender, EventArgs e)
+        private void SurnameCompleted(object sender, EventArgs e)
         {
             this.EntryEmail.Focus();
         }
 
-        private void dsl(object sender, EventArgs e)
+        private void EmailCompleted(object sender, EventArgs e)
         {
             this.EntryMonth.Focus();
         }
 
-        private void dsm(object sender, EventArgs e)
+        private void DayCompleted(object sender, EventArgs e)
         {
             this.EntryYear.Focus();
         }
 
-        private void dsn(object sender, EventArgs e)
+        private void MonthCompleted(object sender, EventArgs e)
         {
             this.EntryDay.Focus();
         }

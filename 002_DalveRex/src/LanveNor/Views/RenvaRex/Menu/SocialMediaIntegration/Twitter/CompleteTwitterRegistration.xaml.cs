@@ -829,27 +829,27 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.Twitter
             }
         }
 
-        void dpv(object sender, System.EventArgs e)
+        void FirstNameCompleted(object sender, System.EventArgs e)
         {
             EntrySurname.Focus();
         }
 
-        void dpw(object sender, System.EventArgs e)
+        void SurnameCompleted(object sender, System.EventArgs e)
         {
             EntryEmail.Focus();
         }
 
-        void dpx(object sender, System.EventArgs e)
+        void EmailCompleted(object sender, System.EventArgs e)
         {
             EntryMonth.Focus();
         }
 
-        void dpy(object sender, System.EventArgs e)
+        void DayCompleted(object sender, System.EventArgs e)
         {
             EntryYear.Focus();
         }
 
-        void dpz(object sender, System.EventArgs e)
+        void MonthCompleted(object sender, System.EventArgs e)
         {
             EntryDay.Focus();
         }

@@ -823,27 +823,27 @@ namespace DALVEREX.Views.RenvaRex.Menu.SocialMediaIntegration.LinkedIn
             }
         }
 
-        void drc(System.Object sender, System.EventArgs e)
+        void FirstNameCompleted(System.Object sender, System.EventArgs e)
         {
             EntrySurname.Focus();
         }
 
-        void drd(System.Object sender, System.EventArgs e)
+        void SurnameCompleted(System.Object sender, System.EventArgs e)
         {
             EntryEmail.Focus();
         }
 
-        void dre(System.Object sender, System.EventArgs e)
+        void EmailCompleted(System.Object sender, System.EventArgs e)
         {
             EntryMonth.Focus();
         }
 
-        void drf(System.Object sender, System.EventArgs e)
+        void DayCompleted(System.Object sender, System.EventArgs e)
         {
             EntryYear.Focus();
         }
 
-        void drg(System.Object sender, System.EventArgs e)
+        void MonthCompleted(System.Object sender, System.EventArgs e)
         {
             EntryDay.Focus();
         }

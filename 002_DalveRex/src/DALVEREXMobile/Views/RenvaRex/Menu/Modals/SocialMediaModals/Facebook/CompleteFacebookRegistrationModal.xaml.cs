@@ -786,27 +786,27 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals.Facebook
 			}
 		}
 
-		void ebg(object sender, EventArgs e)
+		void FirstNameCompleted(object sender, EventArgs e)
 		{
 			EntrySurname.Focus();
 		}
 
-		void ebh(object sender, EventArgs e)
+		void SurnameCompleted(object sender, EventArgs e)
 		{
 			EntryEmail.Focus();
 		}
 
-		void ebi(object sender, EventArgs e)
+		void EmailCompleted(object sender, EventArgs e)
 		{
 			EntryMonth.Focus();
 		}
 
-		void ebj(object sender, EventArgs e)
+		void DayCompleted(object sender, EventArgs e)
 		{
 			EntryYear.Focus();
 		}
 
-		void ebk(object sender, EventArgs e)
+		void MonthCompleted(object sender, EventArgs e)
 		{
 			EntryDay.Focus();
 		}

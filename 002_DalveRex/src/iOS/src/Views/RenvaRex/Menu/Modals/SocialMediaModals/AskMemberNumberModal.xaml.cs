@@ -260,7 +260,7 @@ namespace DALVEREX.Views.RenvaRex.Menu.Modals.SocialMediaModals
             }
         }
 
-        void dxr(System.Object sender, System.EventArgs e)
+        void MemberNumberCompleted(System.Object sender, System.EventArgs e)
         {
             CreateAccountClicked(null, null);
         }

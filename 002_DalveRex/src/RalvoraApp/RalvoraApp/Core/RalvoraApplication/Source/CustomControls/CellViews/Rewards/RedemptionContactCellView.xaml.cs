@@ -290,17 +290,17 @@ namespace DALVEREX.CustomControls
         }
 
 
-        void fff(object sender, System.EventArgs e)
+        void NameCompleted(object sender, System.EventArgs e)
         {
             EntryLastName.Focus();
         }
 
-        void ffg(object sender, System.EventArgs e)
+        void LastNameCompleted(object sender, System.EventArgs e)
         {
             EntryEmail.Focus();
         }
 
-        void ffh(object sender, System.EventArgs e)
+        void EmailCompleted(object sender, System.EventArgs e)
         {
             EntryPhone.Focus();
         }
