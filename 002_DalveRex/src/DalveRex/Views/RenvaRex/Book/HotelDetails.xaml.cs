@@ -36,11 +36,6 @@ namespace DALVEREX.Views.RenvaRex.Book
             NavigationPage.SetBackButtonTitle(this, string.Empty);
 			
             hotelFacilities = new List<FacilityVenue>();
-			
-			MessagingCenter.Subscribe<DALVEREXApp, FacilityVenue>(this, "OnRestaurantTapped", (sender, tapped) =>
-            {
-                Handle_RestaurantTapped(tapped);
-            });
         }
         
         protected override void OnBindingContextChanged()
