@@ -36,6 +36,10 @@ namespace DALVEREX.Views.RenvaRex.MyStay
             NavigationPage.SetBackButtonTitle(this, string.Empty);
             NavigationPage.SetHasNavigationBar(this, false);
             Title = L10n.Localize("Stay");
+            // The menu opened before this one stops handling the messages (they are subscribed under the app).
+            MessagingCenter.Unsubscribe<DALVEREXApp, MyStayService>((DALVEREXApp)Application.Current, "OnStayTapped");
+            MessagingCenter.Unsubscribe<DALVEREXApp, string>((DALVEREXApp)Application.Current, "OnRequestConfirmationTapped");
+            MessagingCenter.Unsubscribe<DALVEREXApp, string>((DALVEREXApp)Application.Current, "OnGuestRequestConfirmationTapped");
             MessagingCenter.Subscribe<DALVEREXApp, MyStayService>((DALVEREXApp)Application.Current, "OnStayTapped", (sender, tapped) =>
             {
                 if (isItemListTapped) return;
@@ -144,7 +148,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
                 else
                     StackOptions.Height = MyStayItems.Count > 9 ? 680 : 550;
 
-                GridFlow.HeightRequest = StayFlowListView.RowHeight * MyStayItems.Count / 3;
+                GridFlow.HeightRequest = StayFlowListView.RowHeight * ((MyStayItems.Count + 2) / 3);
                 GridMaster.HeightRequest = GridFlow.HeightRequest + 180;
 
                 StackShadow.IsVisible = false;
@@ -152,7 +156,8 @@ namespace DALVEREX.Views.RenvaRex.MyStay
             }
             catch (Exception ex)
             {
-
+                StackShadow.IsVisible = false;
+                Indicator.IsVisible = false;
             }
         }
 
@@ -210,6 +215,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
             }
             catch (Exception ex)
             {
+                isItemListTapped = false;
                 StackShadow.IsVisible = false;
                 Indicator.IsVisible = false;
             }
@@ -259,7 +265,7 @@ namespace DALVEREX.Views.RenvaRex.MyStay
             }
             catch (Exception ex)
             {
-
+                isItemListTapped = false;
             }
         }
 
