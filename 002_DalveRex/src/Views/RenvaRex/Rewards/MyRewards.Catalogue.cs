@@ -43,6 +43,10 @@ namespace DALVEREX.Views.RenvaRex.Rewards
             rewardsList = new List<GenericItemRewards>();
             categoriesRewards = new List<CustomRewardCategory>();
 
+            // The rewards page made before this one stops handling the messages (they are subscribed under the app).
+            MessagingCenter.Unsubscribe<DALVEREXApp, GenericItemRewards>(Application.Current, "Handle_ItemRewardsTapped_Main");
+            MessagingCenter.Unsubscribe<DALVEREXApp, BookingPreferences>(Application.Current, "SortedList");
+            MessagingCenter.Unsubscribe<DALVEREXApp, CustomRewardCategory>(Application.Current, "Handle_ViewAllRewardsTapped_Main");
             MessagingCenter.Subscribe<DALVEREXApp, GenericItemRewards>(Application.Current, "Handle_ItemRewardsTapped_Main", async (sender, tapped) =>
             {
                 if (!isItemTapped)
