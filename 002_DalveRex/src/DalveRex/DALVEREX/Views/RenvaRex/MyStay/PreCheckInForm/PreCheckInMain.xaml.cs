@@ -42,10 +42,6 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm
             }
             stepViews = new List<ContentView>() { Step1, Step2, Step3, Step4 };
 
-            //Set the first state
-            Step.Text = steps[0];
-            StepNum.Text = "1 " + L10n.Localize("PrecheckInOf", "") + " " + steps.Count;
-            StepNext.Text = L10n.Localize("Next", "") + ": " + steps[1];
             if (isFromPaymentForm || !string.IsNullOrEmpty(DALVEREXAppCore.DALVEREXService.CurrentPreCheckIn.TransactionId))
             {
                 Step0.IsVisible = true;
@@ -55,6 +51,10 @@ namespace DALVEREX.Views.RenvaRex.MyStay.PreCheckInForm
                 CircularProgressBar.Maximum = 5;
                 MessagingCenter.Send<DALVEREXApp, string>(Application.Current as DALVEREXApp, "SetBackButtonText", L10n.Localize("Back",""));
             }
+            //Set the first state (after the payment step, when there is one)
+            Step.Text = steps[0];
+            StepNum.Text = "1 " + L10n.Localize("PrecheckInOf", "") + " " + steps.Count;
+            StepNext.Text = L10n.Localize("Next", "") + ": " + steps[1];
             if (!string.IsNullOrEmpty(DALVEREXAppCore.DALVEREXService.CurrentPreCheckIn.TransactionId))
             {
                 ActualIndex = 1;
