@@ -58,7 +58,7 @@ namespace DALVEREX.Views.RenvaRex.Book
 
         bool applyBefore, continueClicked;
 
-        AppConfig appconfig;
+        AppConfig appconfig = DALVEREXAppCore.DALVEREXService.AppConfig ?? new AppConfig();
 
         string labelRate, labelCombined;
 
