@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.AppCenter.Analytics;
+using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Forms;
@@ -194,7 +195,7 @@ namespace DALVEREX.Views.RenvaRex.Book
                     room.RoomType = bindingRoomType.Code;
                     room.Name = bindingRoomType.Name;
                     bindingRoomType.UniqueIdRoom = room.UniqueIdRoom;
-                    DALVEREXAppCore.DALVEREXService.CurrentBookingRsv.GenericRooms.Add(bindingRoomType);
+                    DALVEREXAppCore.DALVEREXService.CurrentBookingRsv.GenericRooms.Add(JsonConvert.DeserializeObject<GenericRoomType>(JsonConvert.SerializeObject(bindingRoomType)));
                 }
 
                 DALVEREXAppCore.DALVEREXService.CurrentBookingRsv.RatePlanCode = bindingRoomType.PlanRateCode;
