@@ -393,7 +393,7 @@ namespace Android.Provider
                 public const string Description = "description";
                 public const string Dtstart = "dtstart";
                 public const string EventTimezone = "eventTimezone";
-                public const string Duration = "duration";
+                public const string Dtend = "dtend";
             }
         }
     }

@@ -186,10 +186,12 @@ namespace DALVEREX.Tests
 
                 device.Tap("ButtonAddCalendar");
                 Assert.True(device.WaitFor("added to your calendar"), device.Screen());
-                var events = Android.App.Application.Context.ContentResolver.Query(Android.Provider.CalendarContract.Events.ContentUri, new[] { "title", "description" }, null, null, null);
+                var events = Android.App.Application.Context.ContentResolver.Query(Android.Provider.CalendarContract.Events.ContentUri, new[] { "title", "description", "dtstart", "dtend" }, null, null, null);
                 Assert.True(events.MoveToPosition(events.Count - 1));
                 Assert.Equal("Reserve at: Dalverex Resort Cancun", events.GetString(0));
                 Assert.Contains(code, events.GetString(1));
+                // A one-off event ends when the stay does: one night after it starts.
+                Assert.InRange(events.GetLong(3) - events.GetLong(2), 86340000L, 86460000L);
                 device.Answer("Ok");
 
                 device.Tap("TabbedStays2x.png");

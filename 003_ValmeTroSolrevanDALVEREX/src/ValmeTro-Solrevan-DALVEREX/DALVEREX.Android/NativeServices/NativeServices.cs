@@ -38,9 +38,9 @@ namespace DALVEREX.Droid.NativeServices
             try
             {
                 if ((ContextCompat.CheckSelfPermission(Forms.Context, permissionRead) != Permission.Granted)
-                       && (ContextCompat.CheckSelfPermission(Forms.Context, permissionWrite) != Permission.Granted))
+                       || (ContextCompat.CheckSelfPermission(Forms.Context, permissionWrite) != Permission.Granted))
                 {
-                    ActivityCompat.RequestPermissions((Activity)Forms.Context, PermissionsCalendar, RequestCalendarId);
+                    await Plugin.Permissions.CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Calendar);
                 }
 
                 var uri = CalendarContract.Calendars.ContentUri;
@@ -63,7 +63,7 @@ namespace DALVEREX.Droid.NativeServices
                 eventValues.Put(CalendarContract.Events.InterfaceConsts.Description, "Reservation Code: " + booking.ReservationID + " - Booking made through Solrevan Rewards App");
                 eventValues.Put(CalendarContract.Events.InterfaceConsts.Dtstart, GetDateTimeMS(DateTime.Parse(booking.StartDate).Year, DateTime.Parse(booking.StartDate).Month, DateTime.Parse(booking.StartDate).Day, DateTime.Parse(booking.StartDate).Hour, (DateTime.Parse(booking.StartDate).Minute)));
                 eventValues.Put(CalendarContract.Events.InterfaceConsts.EventTimezone, "UTC");
-                eventValues.Put(CalendarContract.Events.InterfaceConsts.Duration, "P1M");
+                eventValues.Put(CalendarContract.Events.InterfaceConsts.Dtend, GetDateTimeMS(DateTime.Parse(booking.EndDate).Year, DateTime.Parse(booking.EndDate).Month, DateTime.Parse(booking.EndDate).Day, DateTime.Parse(booking.EndDate).Hour, (DateTime.Parse(booking.EndDate).Minute)));
 
                 eventID = long.Parse(Android.App.Application.Context.ContentResolver.Insert(CalendarContract.Events.ContentUri, eventValues).LastPathSegment);
 
