@@ -31,9 +31,9 @@ namespace DALVEREX.Common
 
         /// <summary>
         /// Sends a request of the stay (room clean, wake-up call, room service, maintenance or guest service) to the hotel
-        /// and tells the guest it was received (message key confirmationKey) or that it failed.
+        /// and tells the guest it was received (message key confirmationKey) or that it failed; true when it was sent.
         /// </summary>
-        protected async Task PostSpecialRequest(SpecialRequest request, string confirmationKey)
+        protected async Task<bool> PostSpecialRequest(SpecialRequest request, string confirmationKey)
         {
             var service = DALVEREXAppCore.DALVEREXService;
             var brand = service.RetrieveData("MYSTAY_BRAND_CODE");
@@ -43,7 +43,7 @@ namespace DALVEREX.Common
                 when = DateTime.Parse(request.Date + " " + request.Time, CultureInfo.InvariantCulture);
             }
 
-            await Send(confirmationKey, async () =>
+            return await Send(confirmationKey, async () =>
             {
                 switch (request.Type)
                 {

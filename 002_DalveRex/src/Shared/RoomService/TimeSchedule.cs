@@ -52,9 +52,11 @@ namespace DALVEREX.RoomService
                 Date = DateTime.Now.ToString("yyyy-MM-dd"),
                 Time = string.Format("{0:D2}:{1:D2}", deliveryTime.Time.Hours, deliveryTime.Time.Minutes)
             };
-            await PostSpecialRequest(request, "ConfirmedRoomService");
-            RoomService.FullRoomServiceItems.Clear();
-            await Navigation.PopAsync();
+            if (await PostSpecialRequest(request, "ConfirmedRoomService"))
+            {
+                RoomService.FullRoomServiceItems.Clear();
+                await Navigation.PopAsync();
+            }
         }
     }
 }

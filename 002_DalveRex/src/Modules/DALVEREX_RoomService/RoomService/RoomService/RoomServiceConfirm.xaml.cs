@@ -77,9 +77,10 @@ namespace DALVEREX.RoomService
 				request.Price = total.ToString ("C");
 				request.CurrencyCode = Orden [0].CurrencyCode;
 				request.Qty = (float) Orden.Count;
-				await PostSpecialRequest (request,"ConfirmedRoomService");
-				RoomService.FullRoomServiceItems.Clear ();
-				await Navigation.PopAsync ();
+				if (await PostSpecialRequest (request,"ConfirmedRoomService")) {
+					RoomService.FullRoomServiceItems.Clear ();
+					await Navigation.PopAsync ();
+				}
 			}
 			catch(Exception ){		
 			}
