@@ -10,7 +10,6 @@ using Android.OS;
 using Android.Provider;
 using Android.Views.InputMethods;
 using Android.Webkit;
-using AndroidX.Core.App;
 using AndroidX.Core.Content;
 using DALVEREX.Droid.NativeServices;
 using DALVEREX.Helpers;
@@ -25,12 +24,6 @@ namespace DALVEREX.Droid.NativeServices
     {
         const string permissionRead = Manifest.Permission.ReadCalendar;
         const string permissionWrite = Manifest.Permission.WriteCalendar;
-        const int RequestCalendarId = 0;
-        readonly string[] PermissionsCalendar =
-        {
-                Manifest.Permission.ReadCalendar,
-            Manifest.Permission.WriteCalendar
-        };
         List<string> listaIdEventos = new List<string>();
 
         public async Task<List<string>> AddCalendar(VelreTo.Source.Models.Booking.BookingEvent booking)
@@ -63,7 +56,8 @@ namespace DALVEREX.Droid.NativeServices
                 eventValues.Put(CalendarContract.Events.InterfaceConsts.Description, "Reservation Code: " + booking.ReservationID + " - Booking made through Solrevan Rewards App");
                 eventValues.Put(CalendarContract.Events.InterfaceConsts.Dtstart, GetDateTimeMS(DateTime.Parse(booking.StartDate).Year, DateTime.Parse(booking.StartDate).Month, DateTime.Parse(booking.StartDate).Day, DateTime.Parse(booking.StartDate).Hour, (DateTime.Parse(booking.StartDate).Minute)));
                 eventValues.Put(CalendarContract.Events.InterfaceConsts.EventTimezone, "UTC");
-                eventValues.Put(CalendarContract.Events.InterfaceConsts.Dtend, GetDateTimeMS(DateTime.Parse(booking.EndDate).Year, DateTime.Parse(booking.EndDate).Month, DateTime.Parse(booking.EndDate).Day, DateTime.Parse(booking.EndDate).Hour, (DateTime.Parse(booking.EndDate).Minute)));
+                var endDate = DateTime.Parse(booking.EndDate);
+                eventValues.Put(CalendarContract.Events.InterfaceConsts.Dtend, GetDateTimeMS(endDate.Year, endDate.Month, endDate.Day, endDate.Hour, endDate.Minute));
 
                 eventID = long.Parse(Android.App.Application.Context.ContentResolver.Insert(CalendarContract.Events.ContentUri, eventValues).LastPathSegment);
 
